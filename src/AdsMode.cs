@@ -1,0 +1,42 @@
+using UnityEngine;
+
+public class AdsMode : MonoBehaviour
+{
+    public void AdsClick()
+    {
+        Preloader.me.storePanel.SetActive(true);
+        this.gameObject.SetActive(false);
+    }
+
+    public void NoAdsClick()
+    {
+        Singleton<GameManager>.Instance.SavedData.noAds = true;
+        Preloader.me.storePanel.SetActive(true);
+        this.gameObject.SetActive(false);
+    }
+
+    public void NoAdsButtonAction()
+    {
+             if (!Singleton<GameManager>.Instance.SavedData.noAds)
+            {
+                Singleton<PurchaseManager>.Instance.Purchase_DISABLE_ADS();
+            }
+            else
+            {
+                var messageBoxPopup = Singleton<PopupManager>.Instance.ShowPopup<MessageBoxPopup>();
+                messageBoxPopup.TitleText = Localization.GetString("Popup.NoAdsAlreadyActive.Title");
+                messageBoxPopup.CaptionText = Localization.GetString("Popup.NoAdsAlreadyActive.Caption");
+                messageBoxPopup.ButtonText = Localization.GetString("UI.Button.OK");
+
+            }
+    }
+    void FixedUpdate()
+    {
+
+        if (Singleton<GameManager>.Instance.SavedData.noAds)
+        {
+            Preloader.me.storePanel.SetActive(true);
+            this.gameObject.SetActive(false);
+        }
+    }
+}

@@ -1,0 +1,119 @@
+using UnityEngine;
+
+public class AttackHitDetector : MonoBehaviour
+{
+    [SerializeField]
+    private BodyPart bodyPart;
+
+    public BodyPart BodyPart
+    {
+        get
+        {
+            return bodyPart;
+        }
+    }
+
+    /// <summary>
+    /// Only the left foot and right hand can land hits.
+    /// </summary>
+    public bool IsAttackingPart
+    {
+        get
+        {
+            return bodyPart == BodyPart.FootLeft || bodyPart == BodyPart.HandRight;
+        }
+    }
+
+    /// <summary>
+    /// Runs on the hitbox that was struck. The character owning the attacking part is the target
+    /// variable, and this hitbox's owner takes the hit.
+    /// </summary>
+    private void OnTriggerEnter(Collider other)
+    {
+        AttackHitDetector attackHitDetector = other.GetComponent<AttackHitDetector>();
+        Character targetCharacter = other.GetComponentInParent<Character>();
+        Character attackingCharacter = GetComponentInParent<Character>();
+
+        Character targetFight = null;
+
+        //ATTACK
+        if (attackHitDetector != null && targetCharacter.IsAttacking && attackHitDetector.IsAttackingPart)
+        {
+            // Cleared first so one swing registers only one hit.
+            targetCharacter.IsAttacking = false;
+
+            if (attackingCharacter != null)
+            {
+                // Hides the struck character's hitboxes so overlapping colliders do not trigger
+                // again.
+                for (int i = 0; i < attackingCharacter.HitboxesList.Count; i++)
+                {
+                    attackingCharacter.HitboxesList[i].HideCollider();
+                }
+
+                attackingCharacter.ReceiveHit(targetCharacter.Attack.LastUsedSkill);
+
+                GameObject hitEffect = Instantiate(Singleton<GameManager>.Instance.hitEffect);
+                hitEffect.transform.position = transform.position;
+                Destroy(hitEffect, 1f);
+
+                if (Singleton<GameManager>.Instance.SavedData.soundOn)
+                {
+                    GameObject hitSound = Instantiate(Singleton<GameManager>.Instance.hitSound);
+                    hitSound.transform.position = transform.position;
+                    Destroy(hitSound, 0.3f);
+                }
+
+                targetFight = targetCharacter;
+
+                //fight data for summary
+                if (FightManager.fightType != FightType.Training)
+                {
+                    if (targetCharacter.IsPlayable)
+                    {
+                        FightManager.me.currentRound.playerSuccessHits++;
+                    }
+                    else
+                    {
+                        FightManager.me.currentRound.enemySuccessHits++;
+                    }
+                }
+            }
+        }
+
+
+        //PUNCHING BAG
+        if (other.gameObject.tag == "Bag" && IsAttackingPart)
+        {
+            Debug.Log("hitBag");
+            // Pushes the bag along this part's negative right axis with an impulse of 500.
+            other.gameObject.GetComponent<Rigidbody>().AddForce(-transform.right * 500, ForceMode.Impulse);
+
+            for (int i = 0; i < attackingCharacter.HitboxesList.Count; i++)
+            {
+                attackingCharacter.HitboxesList[i].HideCollider();
+            }
+
+            GameObject bagHitEffect = Instantiate(BoxingBagSceneManager.me.hitEffect);
+            bagHitEffect.transform.position = transform.position;
+            Destroy(bagHitEffect, 1f);
+
+            if (Singleton<GameManager>.Instance.SavedData.soundOn)
+            {
+                GameObject bagHitSound = Instantiate(BoxingBagSceneManager.me.hitSound);
+                bagHitSound.transform.position = transform.position;
+                Destroy(bagHitSound, 0.3f);
+            }
+
+            BoxingBagSceneManager.me.AddHitOnTarget(attackingCharacter.Attack.LastUsedSkill);
+            targetFight = attackingCharacter;
+        }
+
+        // The combo display is told about the fighter whose skill landed, for both a fighter hit
+        // and a bag hit.
+        if (targetFight != null)
+        {
+            AttackBehaviour.ShowCombo(targetFight, targetFight.Attack.LastUsedSkill);
+        }
+    }
+}

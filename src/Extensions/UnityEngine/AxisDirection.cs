@@ -1,0 +1,11 @@
+namespace Extensions.UnityEngine
+{
+	/// <summary>
+	/// Positive is 0 and so the default value.
+	/// </summary>
+	public enum AxisDirection
+	{
+		Positive,
+		Negative
+	}
+}

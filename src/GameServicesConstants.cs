@@ -1,0 +1,17 @@
+/// <summary>
+/// Being const, these values are copied into callers at compile time.
+/// </summary>
+public static class GameServicesConstants
+{
+	public const string achievement_test_achievement_2 = "ACHIEVEMENT_ID_2";
+
+	public const string achievement_test_achievement_3 = "ACHIEVEMENT_ID_3";
+
+	public const string achievement_test_achievement_4 = "ACHIEVEMENT_ID_4";
+
+	public const string achievement_test_achievement_5 = "ACHIEVEMENT_ID_5";
+
+	public const string achievement_test_achievement_6 = "ACHIEVEMENT_ID_6";
+
+	public const string achievement_test_achievement_1 = "ACHIEVEMENT_ID_1";
+}

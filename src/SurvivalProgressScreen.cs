@@ -1,0 +1,240 @@
+using UnityEngine;
+using TMPro;
+using UnityEngine.UI;
+using FIGHT;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// Survival ladder: lists won bouts, the next generated opponent and an "Unknown" placeholder for
+/// the bout after, and gates the fight on energy and remaining health.
+/// </summary>
+public class SurvivalProgressScreen : BaseScreen
+{
+    [SerializeField]
+    private GameObject glovesWearMenu;
+    [SerializeField]
+    private GameObject pantsWearMenu;
+    public Image playerGloves;
+    public Image playerPants;
+    [SerializeField]
+    private Button continueButton;
+
+    [SerializeField]
+    private TextMeshProUGUI characterName;
+    [SerializeField]
+    private TextMeshProUGUI strenght;
+    [SerializeField]
+    private TextMeshProUGUI endurance;
+    [SerializeField]
+    private TextMeshProUGUI agility;
+    [SerializeField]
+    private TextMeshProUGUI health;
+    [SerializeField]
+    private Image healthBarFill;
+    [SerializeField]
+    private TextMeshProUGUI nextRound;
+    [SerializeField]
+    private TextMeshProUGUI bestScore;
+
+    [SerializeField]
+    private GameObject opponentPrefab;
+    [SerializeField]
+    private Transform opponentContainer;
+
+    [SerializeField]
+    private Fight currentFight;
+
+    public static SurvivalProgressScreen me;
+    void SetUpPanel()
+    {
+        characterName.text = Singleton<GameManager>.Instance.SavedData.characterName;
+        strenght.text = Singleton<GameManager>.Instance.ExpirienceToStats(Singleton<GameManager>.Instance.SavedData.strenghtExpirience).ToString();
+        endurance.text = Singleton<GameManager>.Instance.ExpirienceToStats(Singleton<GameManager>.Instance.SavedData.enduranceExpirience).ToString();
+        agility.text = Singleton<GameManager>.Instance.ExpirienceToStats(Singleton<GameManager>.Instance.SavedData.speedExpirience).ToString();
+
+        int hp = Singleton<GameManager>.Instance.SavedData.survivalModeHealth;
+        int maxHP = Singleton<GameManager>.Instance.SavedData.MaxHP();
+        // Integer percent, rounded down: 55 of 200 HP shows 27%. MaxHP must not be zero.
+        int healthPCT = (hp * 100) / maxHP;
+        health.text = healthPCT + "%";
+
+        healthBarFill.fillAmount = healthPCT * 0.01f;
+
+        // Rounds are stored zero-based and shown one-based.
+        nextRound.text = Singleton<GameManager>.Instance.SavedData.language == "en" ? "Next Round: " + (Singleton<GameManager>.Instance.SavedData.currentSurvivalRound + 1) :
+            "Siguiente Ronda: " + (Singleton<GameManager>.Instance.SavedData.currentSurvivalRound + 1);
+        bestScore.text = Singleton<GameManager>.Instance.SavedData.language == "en" ? "(Best Score: " + (Singleton<GameManager>.Instance.SavedData.bestSurvivalRound + 1) + ")" :
+            "(Mejor Puntuación: " + (Singleton<GameManager>.Instance.SavedData.bestSurvivalRound + 1) + ")";
+
+        // A run at zero health cannot go on, so Continue is disabled and the defeat popup is
+        // shown.
+        if (Singleton<GameManager>.Instance.SavedData.survivalModeHealth == 0)
+        {
+            continueButton.interactable = false;
+            Singleton<PopupManager>.Instance.ShowPopup<SurvivalDefeatedPopUp>();
+        }
+
+    }
+
+    void Start()
+    {
+
+
+        // Static handle used by WearButton to route glove and shorts picks to this screen.
+        me = this;
+
+        SetUpPanel();
+        foreach (Fight i in Singleton<GameManager>.Instance.SavedData.currentSurvivalFights)
+        {
+            GameObject g = Instantiate(opponentPrefab);
+            g.GetComponent<SurvivalOpponentPrefab>().SetUp(i.stageLeveL, GameManager.Get<BoxerManager>().boxerSet.Boxers[i.characterIdentifier2].CharacterInfo.Portrait
+                , GameManager.Get<BoxerManager>().boxerSet.Boxers[i.characterIdentifier2].CharacterInfo.Name, true, i.championshipLeveL);
+            // Setting parent keeps world position and scale, so the scale is reset to 1 right
+            // after.
+            g.transform.parent = opponentContainer;
+            g.transform.localScale = new Vector3(1, 1, 1);
+        }
+        // A new opponent is rolled every time this screen starts, so leaving and coming back
+        // rerolls the next bout.
+        Fight fig = CreateFight();
+        GameObject opp = Instantiate(opponentPrefab);
+        opp.GetComponent<SurvivalOpponentPrefab>().SetUp(fig.stageLeveL, GameManager.Get<BoxerManager>().boxerSet.Boxers[fig.characterIdentifier2].CharacterInfo.Portrait
+                , GameManager.Get<BoxerManager>().boxerSet.Boxers[fig.characterIdentifier2].CharacterInfo.Name, false,fig.championshipLeveL);
+        currentFight = fig;
+        opp.transform.parent = opponentContainer;
+        opp.transform.localScale = new Vector3(1, 1, 1);
+
+        GameObject opp2 = Instantiate(opponentPrefab);
+        string name = Singleton<GameManager>.Instance.SavedData.language == "en" ? "Unknown" : "Desconocido";
+        opp2.GetComponent<SurvivalOpponentPrefab>().SetUp(Singleton<GameManager>.Instance.SavedData.currentSurvivalRound + 1, null
+                , name, false, 9);
+        opp2.transform.parent = opponentContainer;
+        opp2.transform.localScale = new Vector3(1, 1, 1);
+        // Auto-starts the next bout when the previous scene asked for it, unless SetUpPanel just
+        // disabled Continue.
+        if(Singleton<GameManager>.Instance.nextFight && continueButton.interactable)
+        {
+            ContinueButtonAction();
+            Singleton<GameManager>.Instance.nextFight = false;
+        }
+    }
+
+    Fight CreateFight()
+    {
+
+        {
+            Fight s = new Fight();
+            // Random.Range with ints excludes the max: round 0 gives levels 0 or 1, round 4 gives
+            // 3 to 5, and past round 9 gives 8 or less.
+            int championshipLevelMin = Singleton<GameManager>.Instance.SavedData.currentSurvivalRound == 0 ? 0 : Singleton<GameManager>.Instance.SavedData.currentSurvivalRound - 1;
+            int championshipLevelMax = Singleton<GameManager>.Instance.SavedData.currentSurvivalRound > 9 ? 9 : Singleton<GameManager>.Instance.SavedData.currentSurvivalRound + 2;
+            int b = Random.Range(championshipLevelMin, championshipLevelMax);
+            s.championshipLeveL = b;
+            s.stageLeveL = Singleton<GameManager>.Instance.SavedData.currentSurvivalRound;
+            // Integer range 1..11; index 0 is the player's boxer, so the opponent is never the
+            // player.
+            s.characterIdentifier2 = Random.Range(1, 12);
+            return s;
+        }
+    }
+
+    public void BackButtonAction()
+    {
+        Singleton<ScreenManager>.Instance.ShowScreen<VersusModeScreen>();
+    }
+
+    public void ContinueButtonAction()
+    {
+        if (Singleton<GameManager>.Instance.SavedData.currentEnergy == 0)
+        {
+            Singleton<PopupManager>.Instance.ShowPopup<NotEnoughtEnergyPopUp>();
+
+        }
+        if (Singleton<GameManager>.Instance.SavedData.survivalModeHealth == 0)
+        {
+            Singleton<PopupManager>.Instance.ShowPopup<NotEnoughtHealPopUp>();
+
+        }
+        // Both popups above can show together; the fight starts only when energy and health are
+        // both nonzero.
+        if (Singleton<GameManager>.Instance.SavedData.survivalModeHealth != 0 && Singleton<GameManager>.Instance.SavedData.currentEnergy != 0)
+        {
+            FightSetUp();
+            SceneManager.LoadScene("FightScene");
+         
+        }
+    }
+
+    public void ShowPants()
+    {
+        pantsWearMenu.SetActive(true);
+    }
+
+    public void ShowGloves()
+    {
+        glovesWearMenu.SetActive(true);
+    }
+
+    public void PickGloves(int id)
+    {
+        FightManager.glovesPlayerID = id;
+        playerGloves.sprite = Singleton<GameManager>.Instance.glovesIcons[id];
+        playerGloves.gameObject.SetActive(true);
+        glovesWearMenu.SetActive(false);
+    }
+
+    public void PickPants(int id)
+    {
+        FightManager.pantsPlayerID = id;
+        playerPants.sprite = Singleton<GameManager>.Instance.pantsIcons[id];
+        playerPants.gameObject.SetActive(true);
+        pantsWearMenu.SetActive(false);
+    }
+
+    void FightSetUp()
+    {
+        FightManager.player = GameManager.Get<BoxerManager>().boxerSet.Boxers[0].CharacterInfo;
+        FightManager.enemy = GameManager.Get<BoxerManager>().boxerSet.Boxers[currentFight.characterIdentifier2].CharacterInfo;
+        FightManager.stage = GameManager.Get<StageManager>().stageSet.Stages[Random.Range(0,5)].StageInfo;
+        FightManager.playerHealth = Singleton<GameManager>.Instance.SavedData.survivalModeHealth;
+        FightManager.fightType = FightType.Survival;
+        FightManager.glovesFoeID = 0;
+        FightManager.pantsFoeID = 0;
+        FightManager.currentFight = currentFight;
+        // Each stat rises by championship level plus twice the round: level 3 in round 4 adds 11.
+        // This writes to the CharacterInfo taken from the boxer set.
+        FightManager.enemy.Agility += currentFight.championshipLeveL + (currentFight.stageLeveL*2);
+        FightManager.enemy.Endurance += currentFight.championshipLeveL + (currentFight.stageLeveL * 2);
+        FightManager.enemy.Strength += currentFight.championshipLeveL + (currentFight.stageLeveL * 2);
+        // Survival health carries over between bouts, so the player does not regenerate during the
+        // fight.
+        FightManager.player.HealthRegeneration = 0;
+    }
+
+    public void OnClickHeal()
+    {
+        if (Singleton<GameManager>.Instance.SavedData.survivalModeHealth == Singleton<GameManager>.Instance.SavedData.MaxHP())
+        {
+            Debug.Log("Ya estas lleno de vida Popup!");
+        }
+        if (Singleton<GameManager>.Instance.SavedData.medikits == 0)
+        {
+            Singleton<PopupManager>.Instance.ShowPopup<NotEnoughtMedikitsPopUp>();
+        }
+        // Healing also needs health above zero; a defeated run cannot be revived with a medikit.
+        if (Singleton<GameManager>.Instance.SavedData.survivalModeHealth != Singleton<GameManager>.Instance.SavedData.MaxHP() && Singleton<GameManager>.Instance.SavedData.medikits != 0 && Singleton<GameManager>.Instance.SavedData.survivalModeHealth != 0)
+        {
+            Singleton<GameManager>.Instance.SavedData.medikits--;
+            // Each kit restores a third of max HP, rounded down, capped at max below: 250/300 plus
+            // 100 becomes 300.
+            Singleton<GameManager>.Instance.SavedData.survivalModeHealth += Singleton<GameManager>.Instance.SavedData.MaxHP() / 3;
+            if (Singleton<GameManager>.Instance.SavedData.survivalModeHealth > Singleton<GameManager>.Instance.SavedData.MaxHP())
+            {
+                Singleton<GameManager>.Instance.SavedData.survivalModeHealth = Singleton<GameManager>.Instance.SavedData.MaxHP();
+            }
+            SetUpPanel();
+            // Saves right away so the used kit and new health persist together.
+            Singleton<GameManager>.Instance.SaveGame();
+        }
+    }
+}

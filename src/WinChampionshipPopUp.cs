@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class WinChampionshipPopUp : Popup
+{
+    void Start()
+    {
+        // Removes the ad banner while this popup is shown.
+        AdsManager.Instance.DestroyBanner();
+    }
+}
