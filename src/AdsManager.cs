@@ -171,7 +171,7 @@ public class AdsManager : Singleton<AdsManager>
                             {
                                 Singleton<GameManager>.Instance.SavedData.enduranceExpirience += EndTrainPanelBehaviour.extraPoints;
                             }
-                            else if(TrainingModeSelector.trainingType == TrainingType.Strength)
+                            else if(TrainingModeSelector.trainingType == TrainingType.Strenght)
                             {
                                 Singleton<GameManager>.Instance.SavedData.strenghtExpirience += EndTrainPanelBehaviour.extraPoints;
                             }
@@ -285,7 +285,7 @@ public class AdsManager : Singleton<AdsManager>
                         {
                             Singleton<GameManager>.Instance.SavedData.enduranceExpirience += EndTrainPanelBehaviour.extraPoints;
                         }
-                        else if(TrainingModeSelector.trainingType == TrainingType.Strength)
+                        else if(TrainingModeSelector.trainingType == TrainingType.Strenght)
                         {
                             Singleton<GameManager>.Instance.SavedData.strenghtExpirience += EndTrainPanelBehaviour.extraPoints;
                         }

@@ -14,13 +14,13 @@ public class AttackHitDetector : MonoBehaviour
     }
 
     /// <summary>
-    /// Only the left foot and right hand can land hits.
+    /// Only the left and right hands can land hits.
     /// </summary>
     public bool IsAttackingPart
     {
         get
         {
-            return bodyPart == BodyPart.FootLeft || bodyPart == BodyPart.HandRight;
+            return bodyPart == BodyPart.HandLeft || bodyPart == BodyPart.HandRight;
         }
     }
 
@@ -67,7 +67,7 @@ public class AttackHitDetector : MonoBehaviour
                 targetFight = targetCharacter;
 
                 //fight data for summary
-                if (FightManager.fightType != FightType.Training)
+                if (FightManager.fightType != FightType.Tutorial)
                 {
                     if (targetCharacter.IsPlayable)
                     {

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using FIGHT;
 using TMPro;
 using UnityEngine;
 

@@ -193,7 +193,7 @@ public class FightManager : MonoBehaviour
         PlayBell();
 
         customBattleGUI.BattleStats.SetActive(true);
-        customBattleGUI.BattleStats.GetComponent<BattleStats>().FillData();
+        customBattleGUI.BattleStats.GetComponent<BattleStats>().FillData(null);
     }
 
 

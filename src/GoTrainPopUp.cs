@@ -26,7 +26,7 @@ public class GoTrainPopUp : Popup
         {
             // If the training type matches none of the three branches, the texts stay as set in
             // the scene and trainingsAmount stays 0, so the start button is disabled.
-            if (TrainingModeSelector.trainingType == TrainingType.Strength)
+            if (TrainingModeSelector.trainingType == TrainingType.Strenght)
             {
                 title.text = "Strenght Training";
                 trainingsAmount = GameManager.Instance.SavedData.availableStrengthTrainings;
@@ -53,7 +53,7 @@ public class GoTrainPopUp : Popup
         }
         else
         {
-            if (TrainingModeSelector.trainingType == TrainingType.Strength)
+            if (TrainingModeSelector.trainingType == TrainingType.Strenght)
             {
                 title.text = "Entrenamiento de fuerza";
                 trainingsAmount = GameManager.Instance.SavedData.availableStrengthTrainings;

@@ -88,7 +88,7 @@ public class HealthBehaviour : MonoBehaviour
         CurrentHealth += regenerationPerSecond * Time.fixedDeltaTime;
 
         //fight data for summary
-        if (FightManager.fightType != FightType.Training)
+        if (FightManager.fightType != FightType.Tutorial)
         {
             if (character.IsPlayable)
             {

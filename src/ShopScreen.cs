@@ -32,6 +32,22 @@ public class ShopScreen : BaseScreen {
     }
 
     /// <summary>
+    /// The restore messages are listened to only while the shop exists, so a destroyed shop never
+    /// answers them.
+    /// </summary>
+    private void OnEnable()
+    {
+        Singleton<PurchaseManager>.Instance.OnRestorePurchasesError += OnRestoredPurchasesError;
+        Singleton<PurchaseManager>.Instance.OnRestorePurchasesSuccess += OnRestoredPurchasesSucceded;
+    }
+
+    private void OnDisable()
+    {
+        Singleton<PurchaseManager>.Instance.OnRestorePurchasesError -= OnRestoredPurchasesError;
+        Singleton<PurchaseManager>.Instance.OnRestorePurchasesSuccess -= OnRestoredPurchasesSucceded;
+    }
+
+    /// <summary>
     /// Reopening the shop switches instantly to the last chosen category, with no crossfade.
     /// </summary>
     public override void OnShow()

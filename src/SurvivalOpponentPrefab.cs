@@ -1,4 +1,3 @@
-using FIGHT;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

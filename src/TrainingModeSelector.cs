@@ -25,7 +25,7 @@ public class TrainingModeSelector : MonoBehaviour
 
         StageInfo stageInfo = null;
         // Stage index follows the type: 0 strength, 1 endurance, 2 speed.
-        if(trainingType == TrainingType.Strengh)
+        if(trainingType == TrainingType.Strenght)
         {
             stageInfo = GameManager.Get<TrainingStageManager>().stageSet.Stages[0].StageInfo;
             var boxer = Instantiate(strenghtBoxer);

@@ -41,7 +41,7 @@ namespace Extensions.ObservedList
                 if(!EqualityComparer<T>.Default.Equals(previous, value))
                 {
                     OnListChanged(new ListChanges<T>(
-                        ListChangeType.Replacement,
+                        ListChangeType.Change,
                         new List<T>() { value },
                         new List<T>() { previous }));
                 }

@@ -1,0 +1,593 @@
+using System;
+using TMPro;
+using UnityEngine;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+
+/// <summary>
+/// The menus: the "MainMenu" scene and the Resources prefabs "Managers/ScreenManager" (canvas, holders,
+/// every screen and the upper bar) and "Managers/PopupManager" (every popup), with the children, names
+/// and serialized fields their scripts read. Every screen, popup and decoration is an asset of its own,
+/// instantiated by its manager.
+/// </summary>
+public static class MenuPrefabs
+{
+	/// <summary>
+	/// Registers the scene and the two prefabs.
+	/// </summary>
+	public static void Register()
+	{
+		Engine.RegisterScene("MainMenu", MainMenu);
+		using(Engine.AssetScope())
+		{
+			Engine.RegisterResource("Managers/ScreenManager", ScreenManagerPrefab());
+			Engine.RegisterResource("Managers/PopupManager", PopupManagerPrefab());
+		}
+	}
+
+	private static void MainMenu()
+	{
+		Build.Obj("Main Camera", null, "MainCamera").AddComponent<Camera>();
+		Build.Obj("Music", null, "music").AddComponent<AudioSource>();
+		Build.Obj("Sound", null, "sound").AddComponent<AudioSource>();
+		Build.Obj("MainMenuSceneManager").AddComponent<MainMenuSceneManager>();
+	}
+
+	#region Pieces
+
+	/// <summary>
+	/// A blank sprite.
+	/// </summary>
+	private static Sprite Art()
+	{
+		return Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), new Vector2(0.5f, 0.5f));
+	}
+
+	/// <summary>
+	/// A label whose text comes from Localization under the key.
+	/// </summary>
+	private static TextMeshProUGUI Localized(string name, GameObject parent, string key)
+	{
+		var label = Build.Label(name, parent);
+		Build.Add<LocalizedText>(label.gameObject, ("originalKey", key));
+		return label;
+	}
+
+	/// <summary>
+	/// A button with a localized label, or none when the key is null.
+	/// </summary>
+	private static Button Button(string name, GameObject parent, string key = null)
+	{
+		var button = Build.Button(name, parent);
+		if(key != null)
+			Localized("Label", button.gameObject, key);
+		return button;
+	}
+
+	/// <summary>
+	/// An object holding the given number of blank images, each named after its index, inactive
+	/// when asked.
+	/// </summary>
+	private static GameObject[] Icons(string name, GameObject parent, int count, bool active = true)
+	{
+		var holder = Build.Obj(name, parent);
+		var icons = new GameObject[count];
+		for(int i = 0; i < count; i++)
+			icons[i] = Build.Obj(name + i, holder, null, active);
+		foreach(var icon in icons)
+			icon.AddComponent<Image>();
+		return icons;
+	}
+
+	/// <summary>
+	/// A screen asset: the root with its CanvasGroup and T, a title label.
+	/// </summary>
+	private static T Screen<T>(string name, string titleKey, bool showBanner = false) where T : BaseScreen
+	{
+		var root = Build.Obj(name);
+		root.AddComponent<CanvasGroup>();
+		var screen = Build.Add<T>(root, ("showBanner", showBanner));
+		if(titleKey != null)
+			Localized("Title", root, titleKey);
+		return screen;
+	}
+
+	/// <summary>
+	/// A popup asset: the root with its CanvasGroup and T, a "Panel" child with the animator that
+	/// holds the "Shown" bool, a title, and the accept and close buttons when their keys are given.
+	/// </summary>
+	private static T Popup<T>(string name, string titleKey, string acceptKey, string closeKey, out GameObject panel) where T : Popup
+	{
+		var root = Build.Obj(name);
+		root.AddComponent<CanvasGroup>();
+		panel = Build.Obj("Panel", root);
+		var popup = Build.Add<T>(root, ("popupPanelAnimator", ShownAnimator(panel)));
+		if(titleKey != null)
+			Localized("Title", panel, titleKey);
+		if(acceptKey != null)
+			Build.Set(popup, "acceptButton", Button("AcceptButton", panel, acceptKey));
+		if(closeKey != null)
+			Build.Set(popup, "closeButton", Button("CloseButton", panel, closeKey));
+		return popup;
+	}
+
+	/// <summary>
+	/// An animator whose controller has the "Shown" bool, true while the popup is open.
+	/// </summary>
+	private static Animator ShownAnimator(GameObject gameObject)
+	{
+		var animator = gameObject.AddComponent<Animator>();
+		animator.runtimeAnimatorController = new RuntimeAnimatorController("Popup")
+			.AddState("Shown", new AnimationClip { name = "Shown", length = 0.25f }, null, "Shown").AddParameter("Shown", true);
+		return animator;
+	}
+
+	/// <summary>
+	/// A wear menu (inactive) of twelve glove or pant buttons, every one named holderName, which
+	/// WearButton reads to pick the screen the item goes to.
+	/// </summary>
+	private static GameObject WearMenu(string name, GameObject parent, string holderName, bool gloves)
+	{
+		var menu = Build.Obj(name, parent, null, false);
+		for(int id = 0; id < 12; id++)
+		{
+			var button = Build.Button(holderName, menu);
+			var lockIcon = Build.Image("Lock", button.gameObject).gameObject;
+			Build.Add<WearButton>(button.gameObject, ("price", 1000), ("id", id), ("isGloveItem", gloves), ("isPantItem", !gloves),
+				("lockIcon", lockIcon), ("itemIcon", Art()), ("wearImage", button.GetComponent<Image>()));
+		}
+		return menu;
+	}
+
+	/// <summary>
+	/// The boxer's panel of the story and survival screens: name, stats, health, gear.
+	/// </summary>
+	private static void BoxerPanel(BaseScreen screen, string holderName)
+	{
+		var panel = Build.Obj("BoxerPanel", screen.gameObject);
+		Build.Set(screen, "characterName", Build.Label("CharacterName", panel));
+		Localized("StrengthTitle", panel, "Screen.Gym.Strength");
+		Build.Set(screen, "strenght", Build.Label("Strength", panel));
+		Localized("EnduranceTitle", panel, "Screen.Gym.Endurance");
+		Build.Set(screen, "endurance", Build.Label("Endurance", panel));
+		Localized("SpeedTitle", panel, "Screen.Gym.Speed");
+		Build.Set(screen, "agility", Build.Label("Speed", panel));
+		Build.Set(screen, "health", Build.Label("Health", panel));
+		Build.Set(screen, "healthBarFill", Build.Image("HealthBarFill", panel));
+		Button("HealButton", panel, "UI.Button.Heal");
+		Button("GlovesButton", panel, null);
+		Button("PantsButton", panel, null);
+		Build.Set(screen, "playerGloves", Build.Image("PlayerGloves", panel));
+		Build.Set(screen, "playerPants", Build.Image("PlayerPants", panel));
+		Build.Set(screen, "glovesWearMenu", WearMenu("GlovesWearMenu", panel, holderName, true));
+		Build.Set(screen, "pantsWearMenu", WearMenu("PantsWearMenu", panel, holderName, false));
+		Build.Set(screen, "continueButton", Button("ContinueButton", screen.gameObject, "UI.Button.Continue"));
+		Button("BackButton", screen.gameObject, "UI.Button.Back");
+	}
+
+	#endregion
+
+	#region Screens
+
+	private static GameObject ScreenManagerPrefab()
+	{
+		var root = Build.Obj("ScreenManager");
+		var canvas = Build.Obj("Canvas", root);
+		canvas.AddComponent<Canvas>();
+		var background = Build.Image("SecondaryBackground", canvas);
+		background.color = new Color(1, 1, 1, 0);
+		var screenHolder = Build.Obj("ScreenHolder", canvas);
+		var decorationHolder = Build.Obj("DecorationHolder", canvas);
+		Build.Add<ScreenManager>(root, ("secondaryBackgroundImage", background), ("screenHolder", screenHolder.transform),
+			("decorationHolder", decorationHolder.transform),
+			("screens", new BaseScreen[] { MainScreen(), StorySelectionScreen(), StoryProgressScreen(), VersusModeScreen(),
+				ArcadeModeCharacterPickScreen(), SurvivalProgressScreen(), StagePickScreen(), GymScreen(), ShopScreen(),
+				MoreGamesScreen(), DailyRewardScreen() }),
+			("decorations", new BaseDecoration[] { UpperBar() }));
+		return root;
+	}
+
+	private static BaseDecoration UpperBar()
+	{
+		var root = Build.Obj("UpperBarDecoration");
+		root.AddComponent<CanvasGroup>();
+		var energy = Build.Obj("Energy", root);
+		var clock = Build.Obj("Clock", energy);
+		var refill = Build.Obj("RefillAnim", energy, null, false);
+		refill.AddComponent<Image>();
+		Button("SettingsButton", root);
+		var shine = Shader.Register("UI/Shine", "_MainTex", "_Color", "_ShineTex");
+		return Build.Add<UpperBarDecoration>(root, ("energyText", Build.Label("EnergyText", energy)),
+			("energyFill", Build.Image("EnergyFill", energy)), ("clock", clock), ("clockFill", Build.Image("ClockFill", clock)),
+			("refillAnim", refill), ("moneyText", Build.Label("MoneyText", root)), ("medikitText", Build.Label("MedikitText", root)),
+			("pulseMaterial", new Material(shine)), ("moneyMaterial", new Material(shine)),
+			("medikitMaterial", new Material(shine)));
+	}
+
+	private static BaseScreen MainScreen()
+	{
+		var screen = Screen<MainScreen>("MainScreen", null);
+		foreach(var name in new[] { "Story", "Versus", "Gym", "Shop", "MoreGames", "DailyReward", "Exit", "Screenshot" })
+			Button(name + "Button", screen.gameObject, "Screen.Main." + name);
+		return screen;
+	}
+
+	private static BaseScreen StorySelectionScreen()
+	{
+		// ChapterButtonAction walks the screen's children with the buttons' indexes: five children.
+		var screen = Screen<StorySelectionScreen>("StorySelectionScreen", "Screen.Story.Title");
+		var header = Build.Obj("Header", screen.gameObject);
+		var stars = Icons("Star", header, 5);
+		var chapters = new StoryChapter[5];
+		var buttons = new AutoSineScale_Rect[5];
+		var holder = Build.Obj("Chapters", screen.gameObject);
+		for(int i = 0; i < 5; i++)
+		{
+			chapters[i] = ScriptableObject.CreateInstance<StoryChapter>();
+			chapters[i].name = "Chapter" + i;
+			Build.Set(chapters[i], "identifier", i);
+			Build.Set(chapters[i], "stageIdentifier", i);
+			var button = Button("Chapter" + i, holder);
+			buttons[i] = Build.Add<AutoSineScale_Rect>(button.gameObject, ("offset", Vector3.one),
+				("won", Build.Image("Won", button.gameObject).gameObject), ("locked", Build.Image("Locked", button.gameObject).gameObject));
+		}
+		Build.Set(screen, "stars", stars);
+		Build.Set(screen, "championshipLevel", Build.Label("ChampionshipLevel", header));
+		Build.Set(screen, "chapters", chapters);
+		Build.Set(screen, "buttons", buttons);
+		Build.Set(screen, "continueButton", Button("ContinueButton", screen.gameObject, "UI.Button.Continue"));
+		Button("BackButton", screen.gameObject, "UI.Button.Back");
+		return screen;
+	}
+
+	private static BaseScreen StoryProgressScreen()
+	{
+		var screen = Screen<StoryProgressScreen>("StoryProgressScreen", null);
+		BoxerPanel(screen, "StoryHolder");
+		Build.Set(screen, "championshipName", Build.Label("ChampionshipName", screen.gameObject));
+		Build.Set(screen, "stars", Icons("Star", screen.gameObject, 5));
+		var tree = Build.Obj("StoryFightTree", screen.gameObject);
+		Func<string, int, GameObject[]> portraits = (name, count) =>
+		{
+			var list = Icons(name, tree, count);
+			foreach(var portrait in list)
+				Build.Obj("Win", portrait, null, false).AddComponent<Image>();
+			return list;
+		};
+		Build.Add<StoryFightTree>(tree, ("portraitCuartos", portraits("Quarter", 8)), ("portraitSemis", portraits("Semi", 4)),
+			("portraitFinal", portraits("Final", 2)), ("portraitWinner", Build.Image("Winner", tree).gameObject),
+			("storyChapterPreview", Build.Image("ChapterPreview", tree)), ("stageText", Build.Label("StageText", tree)));
+		return screen;
+	}
+
+	private static BaseScreen VersusModeScreen()
+	{
+		var screen = Screen<VersusModeScreen>("VersusModeScreen", "Screen.Main.Versus");
+		Button("ArcadeButton", screen.gameObject, "Screen.Versus.Arcade");
+		Button("SurvivalButton", screen.gameObject, "Screen.Survival.Title");
+		Button("BackButton", screen.gameObject, "UI.Button.Back");
+		return screen;
+	}
+
+	private static BaseScreen ArcadeModeCharacterPickScreen()
+	{
+		var screen = Screen<ArcadeModeCharacterPickScreen>("ArcadeModeCharacterPickScreen", "Screen.Versus.Title");
+		var boxers = Build.Obj("Boxers", screen.gameObject);
+		var locks = new GameObject[12];
+		for(int id = 0; id < locks.Length; id++)
+			locks[id] = Build.Image("Lock", Button("Boxer" + id, boxers).gameObject).gameObject;
+		Build.Set(screen, "boxerLocks", locks);
+		Build.Set(screen, "playerPortrait", Build.Image("PlayerPortrait", screen.gameObject));
+		Build.Set(screen, "playerName", Build.Label("PlayerName", screen.gameObject));
+		Build.Set(screen, "playerGloves", Build.Image("PlayerGloves", screen.gameObject));
+		Build.Set(screen, "playerPants", Build.Image("PlayerPants", screen.gameObject));
+		Button("GlovesButton", screen.gameObject);
+		Button("PantsButton", screen.gameObject);
+		Build.Set(screen, "glovesWearMenu", WearMenu("GlovesWearMenu", screen.gameObject, "ArcadeHolder", true));
+		Build.Set(screen, "pantsWearMenu", WearMenu("PantsWearMenu", screen.gameObject, "ArcadeHolder", false));
+		Button("ContinueButton", screen.gameObject, "UI.Button.Continue");
+		Button("BackButton", screen.gameObject, "UI.Button.Back");
+		return screen;
+	}
+
+	private static BaseScreen SurvivalProgressScreen()
+	{
+		var screen = Screen<SurvivalProgressScreen>("SurvivalProgressScreen", "Screen.Survival.Title");
+		BoxerPanel(screen, "SurvivalHolder");
+		Build.Set(screen, "nextRound", Build.Label("NextRound", screen.gameObject));
+		Build.Set(screen, "bestScore", Build.Label("BestScore", screen.gameObject));
+		Build.Set(screen, "opponentContainer", Build.Obj("Opponents", screen.gameObject).transform);
+		// The row is an asset of its own: the screen instantiates one per bout.
+		var row = Build.Obj("SurvivalOpponent");
+		Build.Add<SurvivalOpponentPrefab>(row, ("roundNumber", Build.Label("RoundNumber", row)), ("boxerPortrait", Build.Image("Portrait", row)),
+			("boxerName", Build.Label("BoxerName", row)), ("winIcon", Build.Image("WinIcon", row).gameObject),
+			("stars", Icons("Star", row, 10, false)));
+		Build.Set(screen, "opponentPrefab", row);
+		return screen;
+	}
+
+	private static BaseScreen StagePickScreen()
+	{
+		var screen = Screen<StagePickScreen>("StagePickScreen", "Screen.StagePick.Title");
+		Build.Set(screen, "stageName", Build.Label("StageName", screen.gameObject));
+		Build.Set(screen, "stagePreview", Build.Image("StagePreview", screen.gameObject));
+		Button("PreviousButton", screen.gameObject);
+		Button("NextButton", screen.gameObject);
+		Button("ContinueButton", screen.gameObject, "UI.Button.Continue");
+		Button("BackButton", screen.gameObject, "UI.Button.Back");
+		return screen;
+	}
+
+	private static BaseScreen GymScreen()
+	{
+		var screen = Screen<GymScreen>("GymScreen", "Screen.Gym.Title", true);
+		foreach(var name in new[] { "Strength", "Endurance", "Speed" })
+			Button(name + "Button", screen.gameObject, "Screen.Gym." + name);
+		Button("BackButton", screen.gameObject, "UI.Button.Back");
+		return screen;
+	}
+
+	private static BaseScreen ShopScreen()
+	{
+		var screen = Screen<ShopScreen>("ShopScreen", "Screen.Shop.Title", true);
+		var tabs = Build.Obj("Categories", screen.gameObject);
+		var panels = Build.Obj("CategoryPanels", screen.gameObject);
+		string[] categories = { "Energy", "Medikits", "Money", "NoAds" };
+		var groups = new GameObject[categories.Length];
+		for(int i = 0; i < categories.Length; i++)
+		{
+			Button(categories[i] + "Tab", tabs, "Screen.Shop." + categories[i]);
+			groups[i] = Build.Obj(categories[i], panels);
+			groups[i].AddComponent<CanvasGroup>();
+		}
+		Button("EnergyPackSmall", groups[0], "Screen.Shop.Videos");
+		Build.Label("Label", Button("EnergyPackMedium", groups[0]).gameObject, "+5  150");
+		Build.Label("Label", Button("EnergyPackBig", groups[0]).gameObject, "+10  250");
+		Button("MedikitForVideo", groups[1], "Screen.Shop.Videos");
+		Build.Label("Label", Button("MedikitSmall", groups[1]).gameObject, "x1  100");
+		Build.Label("Label", Button("MedikitMedium", groups[1]).gameObject, "x5  300");
+		Build.Label("Label", Button("MedikitBig", groups[1]).gameObject, "x10  500");
+		Button("MoneyTiny", groups[2], "Screen.Shop.Videos");
+		Button("MoneySmall", groups[2], "Screen.Shop.Money");
+		Button("MoneyMedium", groups[2], "Screen.Shop.Money");
+		Button("MoneyBig", groups[2], "Screen.Shop.Money");
+		Button("NoAds", groups[3], "Screen.Shop.NoAds");
+		Button("Restore", groups[3], "Screen.Shop.Restore").gameObject.AddComponent<ShowInAppleDevices>();
+		Button("BackButton", screen.gameObject, "UI.Button.Back");
+		Build.Set(screen, "crossfadeTime", 0.3f);
+		Build.Set(screen, "canvasGroupSwitcher", panels.AddComponent<CanvasGroupSwitcher>());
+		Build.Set(screen, "rightPanelColorMap", new[] { Color.yellow, Color.red, Color.green, Color.blue });
+		return screen;
+	}
+
+	private static BaseScreen MoreGamesScreen()
+	{
+		var screen = Screen<MoreGamesScreen>("MoreGamesScreen", "Screen.MoreGames.Title", true);
+		string[] urls = { "https://play.google.com/store/search?q=boxing&c=apps", "https://play.google.com/store/search?q=sports&c=apps" };
+		for(int i = 0; i < urls.Length; i++)
+			Button("Game" + i, screen.gameObject);
+		Build.Set(screen, "androidURL", urls);
+		Build.Set(screen, "iosURL", new[] { "https://apps.apple.com/search?term=boxing", "https://apps.apple.com/search?term=sports" });
+		Button("BackButton", screen.gameObject, "UI.Button.Back");
+		return screen;
+	}
+
+	private static BaseScreen DailyRewardScreen()
+	{
+		var screen = Screen<DailyRewardScreen>("DailyRewardScreen", "Screen.DailyReward.Title");
+		var claim = Build.Obj("ClaimPanel", screen.gameObject);
+		Button("ClaimButton", claim, "UI.Button.Claim");
+		var countDown = Build.Label("CountDownText", screen.gameObject);
+		Localized("NextIn", countDown.gameObject, "Screen.DailyReward.NextIn");
+		Build.Set(screen, "claimPanel", claim);
+		Build.Set(screen, "countDownText", countDown);
+		Button("BackButton", screen.gameObject, "UI.Button.Back");
+		return screen;
+	}
+
+	#endregion
+
+	#region Popups
+
+	private static GameObject PopupManagerPrefab()
+	{
+		var root = Build.Obj("PopupManager");
+		var canvas = Build.Obj("Canvas", root).AddComponent<Canvas>();
+		Build.Add<PopupManager>(root, ("childCanvas", canvas), ("popupWindowPrefabs", new Popup[] { MessageBox(), YesNo(), Waiting(),
+			CharacterName(), RateMe(), Settings(), GoTutorial(), GoTrain(), BuyBoxer(), BuyItem(), NotEnoughEnergy(),
+			NotEnoughHeal(), NotEnoughMedikits(), NotEnoughMoney(), Pause(), SurvivalDefeated(), YouDefeated(),
+			Message<WinStagePopUp>("WinStagePopUp", "Popup.WinStage.Title"), Message<WinChampionshipPopUp>("WinChampionshipPopUp", "Popup.WinChampionship.Title") }));
+		return root;
+	}
+
+	/// <summary>
+	/// A popup that only tells something: its title and the OK button closing it.
+	/// </summary>
+	private static Popup Message<T>(string name, string key) where T : Popup
+	{
+		return Popup<T>(name, key, "UI.Button.OK", null, out GameObject panel);
+	}
+
+	private static Popup MessageBox()
+	{
+		var popup = Popup<MessageBoxPopup>("MessageBoxPopup", null, null, null, out GameObject panel);
+		var button = Build.Button("AcceptButton", panel);
+		Build.Set(popup, "acceptButton", button);
+		Build.Set(popup, "title", Build.Label("Title", panel));
+		Build.Set(popup, "caption", Build.Label("Caption", panel));
+		Build.Set(popup, "buttonLabel", Build.Label("Label", button.gameObject));
+		return popup;
+	}
+
+	private static Popup YesNo()
+	{
+		// Its own button actions respond and close; the base buttons stay unset.
+		var popup = Popup<YesNoPopup>("YesNoPopup", null, null, null, out GameObject panel);
+		Build.Set(popup, "title", Build.Label("Title", panel));
+		Build.Set(popup, "caption", Build.Label("Caption", panel));
+		Build.Set(popup, "acceptLabel", Build.Label("Label", Build.Button("YesButton", panel).gameObject));
+		Build.Set(popup, "cancelLabel", Build.Label("Label", Build.Button("NoButton", panel).gameObject));
+		return popup;
+	}
+
+	private static Popup Waiting()
+	{
+		var popup = Popup<WaitingPopup>("WaitingPopup", null, null, null, out GameObject panel);
+		Build.Set(popup, "caption", Build.Label("Caption", panel));
+		return popup;
+	}
+
+	private static Popup CharacterName()
+	{
+		var popup = Popup<CharacterNamePopup>("CharacterNamePopup", "Popup.CharacterName.Title", null, null, out GameObject panel);
+		var input = Build.Obj("InputField", panel);
+		Build.Set(popup, "inputFieldText", Build.Label("Text", input));
+		Build.Set(popup, "startButton", Button("StartButton", panel, "UI.Button.Start"));
+		return popup;
+	}
+
+	private static Popup RateMe()
+	{
+		var popup = Popup<RateMePopup>("RateMePopup", "Popup.RateMe.Title", "UI.Button.OK", "Popup.WantToConnectAuth.Later", out GameObject panel);
+		Localized("Caption", panel, "Popup.RateMe.Caption");
+		var stars = Build.Obj("Stars", panel);
+		for(int i = 1; i <= 5; i++)
+			Build.Button("Star" + i, stars);
+		Build.Set(popup, "starHolder", stars.transform);
+		Build.Set(popup, "enabledStarGraphic", Art());
+		Build.Set(popup, "disabledStarGraphic", Art());
+		Build.Set(popup, "iosGameURI", "https://apps.apple.com/");
+		return popup;
+	}
+
+	private static Popup Settings()
+	{
+		var popup = Popup<SettingsPopUp>("SettingsPopUp", "Popup.Settings.Title", null, null, out GameObject panel);
+		foreach(var (field, key) in new[] { ("engLang", "Preloader.Language.English"), ("esLang", "Preloader.Language.Spanish"),
+			("gameServices", "Popup.Settings.GameServices"), ("music", "Popup.Settings.Music"), ("sound", "Popup.Settings.Sound") })
+		{
+			var toggle = Build.Toggle(field, panel);
+			Localized("Label", toggle.gameObject, key);
+			Build.Set(popup, field, toggle);
+		}
+		Button("TutorialButton", panel, "Popup.Settings.Tutorial");
+		Button("CloseButton", panel, "UI.Button.Close");
+		return popup;
+	}
+
+	private static Popup GoTutorial()
+	{
+		var popup = Popup<GoTutorialPopUp>("GoTutorialPopUp", "Popup.GoTutorial.Title", null, null, out GameObject panel);
+		Localized("Caption", panel, "Popup.GoTutorial.Caption");
+		Button("GoTutorialButton", panel, "UI.Button.Start");
+		Button("DodgeButton", panel, "Popup.GoTutorial.Skip");
+		var warning = Build.Obj("DodgeWarning", panel, null, false);
+		Localized("Caption", warning, "Popup.GoTutorial.Warning");
+		Button("ConfirmButton", warning, "UI.Button.OK");
+		popup.dodgeWarning = warning;
+		return popup;
+	}
+
+	private static Popup GoTrain()
+	{
+		var popup = Popup<GoTrainPopUp>("GoTrainPopUp", null, null, "UI.Button.Close", out GameObject panel);
+		// The start button accepts: the gym screen listens to the accept.
+		var start = Button("StartButton", panel, "UI.Button.Start");
+		Build.Set(popup, "acceptButton", start);
+		popup.startButton = start;
+		popup.trainIcon = Build.Image("TrainIcon", panel).gameObject;
+		popup.strenghtImage = Art();
+		popup.enduranceImage = Art();
+		popup.speedImage = Art();
+		popup.title = Build.Label("Title", panel);
+		popup.content = Build.Label("Content", panel);
+		return popup;
+	}
+
+	private static Popup BuyBoxer()
+	{
+		var popup = Popup<BuyBoxerPopup>("BuyBoxerPopup", "Popup.BuyBoxer.Title", null, null, out GameObject panel);
+		Build.Set(popup, "boxerPortrait", Build.Image("Portrait", panel));
+		Build.Set(popup, "boxerName", Build.Label("BoxerName", panel));
+		Build.Set(popup, "priceLabel", Build.Label("Price", panel));
+		Button("BuyButton", panel, "UI.Button.Buy");
+		Button("CloseButton", panel, "UI.Button.Close");
+		return popup;
+	}
+
+	private static Popup BuyItem()
+	{
+		var popup = Popup<BuyItemPopup>("BuyItemPopup", "Popup.BuyItem.Title", null, "UI.Button.Close", out GameObject panel);
+		Build.Set(popup, "contentIcon", Build.Image("ContentIcon", panel));
+		Build.Set(popup, "contentLabel", Build.Label("Content", panel));
+		Build.Set(popup, "priceLabel", Build.Label("Price", panel));
+		Build.Set(popup, "currencyIcon", Build.Image("CurrencyIcon", panel));
+		Build.Set(popup, "hardCurrencyIcon", Art());
+		Build.Set(popup, "softCurrencyIcon", Art());
+		Button("BuyButton", panel, "UI.Button.Buy");
+		return popup;
+	}
+
+	/// <summary>
+	/// The "not enough" popups: a caption, their own buttons (shop, video, close).
+	/// </summary>
+	private static Popup NotEnough<T>(string name, string key, bool video, bool shop) where T : Popup
+	{
+		var popup = Popup<T>(name, key + ".Title", null, null, out GameObject panel);
+		Localized("Caption", panel, key + ".Caption");
+		if(shop)
+			Button("ShopButton", panel, "Screen.Main.Shop");
+		if(video)
+			Button("VideoButton", panel, "Screen.Shop.Videos");
+		Button("CloseButton", panel, "UI.Button.Close");
+		return popup;
+	}
+
+	private static Popup NotEnoughEnergy()
+	{
+		return NotEnough<NotEnoughtEnergyPopUp>("NotEnoughtEnergyPopUp", "Popup.NotEnoughEnergy", true, true);
+	}
+
+	private static Popup NotEnoughHeal()
+	{
+		var popup = NotEnough<NotEnoughtHealPopUp>("NotEnoughtHealPopUp", "Popup.NotEnoughHealth", true, false);
+		Button("MedikitButton", popup.transform.GetChild(0).gameObject, "UI.Button.Heal");
+		return popup;
+	}
+
+	private static Popup NotEnoughMedikits()
+	{
+		return NotEnough<NotEnoughtMedikitsPopUp>("NotEnoughtMedikitsPopUp", "Popup.NotEnoughMedikits", true, true);
+	}
+
+	private static Popup NotEnoughMoney()
+	{
+		return NotEnough<NotEnoughtMoneyPopUp>("NotEnoughtMoneyPopUp", "Popup.NotEnoughMoney", false, true);
+	}
+
+	private static Popup Pause()
+	{
+		var popup = Popup<PausePopUp>("PausePopUp", "Popup.Pause.Title", null, null, out GameObject panel);
+		popup.noSound = Build.Image("NoSound", Button("SoundButton", panel).gameObject).gameObject;
+		popup.noMusic = Build.Image("NoMusic", Button("MusicButton", panel).gameObject).gameObject;
+		Button("ResumeButton", panel, "Popup.Pause.Resume");
+		Button("MainMenuButton", panel, "Popup.Pause.MainMenu");
+		return popup;
+	}
+
+	private static Popup SurvivalDefeated()
+	{
+		var popup = Popup<SurvivalDefeatedPopUp>("SurvivalDefeatedPopUp", "Popup.SurvivalDefeated.Title", null, null, out GameObject panel);
+		Button("ContinueButton", panel, "PopUp.YouDefeated.Button");
+		return popup;
+	}
+
+	private static Popup YouDefeated()
+	{
+		var popup = Popup<YouDefeatedPopUp>("YouDefeatedPopUp", "Popup.YouDefeated.Title", null, null, out GameObject panel);
+		Button("ContinueButton", panel, "PopUp.YouDefeated.Button");
+		return popup;
+	}
+
+	#endregion
+}

@@ -1,0 +1,183 @@
+// Stands in for UnityEngine.Quaternion (Unity's Z, then X, then Y Euler order).
+using System;
+using System.Globalization;
+
+namespace UnityEngine
+{
+	/// <summary>
+	/// A rotation.
+	/// </summary>
+	[Serializable]
+	public struct Quaternion
+	{
+		public float x;
+		public float y;
+		public float z;
+		public float w;
+
+		public Quaternion(float x, float y, float z, float w)
+		{
+			this.x = x;
+			this.y = y;
+			this.z = z;
+			this.w = w;
+		}
+
+		public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
+
+		public static Quaternion AngleAxis(float angle, Vector3 axis)
+		{
+			axis = axis.normalized;
+			float half = angle * Mathf.Deg2Rad * 0.5f;
+			float s = (float)Math.Sin(half);
+			return new Quaternion(axis.x * s, axis.y * s, axis.z * s, (float)Math.Cos(half));
+		}
+
+		public static Quaternion Euler(float x, float y, float z)
+		{
+			return AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
+		}
+
+		public static Quaternion Euler(Vector3 euler)
+		{
+			return Euler(euler.x, euler.y, euler.z);
+		}
+
+		/// <summary>
+		/// Euler angles in degrees, each in [0, 360).
+		/// </summary>
+		public Vector3 eulerAngles
+		{
+			get
+			{
+				float m12 = 2f * (y * z - w * x);
+				float ex, ey, ez;
+				if(Math.Abs(m12) < 0.999999f)
+				{
+					ex = (float)Math.Asin(-m12);
+					ey = (float)Math.Atan2(2f * (x * z + w * y), 1f - 2f * (x * x + y * y));
+					ez = (float)Math.Atan2(2f * (x * y + w * z), 1f - 2f * (x * x + z * z));
+				}
+				else
+				{
+					ex = m12 < 0f ? (float)Math.PI / 2f : -(float)Math.PI / 2f;
+					ey = (float)Math.Atan2(-2f * (x * z - w * y), 1f - 2f * (y * y + z * z));
+					ez = 0f;
+				}
+				return new Vector3(Degrees(ex), Degrees(ey), Degrees(ez));
+			}
+		}
+
+		private static float Degrees(float radians)
+		{
+			float degrees = radians * Mathf.Rad2Deg % 360f;
+			return degrees < 0f ? degrees + 360f : degrees;
+		}
+
+		public static Quaternion Inverse(Quaternion q)
+		{
+			float n = q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w;
+			return new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n);
+		}
+
+		public static Quaternion LookRotation(Vector3 forward)
+		{
+			return LookRotation(forward, Vector3.up);
+		}
+
+		/// <summary>
+		/// The rotation whose forward is the direction and whose up is as near the given up as it can be.
+		/// </summary>
+		public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
+		{
+			Vector3 f = forward.normalized;
+			if(f == Vector3.zero)
+				return identity;
+			Vector3 r = Vector3.Cross(upwards, f).normalized;
+			if(r == Vector3.zero)
+				r = Vector3.Cross(Math.Abs(f.y) < 0.9f ? Vector3.up : Vector3.forward, f).normalized;
+			Vector3 u = Vector3.Cross(f, r);
+			float m00 = r.x, m10 = r.y, m20 = r.z, m01 = u.x, m11 = u.y, m21 = u.z, m02 = f.x, m12 = f.y, m22 = f.z;
+			float trace = m00 + m11 + m22;
+			Quaternion q;
+			if(trace > 0f)
+			{
+				float s = (float)Math.Sqrt(trace + 1f) * 2f;
+				q = new Quaternion((m21 - m12) / s, (m02 - m20) / s, (m10 - m01) / s, 0.25f * s);
+			}
+			else if(m00 > m11 && m00 > m22)
+			{
+				float s = (float)Math.Sqrt(1f + m00 - m11 - m22) * 2f;
+				q = new Quaternion(0.25f * s, (m01 + m10) / s, (m02 + m20) / s, (m21 - m12) / s);
+			}
+			else if(m11 > m22)
+			{
+				float s = (float)Math.Sqrt(1f + m11 - m00 - m22) * 2f;
+				q = new Quaternion((m01 + m10) / s, 0.25f * s, (m12 + m21) / s, (m02 - m20) / s);
+			}
+			else
+			{
+				float s = (float)Math.Sqrt(1f + m22 - m00 - m11) * 2f;
+				q = new Quaternion((m02 + m20) / s, (m12 + m21) / s, 0.25f * s, (m10 - m01) / s);
+			}
+			return q;
+		}
+
+		public static float Dot(Quaternion a, Quaternion b)
+		{
+			return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
+		}
+
+		/// <summary>
+		/// Spherical interpolation, t clamped to [0, 1].
+		/// </summary>
+		public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
+		{
+			t = Mathf.Clamp01(t);
+			float dot = Dot(a, b);
+			if(dot < 0f)
+			{
+				dot = -dot;
+				b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
+			}
+			float wa, wb;
+			if(dot > 0.9995f)
+			{
+				wa = 1f - t;
+				wb = t;
+			}
+			else
+			{
+				double theta = Math.Acos(dot);
+				double sin = Math.Sin(theta);
+				wa = (float)(Math.Sin((1 - t) * theta) / sin);
+				wb = (float)(Math.Sin(t * theta) / sin);
+			}
+			var q = new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb);
+			float n = (float)Math.Sqrt(Dot(q, q));
+			return new Quaternion(q.x / n, q.y / n, q.z / n, q.w / n);
+		}
+
+		public static Quaternion operator *(Quaternion a, Quaternion b)
+		{
+			return new Quaternion(
+				a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
+				a.w * b.y + a.y * b.w + a.z * b.x - a.x * b.z,
+				a.w * b.z + a.z * b.w + a.x * b.y - a.y * b.x,
+				a.w * b.w - a.x * b.x - a.y * b.y - a.z * b.z);
+		}
+
+		public static Vector3 operator *(Quaternion q, Vector3 v)
+		{
+			float x2 = q.x * 2f, y2 = q.y * 2f, z2 = q.z * 2f;
+			float xx = q.x * x2, yy = q.y * y2, zz = q.z * z2;
+			float xy = q.x * y2, xz = q.x * z2, yz = q.y * z2;
+			float wx = q.w * x2, wy = q.w * y2, wz = q.w * z2;
+			return new Vector3(
+				(1f - (yy + zz)) * v.x + (xy - wz) * v.y + (xz + wy) * v.z,
+				(xy + wz) * v.x + (1f - (xx + zz)) * v.y + (yz - wx) * v.z,
+				(xz - wy) * v.x + (yz + wx) * v.y + (1f - (xx + yy)) * v.z);
+		}
+		public override string ToString() { return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w); }
+	}
+}

@@ -1,0 +1,222 @@
+using System;
+using System.IO;
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.StandIn;
+using VelviZa;
+using Xunit;
+
+/// <summary>
+/// The fight (jobs 11-13): a versus fight from the start to its reward, the fight's rules, and the
+/// tutorial.
+/// </summary>
+public class FightTests
+{
+	/// <summary>
+	/// Waits in steps of half a second until `show` prints the text; returns that output.
+	/// </summary>
+	private static string WaitFor(string text, float seconds = 30f)
+	{
+		string shown = HostGame.Execute("show");
+		for(float waited = 0f; !shown.Contains(text) && waited < seconds; waited += 0.5f)
+		{
+			HostGame.Execute("wait 0.5");
+			shown = HostGame.Execute("show");
+		}
+		Assert.Contains(text, shown);
+		return shown;
+	}
+
+	/// <summary>
+	/// A new player through the Preloader to the main menu, with the tutorial offer still open.
+	/// </summary>
+	private static void StartNewPlayer()
+	{
+		HostGame.Setup(new HostSettings { DataPath = Path.Combine(Path.GetTempPath(), "boxing-fight-" + Guid.NewGuid().ToString("N")) });
+		WaitFor("Choose your language");
+		HostGame.Execute("press LanguageMode.EngClick");
+		WaitFor("remove the ads");
+		HostGame.Execute("press AdsMode.AdsClick");
+		WaitFor("in the cloud");
+		HostGame.Execute("press StorageMode.NoClick");
+		WaitFor("scene: MainMenu");
+	}
+
+	/// <summary>
+	/// Past the tutorial (skipped) and named, then versus: boxer 1, the second stage, the fight.
+	/// </summary>
+	private static void StartVersusFight()
+	{
+		StartNewPlayer();
+		HostGame.Execute("press GoTutorialPopUp.OnClickDodgeTutorialWarining");
+		WaitFor("popups: CharacterNamePopup");
+		HostGame.Execute("type Rocky");
+		HostGame.Execute("press CharacterNamePopup.OnClickStart");
+		HostGame.Execute("wait 1");
+		HostGame.Execute("press MainScreen.VersusButtonAction");
+		HostGame.Execute("press VersusModeScreen.ArcadeButtonAction");
+		HostGame.Execute("press ArcadeModeCharacterPickScreen.PickBoxer 1");
+		HostGame.Execute("press ArcadeModeCharacterPickScreen.ContinueButtonAction");
+		HostGame.Execute("press StagePickScreen.NextStage 1");
+		HostGame.Execute("press StagePickScreen.OnContinueButtonAction");
+		WaitFor("Round: 1");
+	}
+
+	private static Character Player => CharacterInstantiator.me.Player;
+
+	private static Character Enemy => CharacterInstantiator.me.Enemy;
+
+	private static CPUInputs Cpu => CharacterInstantiator.me.CpuInputs.GetComponent<CPUInputs>();
+
+	private static GameObject Find(string name)
+	{
+		return Engine.AllObjects().First(o => o.name == name);
+	}
+
+	/// <summary>
+	/// A move of the given damage and stamina cost, as the content's moves are.
+	/// </summary>
+	private static AttackMove Move(float damage, float staminaCost = 0f)
+	{
+		AttackMove move = ScriptableObject.CreateInstance<AttackMove>();
+		move.CurrentAttackType = new AttackTypeInfo(null, 0f, 0.1f, 0.1f, staminaCost, damage);
+		return move;
+	}
+
+	[Fact]
+	public void VersusFightFromPickToReward()
+	{
+		StartVersusFight();
+		Assert.Equal("FightScene", Engine.ActiveScene);
+		Assert.Equal(9, GameManager.Instance.SavedData.currentEnergy);
+		Assert.Equal(FightType.Versus, FightManager.fightType);
+		Assert.Equal(1, Player.characterInfo.Identifier);
+		Assert.NotEqual(1, Enemy.characterInfo.Identifier);
+
+		// Taps throw jabs that land on the foe standing in front.
+		Cpu.StopCpu();
+		for(int i = 0; i < 4; i++)
+		{
+			HostGame.Execute("tap 900 300");
+			HostGame.Execute("wait 0.5");
+		}
+		Assert.True(Enemy.Health.CurrentHealthRatio < 1f);
+		Assert.True(FightManager.me.currentRound.playerSuccessHits > 0);
+
+		// Three rounds of 40 s, then the decision on points and the result panel.
+		Cpu.StartCpu();
+		string shown = WaitFor("EXP. POINTS", 140f);
+		Assert.Contains("Round: 3", shown);
+		Assert.Equal(3, FightManager.me.roundsData.Count(r => r != null));
+		int money = GameManager.Instance.SavedData.money;
+		int experience = GameManager.Instance.SavedData.strenghtExpirience;
+		EndFightReward reward = Engine.AllObjects().Select(o => o.GetComponent<EndFightReward>()).First(r => r != null && r.gameObject.activeInHierarchy);
+
+		HostGame.Execute("press BattleStats.GoMainMenu");
+		WaitFor("scene: MainMenu");
+		Assert.Equal(money + reward.MoneyAmount, GameManager.Instance.SavedData.money);
+		Assert.Equal(experience + reward.ExpirienceAmount, GameManager.Instance.SavedData.strenghtExpirience);
+		Assert.Equal(9, GameManager.Instance.SavedData.currentEnergy);
+	}
+
+	[Fact]
+	public void HitsBlocksAndStamina()
+	{
+		StartVersusFight();
+		Cpu.StopCpu();
+		HostGame.Execute("wait 0.5");
+		int strength = Player.characterInfo.Strength;
+
+		// A CPU defender takes the attacker's strength on top; the player takes the move alone.
+		float before = Enemy.Health.CurrentHealth;
+		Enemy.ReceiveHit(Move(5f));
+		Assert.Equal(before - 5f - strength, Enemy.Health.CurrentHealth, 3);
+		before = Player.Health.CurrentHealth;
+		Player.ReceiveHit(Move(5f));
+		Assert.Equal(before - 5f, Player.Health.CurrentHealth, 3);
+
+		// A block lets 30 % through.
+		HostGame.Execute("wait 1");
+		Cpu.BlockStart();
+		before = Enemy.Health.CurrentHealth;
+		Enemy.ReceiveHit(Move(10f));
+		Assert.Equal(before - (10f + strength) * 0.3f, Enemy.Health.CurrentHealth, 3);
+		Assert.Contains("HIT BLOCKED !", HostGame.Execute("show"));
+		Cpu.BlockEnd();
+
+		// An attack costs its stamina, and waits for it.
+		HostGame.Execute("wait 1");
+		Player.Stamina.SetStamina(3f);
+		HostGame.Execute("tap 900 300");
+		Assert.False(Player.Attack.AttackInProgress);
+		Player.Stamina.SetStamina(Player.Stamina.MaximumStamina);
+		float stamina = Player.Stamina.CurrentStamina;
+		int hits = FightManager.me.currentRound.playerSuccessHits;
+		HostGame.Execute("tap 900 300");
+		Assert.True(Player.Stamina.CurrentStamina < stamina);
+		HostGame.Execute("wait 0.5");
+		Assert.Equal(hits + 1, FightManager.me.currentRound.playerSuccessHits);
+
+		// Out of reach, the same punch misses.
+		Enemy.transform.position += new Vector3(0f, 0f, 3f);
+		HostGame.Execute("wait 1");
+		HostGame.Execute("tap 900 300");
+		HostGame.Execute("wait 0.5");
+		Assert.Equal(hits + 1, FightManager.me.currentRound.playerSuccessHits);
+	}
+
+	[Fact]
+	public void KnockDownsAndTheCount()
+	{
+		StartVersusFight();
+		Cpu.StopCpu();
+		int threshold = Player.maxKODamage;
+
+		// Damage past the threshold spread over more than six seconds does not knock down.
+		Player.ReceiveHit(Move(threshold - 1));
+		HostGame.Execute("wait 6.5");
+		Player.ReceiveHit(Move(threshold - 1));
+		Assert.False(Player.IsKO);
+
+		// Inside one window it does; the player rises by tapping: 15 taps in the first second.
+		HostGame.Execute("wait 6.5");
+		Player.ReceiveHit(Move(threshold / 2 + 1));
+		Player.ReceiveHit(Move(threshold / 2 + 1));
+		Assert.True(Player.IsKO);
+		Assert.Equal(1, FightManager.me.currentRound.playerKOnumber);
+		for(int i = 0; i < 14; i++)
+			HostGame.Execute("tap 900 300");
+		Assert.True(Player.IsKO);
+		HostGame.Execute("tap 900 300");
+		HostGame.Execute("wait 0.1");
+		Assert.False(Player.IsKO);
+
+		// A foe left down for the full count loses by K.O.
+		Enemy.ForceKO();
+		Find("FoeBehaviourKO").SetActive(false);
+		string shown = WaitFor("K.O.", 15f);
+		Assert.True(Find("Win").activeSelf);
+	}
+
+	[Fact]
+	public void RoundsAndThePointsDecision()
+	{
+		StartVersusFight();
+		Cpu.StopCpu();
+		WaitFor("Round: 2", 45f);
+		Assert.Equal(2, FightManager.me.roundNumber);
+		Assert.Equal(new Vector3(0f, 0f, -0.5f), Player.transform.position);
+
+		// A tie on points goes to the CPU.
+		foreach(RoundData round in FightManager.me.roundsData.Where(r => r != null))
+		{
+			round.playerHeal = round.enemyHeal = 50;
+			round.playerSuccessHits = round.enemySuccessHits = 3;
+		}
+		FightManager.me.EndFightByRounds();
+		HostGame.Execute("wait 1");
+		Assert.True(Find("Lose").activeSelf);
+		Assert.Contains("3 / 3", HostGame.Execute("show"));
+	}
+}
