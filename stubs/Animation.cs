@@ -27,23 +27,15 @@ namespace UnityEngine
 	/// </summary>
 	public struct AnimatorStateInfo
 	{
-		private readonly string stateName;
-
-		internal AnimatorStateInfo(string stateName, float length, float normalizedTime)
+		internal AnimatorStateInfo(float length)
 		{
-			this.stateName = stateName;
 			this.length = length;
-			this.normalizedTime = normalizedTime;
 		}
 
+		/// <summary>
+		/// The length in seconds of the clip the state plays.
+		/// </summary>
 		public float length { get; }
-
-		public float normalizedTime { get; }
-
-		public bool IsName(string name)
-		{
-			return stateName == name;
-		}
 	}
 
 	/// <summary>
@@ -66,9 +58,9 @@ namespace UnityEngine
 
 	/// <summary>
 	/// A controller: parameters with their default values and a set of states. Apart from the default state
-	/// (no clip), each state is entered from any state by its trigger or by its bool becoming true; a trigger
-	/// state lasts its clip's length, a bool state as long as its bool stays true; then the default state
-	/// comes back. The host builds one with <see cref="AddState"/> and <see cref="AddParameter(string, float)"/>.
+	/// (no clip), each state is entered by its trigger, or by its bool becoming true (from the default state:
+	/// being true); a trigger state lasts its clip's length, a bool state as long as its bool stays true; then
+	/// the default state comes back. The host builds one with <see cref="AddState"/> and <see cref="AddParameter(string, float)"/>.
 	/// </summary>
 	public class RuntimeAnimatorController : Object
 	{
@@ -300,11 +292,6 @@ namespace UnityEngine
 			triggers.Add(name);
 		}
 
-		public void ResetTrigger(string name)
-		{
-			triggers.Remove(name);
-		}
-
 		public float GetLayerWeight(int layerIndex)
 		{
 			float weight;
@@ -314,14 +301,6 @@ namespace UnityEngine
 		public void SetLayerWeight(int layerIndex, float weight)
 		{
 			layerWeights[layerIndex] = weight;
-		}
-
-		/// <summary>
-		/// The state playing on the base layer (the default state has no name and no length).
-		/// </summary>
-		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
-		{
-			return Info();
 		}
 
 		internal override void OnCloned()
@@ -348,7 +327,7 @@ namespace UnityEngine
 				if(state.condition != null)
 				{
 					bool value = GetBool(state.condition);
-					if(next == null && value && !boolsSeenTrue.Contains(state.condition))
+					if(next == null && value && (current == null || !boolsSeenTrue.Contains(state.condition)))
 						next = state;
 					leave |= !value && current == state;
 				}
@@ -397,10 +376,7 @@ namespace UnityEngine
 
 		private AnimatorStateInfo Info()
 		{
-			if(current == null)
-				return new AnimatorStateInfo(null, 0f, 0f);
-			float length = Length(current);
-			return new AnimatorStateInfo(current.name, length, length > 0f ? stateTime / length : 0f);
+			return new AnimatorStateInfo(current != null ? Length(current) : 0f);
 		}
 
 		/// <summary>
@@ -428,12 +404,10 @@ namespace UnityEngine
 	}
 
 	/// <summary>
-	/// The legacy animation component: Play starts its clip (nothing is drawn).
+	/// The legacy animation component: Play starts it (nothing is drawn).
 	/// </summary>
 	public class Animation : Behaviour
 	{
-		public AnimationClip clip;
-
 		public bool isPlaying { get; private set; }
 
 		public bool Play()

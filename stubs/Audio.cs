@@ -23,10 +23,5 @@ namespace UnityEngine
 		{
 			playing = isActiveAndEnabled;
 		}
-
-		public void Stop()
-		{
-			playing = false;
-		}
 	}
 }

@@ -1,7 +1,6 @@
 // Stands in for Unity's physics, plainly: Rigidbody integrates its forces at the fixed step (with drag), and
 // enabled sphere and box colliders that start or stop overlapping raise OnTriggerEnter/OnTriggerExit.
 using System.Collections.Generic;
-using System.Runtime.CompilerServices;
 using UnityEngine.StandIn;
 
 namespace UnityEngine
@@ -28,6 +27,11 @@ namespace UnityEngine
 		public bool isKinematic { get; set; }
 
 		public bool useGravity { get; set; }
+
+		static Rigidbody()
+		{
+			PhysicsStep.Hook();
+		}
 
 		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
 		{
@@ -67,6 +71,11 @@ namespace UnityEngine
 		public bool enabled { get; set; } = true;
 
 		public bool isTrigger { get; set; }
+
+		static Collider()
+		{
+			PhysicsStep.Hook();
+		}
 
 		public Rigidbody attachedRigidbody
 		{
@@ -109,10 +118,16 @@ namespace UnityEngine.StandIn
 	internal static class PhysicsStep
 	{
 		private static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
+		private static bool hooked;
 
-		[ModuleInitializer]
+		/// <summary>
+		/// Joins the fixed step (once, when the first body or collider is made).
+		/// </summary>
 		internal static void Hook()
 		{
+			if(hooked)
+				return;
+			hooked = true;
 			Engine.AfterFixedStep += Step;
 			Engine.OnReset(() => touching = new HashSet<(Collider, Collider)>());
 		}

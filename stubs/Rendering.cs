@@ -4,8 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
-using System.Linq;
-using System.Runtime.CompilerServices;
 using UnityEngine.StandIn;
 
 namespace UnityEngine
@@ -156,8 +154,7 @@ namespace UnityEngine
 			this.properties = new HashSet<string>(properties);
 		}
 
-		[ModuleInitializer]
-		internal static void Hook()
+		static Shader()
 		{
 			Engine.OnReset(() => shaders = new Dictionary<string, Shader>());
 		}
@@ -375,8 +372,7 @@ namespace UnityEngine
 	{
 		public static Material skybox { get; set; }
 
-		[ModuleInitializer]
-		internal static void Hook()
+		static RenderSettings()
 		{
 			Engine.OnReset(() => skybox = null);
 		}

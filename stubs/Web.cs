@@ -21,7 +21,6 @@ namespace UnityEngine
 
 		public WWW(string url)
 		{
-			this.url = url;
 			Uri uri;
 			if(!Uri.TryCreate(url, UriKind.Absolute, out uri))
 				Finish(null, "Malformed URL: " + url);
@@ -32,8 +31,6 @@ namespace UnityEngine
 			else
 				Finish(null, "Cannot connect to destination host: only file:// and http://127.0.0.1 are served here");
 		}
-
-		public string url { get; }
 
 		public bool isDone
 		{

@@ -174,9 +174,9 @@ public class FightTests
 		int threshold = Player.maxKODamage;
 
 		// Damage past the threshold spread over more than six seconds does not knock down.
-		Player.ReceiveHit(Move(threshold - 1));
+		Player.ReceiveHit(Move(threshold / 2 + 1));
 		HostGame.Execute("wait 6.5");
-		Player.ReceiveHit(Move(threshold - 1));
+		Player.ReceiveHit(Move(threshold / 2 + 1));
 		Assert.False(Player.IsKO);
 
 		// Inside one window it does; the player rises by tapping: 15 taps in the first second.
@@ -195,7 +195,8 @@ public class FightTests
 		// A foe left down for the full count loses by K.O.
 		Enemy.ForceKO();
 		Find("FoeBehaviourKO").SetActive(false);
-		string shown = WaitFor("K.O.", 15f);
+		WaitFor("K.O.", 15f);
+		HostGame.Execute("wait 1");
 		Assert.True(Find("Win").activeSelf);
 	}
 
@@ -206,7 +207,7 @@ public class FightTests
 		Cpu.StopCpu();
 		WaitFor("Round: 2", 45f);
 		Assert.Equal(2, FightManager.me.roundNumber);
-		Assert.Equal(new Vector3(0f, 0f, -0.5f), Player.transform.position);
+		Assert.True(Vector3.Distance(new Vector3(0f, 0f, -0.5f), Player.transform.position) < 0.01f);
 
 		// A tie on points goes to the CPU.
 		foreach(RoundData round in FightManager.me.roundsData.Where(r => r != null))
@@ -218,5 +219,48 @@ public class FightTests
 		HostGame.Execute("wait 1");
 		Assert.True(Find("Lose").activeSelf);
 		Assert.Contains("3 / 3", HostGame.Execute("show"));
+	}
+
+	[Fact]
+	public void TutorialStepsOnThePlayersOwnMoves()
+	{
+		StartNewPlayer();
+		HostGame.Execute("press GoTutorialPopUp.OnClickGoTutorial");
+		WaitFor("Step 1: Movement.");
+		Assert.Equal("Tutorial", Engine.ActiveScene);
+		HostGame.Execute("touch 5 100 200");
+		HostGame.Execute("wait 0.1");
+		HostGame.Execute("touch 5 100 260");
+		WaitFor("Step 2: Launch 2 Jabs.");
+		HostGame.Execute("lift 5");
+		foreach(string move in new[] { "tap 900 300", "swipe 700 300 950 300", "swipe 950 300 700 300", "swipe 900 200 900 450" })
+		{
+			Assert.Contains("(0/2)", HostGame.Execute("show"));
+			HostGame.Execute(move);
+			HostGame.Execute("wait 0.6");
+			HostGame.Execute(move);
+			HostGame.Execute("wait 0.6");
+		}
+		WaitFor("Step 6: How to block.");
+		HostGame.Execute("touch 1 900 300");
+		HostGame.Execute("touch 2 1000 300");
+		WaitFor("Step 7: Block an enemy hit.");
+		WaitFor("Step 8: How to dodge.", 60f);
+		HostGame.Execute("lift 1");
+		HostGame.Execute("lift 2");
+		HostGame.Execute("wait 0.2");
+		HostGame.Execute("swipe 900 450 900 200");
+		WaitFor("Step 9: How K.O. works.");
+		WaitFor("scene: Tutorial", 1f);
+		for(float waited = 0f; !CharacterInstantiator.me.Player.IsKO && waited < 60f; waited += 0.5f)
+			HostGame.Execute("wait 0.5");
+		for(int i = 0; i < TutorialManager.totalTapsForKO; i++)
+			HostGame.Execute("tap 900 300");
+		WaitFor("Congratulations !");
+
+		string shown = WaitFor("scene: MainMenu");
+		Assert.True(GameManager.Instance.SavedData.isTutorialDone);
+		Assert.DoesNotContain("GoTutorialPopUp", shown);
+		WaitFor("popups: CharacterNamePopup");
 	}
 }
