@@ -12,10 +12,11 @@ using VelviZa;
 public static class FightScenes
 {
 	/// <summary>
-	/// The boxers stand this far from the centre, facing each other, so that a punch reaches.
+	/// The boxers start 1.5 apart, facing each other: a punch reaches (up to 1.6), and the CPU sees a
+	/// medium distance, so its first command only moves (the boxers' Start has not run yet).
 	/// </summary>
-	static readonly Vector3 PlayerStart = new Vector3(0f, 0f, -0.5f);
-	static readonly Vector3 EnemyStart = new Vector3(0f, 0f, 0.5f);
+	static readonly Vector3 PlayerStart = new Vector3(0f, 0f, -0.75f);
+	static readonly Vector3 EnemyStart = new Vector3(0f, 0f, 0.75f);
 
 	static GameObject koSound;
 	static GameObject winSound;
@@ -58,8 +59,8 @@ public static class FightScenes
 		Build.Add<DodgeBehaviour>(boxer);
 		Build.Add<Character>(boxer, ("hitboxesList", new[]
 		{
-			new Hitbox { attackSide = AttackSide.Left, radius = 0.35f, offSet = new Vector3(0f, 0f, 0.4f) },
-			new Hitbox { attackSide = AttackSide.Right, radius = 0.35f, offSet = new Vector3(0f, 0f, 0.4f) }
+			new Hitbox { attackSide = AttackSide.Left, radius = 0.45f, offSet = new Vector3(0f, 0f, 0.6f) },
+			new Hitbox { attackSide = AttackSide.Right, radius = 0.45f, offSet = new Vector3(0f, 0f, 0.6f) }
 		}));
 		return boxer;
 	}

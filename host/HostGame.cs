@@ -4,6 +4,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Text;
 using System.Text.RegularExpressions;
 using TMPro;
@@ -50,6 +51,8 @@ public static class HostGame
 		UM_GameServiceManager.RefuseSignIn = settings.RefuseSignIn;
 
 		string contentUri = settings.ContentUri ?? DefaultContentUri();
+		if(!contentUri.Contains("://"))
+			contentUri = new Uri(Path.GetFullPath(contentUri)).AbsoluteUri;
 		StartScenes.Register(contentUri.EndsWith("/") ? contentUri : contentUri + "/");
 		MenuPrefabs.Register();
 		FightScenes.Register();
@@ -210,11 +213,11 @@ public static class HostGame
 
 	/// <summary>
 	/// The file:// URI of the repository's content folder, found beside Boxing.sln above the
-	/// program or the current directory.
+	/// program, the current directory or this source file (for builds kept outside the repository).
 	/// </summary>
-	public static string DefaultContentUri()
+	public static string DefaultContentUri([CallerFilePath] string source = "")
 	{
-		foreach(string start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory() })
+		foreach(string start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory(), Path.GetDirectoryName(source) })
 		{
 			for(DirectoryInfo folder = new DirectoryInfo(start); folder != null; folder = folder.Parent)
 			{

@@ -39,8 +39,9 @@ public static class TrainingScenes
 			hitEffect = Build.Obj("HitEffect");
 			goodResult = Result("GoodResult", "GOOD!");
 			badResult = Result("BadResult", "MISS");
-			strenghtBoxer = Boxer("StrenghtBoxer", Controller(("SitUpSpeed", 1f), "NextSitUp", "GetUp", "Win"));
-			runningBoxer = Boxer("RunningBoxer", Controller(("speedMultiplier", 1f), "Win", "Lose"));
+			strenghtBoxer = Boxer("StrenghtBoxer", Controller("SitUps", "NextSitUp", "GetUp")
+				.AddState("Win", Clip("Win"), @bool: "Win").AddParameter("SitUpSpeed", 1f));
+			runningBoxer = Boxer("RunningBoxer", Controller("Running", "Win", "Lose").AddParameter("speedMultiplier", 1f));
 			bagBoxer = BagBoxer();
 			Engine.RegisterResource("Stages/Training0", Stage("Training0", "Mat"));
 			Engine.RegisterResource("Stages/Training1", BagStage());
@@ -81,17 +82,19 @@ public static class TrainingScenes
 	}
 
 	/// <summary>
-	/// A controller with one float (and its starting value) and a state per trigger or bool.
+	/// A controller with a state for each trigger, named after it.
 	/// </summary>
-	static RuntimeAnimatorController Controller((string name, float value) parameter, params string[] states)
+	static RuntimeAnimatorController Controller(string name, params string[] triggers)
 	{
-		var controller = new AnimatorController();
-		controller.AddState("Idle", new AnimationClip { name = "Idle", length = 1f });
-		if(parameter.name != null)
-			controller.AddFloat(parameter.name, parameter.value);
-		foreach(string state in states)
-			controller.AddState(state, new AnimationClip { name = state, length = 1f }, trigger: state);
+		var controller = new RuntimeAnimatorController(name);
+		foreach(string trigger in triggers)
+			controller.AddState(trigger, Clip(trigger), trigger);
 		return controller;
+	}
+
+	static AnimationClip Clip(string name)
+	{
+		return new AnimationClip { name = name, length = 1f };
 	}
 
 	/// <summary>
@@ -153,7 +156,7 @@ public static class TrainingScenes
 	{
 		GameObject camera = Build.Obj("Main Camera", null, "MainCamera");
 		camera.AddComponent<Camera>();
-		Build.Add<Animator>(camera, ("runtimeAnimatorController", Controller((null, 0f), "finishTraining")));
+		Build.Add<Animator>(camera, ("runtimeAnimatorController", Controller("TrainingCamera", "finishTraining")));
 		camera.transform.localPosition = new Vector3(0f, 1.5f, -3f);
 		Build.Obj("BoxerStrenghtPosition");
 		Build.Obj("BoxerRunningPosition");

@@ -11,8 +11,17 @@ using Xunit;
 /// The fight (jobs 11-13): a versus fight from the start to its reward, the fight's rules, and the
 /// tutorial.
 /// </summary>
-public class FightTests
+public class FightTests : IDisposable
 {
+	/// <summary>
+	/// Unloads the fight with its messages, so that its GUI leaves the boxers' static events
+	/// (Engine.Reset sends none).
+	/// </summary>
+	public void Dispose()
+	{
+		Engine.LoadScene("Logo");
+	}
+
 	/// <summary>
 	/// Waits in steps of half a second until `show` prints the text; returns that output.
 	/// </summary>
@@ -61,6 +70,29 @@ public class FightTests
 		HostGame.Execute("press StagePickScreen.NextStage 1");
 		HostGame.Execute("press StagePickScreen.OnContinueButtonAction");
 		WaitFor("Round: 1");
+	}
+
+	/// <summary>
+	/// For the rules: a versus fight of boxer 1 against boxer 3 on stage 0, set up as the pick
+	/// screens do it, from the content bundles, once the Preloader has the save.
+	/// </summary>
+	private static void StartRulesFight()
+	{
+		HostGame.Setup(new HostSettings { DataPath = Path.Combine(Path.GetTempPath(), "boxing-fight-" + Guid.NewGuid().ToString("N")) });
+		HostGame.Execute("wait 2");
+		FightManager.player = Content<CharacterInfo>("boxers/boxer1.bundle", "Boxer1");
+		FightManager.enemy = Content<CharacterInfo>("boxers/boxer3.bundle", "Boxer3");
+		FightManager.stage = Content<StageInfo>("stages/stage0.bundle", "Stage0");
+		FightManager.fightType = FightType.Versus;
+		Engine.LoadScene("FightScene");
+		HostGame.Execute("wait 0.1");
+		Cpu.StopCpu();
+	}
+
+	private static T Content<T>(string file, string name) where T : UnityEngine.Object
+	{
+		string path = Path.Combine(new Uri(HostGame.DefaultContentUri()).LocalPath, file);
+		return AssetBundle.LoadFromFileAsync(path).assetBundle.LoadAsset<T>(name);
 	}
 
 	private static Character Player => CharacterInstantiator.me.Player;
@@ -123,8 +155,7 @@ public class FightTests
 	[Fact]
 	public void HitsBlocksAndStamina()
 	{
-		StartVersusFight();
-		Cpu.StopCpu();
+		StartRulesFight();
 		HostGame.Execute("wait 0.5");
 		int strength = Player.characterInfo.Strength;
 
@@ -169,8 +200,7 @@ public class FightTests
 	[Fact]
 	public void KnockDownsAndTheCount()
 	{
-		StartVersusFight();
-		Cpu.StopCpu();
+		StartRulesFight();
 		int threshold = Player.maxKODamage;
 
 		// Damage past the threshold spread over more than six seconds does not knock down.
@@ -203,11 +233,15 @@ public class FightTests
 	[Fact]
 	public void RoundsAndThePointsDecision()
 	{
-		StartVersusFight();
-		Cpu.StopCpu();
-		WaitFor("Round: 2", 45f);
+		StartRulesFight();
+		Player.transform.position += new Vector3(1f, 0f, 1f);
+		HostGame.Execute("wait 39");
+		Assert.Contains("Round: 1", HostGame.Execute("show"));
+
+		// After 40 s and the fade, round 2 starts with the boxers back at their start.
+		WaitFor("Round: 2", 3f);
 		Assert.Equal(2, FightManager.me.roundNumber);
-		Assert.True(Vector3.Distance(new Vector3(0f, 0f, -0.5f), Player.transform.position) < 0.01f);
+		Assert.Equal(Build.Get<Vector3>(CharacterInstantiator.me, "playerStartPosition"), Player.transform.position);
 
 		// A tie on points goes to the CPU.
 		foreach(RoundData round in FightManager.me.roundsData.Where(r => r != null))

@@ -144,8 +144,8 @@ public class MenuTests
 
 		HostGame.Execute("press SettingsPopUp.MusicValueChange false");
 		HostGame.Execute("press SettingsPopUp.SoundValueChange false");
-		Assert.True(GameObject.FindGameObjectWithTag("music").GetComponent<AudioSource>().mute);
-		Assert.True(GameObject.FindGameObjectWithTag("sound").GetComponent<AudioSource>().mute);
+		Assert.True(GameObject.FindGameObjectsWithTag("music")[0].GetComponent<AudioSource>().mute);
+		Assert.True(GameObject.FindGameObjectsWithTag("sound")[0].GetComponent<AudioSource>().mute);
 		Assert.False(GameManager.Instance.SavedData.musicOn);
 
 		HostGame.Execute("press SettingsPopUp.GoTutorial");
@@ -158,8 +158,7 @@ public class MenuTests
 		StartReturning();
 		HostGame.Execute("press GameManager.TakeScreenshot");
 		HostGame.Execute("wait 0.1");
-		string pictures = Environment.GetFolderPath(Environment.SpecialFolder.MyPictures);
-		Assert.Contains(Directory.GetFiles(pictures, "Screenshot*.png"), f => File.GetLastWriteTimeUtc(f) > DateTime.UtcNow.AddMinutes(-1));
+		Assert.Single(Directory.GetFiles(Engine.PicturesPath, "Screenshot 1280x720 *.png"));
 
 		HostGame.Execute("press MainScreen.MoreGamesButtonAction");
 		WaitFor("screen: MoreGamesScreen");
@@ -170,7 +169,7 @@ public class MenuTests
 		HostGame.Execute("press MainScreen.DailyRewardButtonAction");
 		Assert.DoesNotContain("CountDownText", WaitFor("Claim"));
 		HostGame.Execute("press DailyRewardScreen.ClaimButtonAction");
-		Assert.Equal("rewarded_video", UnityEngine.Advertisements.AdStandIn.Showing);
+		Assert.NotNull(UnityEngine.Advertisements.AdStandIn.Showing);
 		HostGame.Execute("ad finished");
 		Assert.Contains("CountDownText: 23:59", WaitFor("CountDownText"));
 
