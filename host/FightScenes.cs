@@ -21,6 +21,7 @@ public static class FightScenes
 	static GameObject koSound;
 	static GameObject winSound;
 	static GameObject loseSound;
+	static GameObject footPrintSound;
 
 	/// <summary>
 	/// Registers the templates (as assets) and the two fight scenes.
@@ -32,6 +33,7 @@ public static class FightScenes
 			koSound = Sound("KOSound", null);
 			winSound = Sound("WinSound", null);
 			loseSound = Sound("LoseSound", null);
+			footPrintSound = Sound("FootPrintSound", null);
 			Engine.RegisterResource("Boxers/Boxer", BoxerTemplate());
 			Engine.RegisterResource("Boxers/BoxerMesh", MeshTemplate());
 			Engine.RegisterResource("Stages/Stage", StageTemplate());
@@ -76,7 +78,7 @@ public static class FightScenes
 		Build.Add<CharacterAnimator>(mesh,
 			("gloves", Renderer("Gloves", mesh)),
 			("pants", Renderer("Pants", mesh)));
-		Build.Add<FootPrints>(mesh, ("footPrintSound", Sound("FootPrintSound", mesh)));
+		Build.Add<FootPrints>(mesh, ("footPrintSound", footPrintSound));
 
 		Part("HandLeft", mesh, BodyPart.HandLeft, new Vector3(-0.2f, 1.3f, 0.3f)).AddComponent<SphereCollider>().enabled = false;
 		Part("HandRight", mesh, BodyPart.HandRight, new Vector3(0.2f, 1.3f, 0.3f)).AddComponent<SphereCollider>().enabled = false;
@@ -86,6 +88,9 @@ public static class FightScenes
 		return mesh;
 	}
 
+	/// <summary>
+	/// A body part that hits or is hit, at its place on the body.
+	/// </summary>
 	static GameObject Part(string name, GameObject mesh, BodyPart part, Vector3 position)
 	{
 		GameObject gameObject = Build.Child<AttackHitDetector>(name, mesh, ("bodyPart", part)).gameObject;
@@ -93,6 +98,9 @@ public static class FightScenes
 		return gameObject;
 	}
 
+	/// <summary>
+	/// A gear renderer with its own material (the career boxer's gear textures go on it).
+	/// </summary>
 	static SkinnedMeshRenderer Renderer(string name, GameObject parent)
 	{
 		SkinnedMeshRenderer renderer = Build.Child<SkinnedMeshRenderer>(name, parent);
@@ -115,6 +123,9 @@ public static class FightScenes
 			.AddParameter("VerticalAxis", 0f);
 	}
 
+	/// <summary>
+	/// A blank clip of that name and length.
+	/// </summary>
 	static AnimationClip Clip(string name, float length)
 	{
 		return new AnimationClip { name = name, length = length };
@@ -133,6 +144,9 @@ public static class FightScenes
 		return stage;
 	}
 
+	/// <summary>
+	/// An object with an AudioSource, tagged "sound" so the sound setting mutes it.
+	/// </summary>
 	static GameObject Sound(string name, GameObject parent)
 	{
 		GameObject sound = Build.Obj(name, parent, "sound");
@@ -204,8 +218,8 @@ public static class FightScenes
 			cheerLeaders[i] = Build.Add<CheerLeader>(cheer, ("roundNumber", Build.Label("RoundNumber", cheer)));
 		}
 		Build.Set(gui, "roundCountDownPanel", Build.Image("RoundCountDownPanel", root));
-		Build.Set(gui, "roundTitle", Build.Label("RoundTitle", gui.gameObject));
-		Build.Set(gui, "roundCountDown", Build.Label("RoundCountDown", gui.gameObject));
+		Build.Set(gui, "roundTitle", Build.Label("RoundTitle", root));
+		Build.Set(gui, "roundCountDown", Build.Label("RoundCountDown", root));
 		Build.Set(gui, "cheerLeaders", cheerLeaders);
 
 		GameObject panelKO = Build.Obj("PanelKO", root, null, false);
@@ -261,6 +275,9 @@ public static class FightScenes
 		}
 	}
 
+	/// <summary>
+	/// A placed RectTransform (the KO bar's margins and handle).
+	/// </summary>
 	static RectTransform Rect(string name, GameObject parent, float x)
 	{
 		RectTransform rect = Build.Obj(name, parent).AddComponent<RectTransform>();
@@ -290,6 +307,9 @@ public static class FightScenes
 		return stats;
 	}
 
+	/// <summary>
+	/// A win or lose panel: its EndFightReward amounts and labels, and the buttons that leave.
+	/// </summary>
 	static GameObject Reward(string name, GameObject stats, BattleStats battleStats, int experience, int money)
 	{
 		GameObject panel = Build.Obj(name, stats, null, false);

@@ -79,9 +79,10 @@ public static class MenuPrefabs
 		var holder = Build.Obj(name, parent);
 		var icons = new GameObject[count];
 		for(int i = 0; i < count; i++)
+		{
 			icons[i] = Build.Obj(name + i, holder, null, active);
-		foreach(var icon in icons)
-			icon.AddComponent<Image>();
+			icons[i].AddComponent<Image>();
+		}
 		return icons;
 	}
 

@@ -16,6 +16,11 @@ namespace UnityEngine
 		private static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
 
 		private volatile bool done;
+		/// <summary>
+		/// As in Unity, a download never ends in the frame it starts: callers set up their request
+		/// ids after the constructor returns.
+		/// </summary>
+		private readonly int startFrame = Time.frameCount;
 		private byte[] data;
 		private string failure;
 
@@ -34,7 +39,7 @@ namespace UnityEngine
 
 		public bool isDone
 		{
-			get { return done; }
+			get { return done && Time.frameCount > startFrame; }
 		}
 
 		public byte[] bytes
@@ -57,7 +62,7 @@ namespace UnityEngine
 
 		public override bool keepWaiting
 		{
-			get { return !done; }
+			get { return !isDone; }
 		}
 
 		private void ReadFile(string path)

@@ -126,21 +126,26 @@ public class FightTests : IDisposable
 		Assert.Equal(1, Player.characterInfo.Identifier);
 		Assert.NotEqual(1, Enemy.characterInfo.Identifier);
 
-		// Taps throw jabs that land on the foe standing in front.
+		// The joystick steps in, and taps throw jabs that land on the foe in front.
 		Cpu.StopCpu();
+		float distance = Vector3.Distance(Player.transform.position, Enemy.transform.position);
+		HostGame.Execute("touch 5 100 200");
+		HostGame.Execute("touch 5 100 260");
+		HostGame.Execute("wait 0.3");
+		HostGame.Execute("lift 5");
+		Assert.True(Vector3.Distance(Player.transform.position, Enemy.transform.position) < distance);
 		for(int i = 0; i < 4; i++)
 		{
 			HostGame.Execute("tap 900 300");
 			HostGame.Execute("wait 0.5");
 		}
 		Assert.True(Enemy.Health.CurrentHealthRatio < 1f);
-		Assert.True(FightManager.me.currentRound.playerSuccessHits > 0);
+		Assert.Equal(4, FightManager.me.currentRound.playerSuccessHits);
 
-		// Three rounds of 40 s, then the decision on points and the result panel.
+		// The CPU fights back until a K.O. or the decision on points shows the result panel.
 		Cpu.StartCpu();
-		string shown = WaitFor("EXP. POINTS", 140f);
-		Assert.Contains("Round: 3", shown);
-		Assert.Equal(3, FightManager.me.roundsData.Count(r => r != null));
+		WaitFor("EXP. POINTS", 140f);
+		Assert.True(FightManager.me.roundsData.Where(r => r != null).Sum(r => r.enemySuccessHits) > 0);
 		int money = GameManager.Instance.SavedData.money;
 		int experience = GameManager.Instance.SavedData.strenghtExpirience;
 		EndFightReward reward = Engine.AllObjects().Select(o => o.GetComponent<EndFightReward>()).First(r => r != null && r.gameObject.activeInHierarchy);
