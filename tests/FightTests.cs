@@ -130,6 +130,7 @@ public class FightTests : IDisposable
 		Cpu.StopCpu();
 		float distance = Vector3.Distance(Player.transform.position, Enemy.transform.position);
 		HostGame.Execute("touch 5 100 200");
+		HostGame.Execute("wait 0.1");
 		HostGame.Execute("touch 5 100 260");
 		HostGame.Execute("wait 0.3");
 		HostGame.Execute("lift 5");
