@@ -63,12 +63,12 @@ public class FightTests : IDisposable
 		HostGame.Execute("type Rocky");
 		HostGame.Execute("press CharacterNamePopup.OnClickStart");
 		HostGame.Execute("wait 1");
-		HostGame.Execute("press MainScreen.VersusButtonAction");
-		HostGame.Execute("press VersusModeScreen.ArcadeButtonAction");
-		HostGame.Execute("press ArcadeModeCharacterPickScreen.PickBoxer 1");
-		HostGame.Execute("press ArcadeModeCharacterPickScreen.ContinueButtonAction");
-		HostGame.Execute("press StagePickScreen.NextStage 1");
-		HostGame.Execute("press StagePickScreen.OnContinueButtonAction");
+		foreach(string press in new[] { "MainScreen.VersusButtonAction", "VersusModeScreen.ArcadeButtonAction", "ArcadeModeCharacterPickScreen.PickBoxer 1",
+			"ArcadeModeCharacterPickScreen.ContinueButtonAction", "StagePickScreen.NextStage 1", "StagePickScreen.OnContinueButtonAction" })
+		{
+			HostGame.Execute("press " + press);
+			HostGame.Execute("wait 1");
+		}
 		WaitFor("Round: 1");
 	}
 

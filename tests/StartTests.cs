@@ -11,26 +11,6 @@ using Xunit;
 /// </summary>
 public class StartTests
 {
-	private static string NewDataFolder()
-	{
-		return Path.Combine(Path.GetTempPath(), "boxing-start-" + Guid.NewGuid().ToString("N"));
-	}
-
-	/// <summary>
-	/// Waits in steps of half a second until `show` prints the text; returns that output.
-	/// </summary>
-	private static string WaitFor(string text, float seconds = 20f)
-	{
-		string shown = HostGame.Execute("show");
-		for(float waited = 0f; !shown.Contains(text) && waited < seconds; waited += 0.5f)
-		{
-			HostGame.Execute("wait 0.5");
-			shown = HostGame.Execute("show");
-		}
-		Assert.Contains(text, shown);
-		return shown;
-	}
-
 	/// <summary>
 	/// Logo, then the language, ads and storage panels answered; returns the bundle manager once
 	/// the download has started.
@@ -38,23 +18,23 @@ public class StartTests
 	private static BundleManager AnswerPanels(string languageMethod)
 	{
 		Assert.Contains("scene: Logo", HostGame.Execute("show"));
-		WaitFor("Choose your language");
+		Play.WaitFor("Choose your language");
 		HostGame.Execute("press LanguageMode." + languageMethod);
-		WaitFor("remove the ads");
+		Play.WaitFor("remove the ads");
 		HostGame.Execute("press AdsMode.AdsClick");
-		WaitFor("in the cloud");
+		Play.WaitFor("in the cloud");
 		HostGame.Execute("press StorageMode.NoClick");
-		WaitFor("Downloading");
+		Play.WaitFor("Downloading");
 		return Engine.AllObjects().Select(o => o.GetComponent<BundleManager>()).First(m => m != null);
 	}
 
 	[Fact]
 	public void FirstStartReachesTheMainMenu()
 	{
-		HostGame.Setup(new HostSettings { DataPath = NewDataFolder() });
+		HostGame.Setup(new HostSettings { DataPath = Play.NewDataFolder() });
 		BundleManager bundles = AnswerPanels("EngClick");
 
-		string shown = WaitFor("scene: MainMenu");
+		string shown = Play.WaitFor("scene: MainMenu");
 		Assert.Equal("100%", Build.Get<TextMeshProUGUI>(bundles, "downloadingPercentage").text);
 		Assert.Equal("100 %", Build.Get<TextMeshProUGUI>(bundles, "loadingPercentage").text);
 		Assert.Contains("screen: MainScreen", shown);
@@ -66,10 +46,10 @@ public class StartTests
 	[Fact]
 	public void ReturningPlayerGetsTheSaveBackWithoutDownloading()
 	{
-		string data = NewDataFolder();
+		string data = Play.NewDataFolder();
 		HostGame.Setup(new HostSettings { DataPath = data });
 		AnswerPanels("EspClick");
-		WaitFor("scene: MainMenu");
+		Play.WaitFor("scene: MainMenu");
 		GameManager.Instance.SavedData.money = 1234;
 		GameManager.Instance.SavedData.characterName = "Rocky";
 		HostGame.Execute("press GameManager.SaveGame");
@@ -77,7 +57,7 @@ public class StartTests
 		var cached = Directory.GetFiles(Path.Combine(data, "cache")).ToDictionary(f => f, File.GetLastWriteTimeUtc);
 
 		HostGame.Setup(new HostSettings { DataPath = data });
-		Assert.DoesNotContain("Choose your language", WaitFor("scene: MainMenu"));
+		Assert.DoesNotContain("Choose your language", Play.WaitFor("scene: MainMenu"));
 		Assert.Equal("es", GameManager.Instance.SavedData.language);
 		Assert.Equal(1234, GameManager.Instance.SavedData.money);
 		Assert.Equal("Rocky", GameManager.Get<BoxerManager>().boxerSet.Boxers[0].CharacterInfo.Name);
@@ -88,15 +68,15 @@ public class StartTests
 	[Fact]
 	public void MissingContentShowsTheErrorAndRetries()
 	{
-		string missing = new Uri(Path.Combine(NewDataFolder(), "content") + "/").AbsoluteUri;
-		HostGame.Setup(new HostSettings { DataPath = NewDataFolder(), ContentUri = missing });
+		string missing = new Uri(Path.Combine(Play.NewDataFolder(), "content") + "/").AbsoluteUri;
+		HostGame.Setup(new HostSettings { DataPath = Play.NewDataFolder(), ContentUri = missing });
 		AnswerPanels("EngClick");
-		string shown = WaitFor("popups: MessageBoxPopup");
+		string shown = Play.WaitFor("popups: MessageBoxPopup");
 		Assert.Contains("The bundle at uri '" + missing + "boxers/boxer0.bundle' was not cached", shown);
 
 		foreach(UnityEngine.MonoBehaviour manager in new UnityEngine.MonoBehaviour[] { GameManager.Get<BoxerManager>(), GameManager.Get<StageManager>(), GameManager.Get<TrainingStageManager>() })
 			Build.Set(manager, "contentBaseUri", HostGame.DefaultContentUri());
 		HostGame.Execute("press MessageBoxPopup.Close");
-		Assert.Contains("screen: MainScreen", WaitFor("scene: MainMenu"));
+		Assert.Contains("screen: MainScreen", Play.WaitFor("scene: MainMenu"));
 	}
 }

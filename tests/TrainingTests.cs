@@ -88,8 +88,9 @@ public class TrainingTests
 	private static void StartTraining(string button)
 	{
 		HostGame.Execute("press MainScreen.GymButtonAction");
+		WaitFor("screen: GymScreen");
 		HostGame.Execute("press GymScreen." + button);
-		HostGame.Execute("wait 0.1");
+		WaitFor("popups: GoTrainPopUp");
 		HostGame.Execute("press GoTrainPopUp.Accept");
 		WaitFor("scene: TrainingScene");
 	}
@@ -106,6 +107,7 @@ public class TrainingTests
 	{
 		StartAtMainMenu();
 		HostGame.Execute("press MainScreen.GymButtonAction");
+		WaitFor("screen: GymScreen");
 		HostGame.Execute("press GymScreen.EnduranceButtonAction");
 		WaitFor("You have 3 more endurance trainings");
 		HostGame.Execute("press GoTrainPopUp.Accept");
@@ -120,6 +122,7 @@ public class TrainingTests
 		WaitFor("scene: MainMenu");
 		Saved.availableSpeedTraining = 0;
 		HostGame.Execute("press MainScreen.GymButtonAction");
+		WaitFor("screen: GymScreen");
 		HostGame.Execute("press GymScreen.SpeedButtonAction");
 		WaitFor("You have 0 more speed trainings");
 		Assert.False(Engine.AllObjects().Select(o => o.GetComponent<GoTrainPopUp>()).Last(p => p != null).startButton.interactable);

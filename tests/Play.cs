@@ -1,0 +1,121 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+/// <summary>
+/// What the tests share: data folders, waiting on what `show` prints or on a condition, and a
+/// start from the main menu of a returning player.
+/// </summary>
+public static class Play
+{
+	private static string unnamed;
+	private static string named;
+
+	public static string NewDataFolder()
+	{
+		return Path.Combine(Path.GetTempPath(), "boxing-" + Guid.NewGuid().ToString("N"));
+	}
+
+	/// <summary>
+	/// Waits in steps of half a second until `show` prints the text; returns that output.
+	/// </summary>
+	public static string WaitFor(string text, float seconds = 30f)
+	{
+		string shown = HostGame.Execute("show");
+		for(float waited = 0f; !shown.Contains(text) && waited < seconds; waited += 0.5f)
+		{
+			HostGame.Execute("wait 0.5");
+			shown = HostGame.Execute("show");
+		}
+		Assert.Contains(text, shown);
+		return shown;
+	}
+
+	/// <summary>
+	/// Runs frames until the condition holds (at most the given seconds).
+	/// </summary>
+	public static void Until(Func<bool> condition, float seconds = 60f)
+	{
+		for(float waited = 0f; !condition(); waited += 1f / 60f)
+		{
+			Assert.True(waited < seconds, "timed out");
+			Engine.Frame();
+		}
+	}
+
+	/// <summary>
+	/// The last live object of that name that is active in the hierarchy.
+	/// </summary>
+	public static GameObject Find(string name)
+	{
+		return Engine.AllObjects().Last(o => o.name == name && o.activeInHierarchy);
+	}
+
+	/// <summary>
+	/// The last live component of that type.
+	/// </summary>
+	public static T Live<T>() where T : Component
+	{
+		return Engine.AllObjects().Select(o => o.GetComponent<T>()).Last(c => c != null);
+	}
+
+	/// <summary>
+	/// A first start on a new folder (English, device storage), answered up to the main menu's
+	/// tutorial offer.
+	/// </summary>
+	public static string FirstStart(string folder)
+	{
+		HostGame.Setup(new HostSettings { DataPath = folder });
+		WaitFor("Choose your language");
+		HostGame.Execute("press LanguageMode.EngClick");
+		WaitFor("remove the ads");
+		HostGame.Execute("press AdsMode.AdsClick");
+		WaitFor("in the cloud");
+		HostGame.Execute("press StorageMode.NoClick");
+		return WaitFor("popups: GoTutorialPopUp");
+	}
+
+	/// <summary>
+	/// Starts on a copy of a data folder made once by a first start with the tutorial skipped (and
+	/// the boxer named "Rocky" when named); returns the folder once the main menu shows.
+	/// </summary>
+	public static string StartReturning(bool name = true)
+	{
+		if((name ? named : unnamed) == null)
+		{
+			string folder = NewDataFolder();
+			FirstStart(folder);
+			HostGame.Execute("press GoTutorialPopUp.OnClickDodgeTutorialWarining");
+			WaitFor("popups: CharacterNamePopup");
+			if(name)
+			{
+				HostGame.Execute("type Rocky");
+				HostGame.Execute("press CharacterNamePopup.OnClickStart");
+				HostGame.Execute("wait 1");
+				named = folder;
+			}
+			else
+				unnamed = folder;
+		}
+		string template = name ? named : unnamed;
+		string data = NewDataFolder();
+		foreach(string file in Directory.GetFiles(template, "*", SearchOption.AllDirectories))
+		{
+			string copy = Path.Combine(data, Path.GetRelativePath(template, file));
+			Directory.CreateDirectory(Path.GetDirectoryName(copy));
+			File.Copy(file, copy);
+		}
+		HostGame.Setup(new HostSettings { DataPath = data });
+		WaitFor("screen: MainScreen");
+		return data;
+	}
+
+	/// <summary>
+	/// Changes the save of the running game (before a screen reads it), as a saved game with those
+	/// values would.
+	/// </summary>
+	public static SavedData Saved => GameManager.Instance.SavedData;
+}
