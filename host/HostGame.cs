@@ -34,6 +34,7 @@ public static class HostGame
 {
 	private static readonly StringBuilder output = new StringBuilder();
 	private static readonly HashSet<int> fingers = new HashSet<int>();
+	private static Dictionary<FieldInfo, object> firstStatics;
 
 	/// <summary>
 	/// Starts the game afresh with these settings.
@@ -41,6 +42,7 @@ public static class HostGame
 	public static void Setup(HostSettings settings)
 	{
 		Engine.Reset();
+		RestartStatics();
 		Engine.Log -= Print;
 		Engine.Log += Print;
 		fingers.Clear();
@@ -58,6 +60,23 @@ public static class HostGame
 		FightScenes.Register();
 		TrainingScenes.Register();
 		Engine.LoadScene("Logo");
+	}
+
+	/// <summary>
+	/// A start is a new process: the game's static fields (its `me` references, gesture flags and
+	/// static events) go back to the values they had at the first start.
+	/// </summary>
+	private static void RestartStatics()
+	{
+		var fields = typeof(GameManager).Assembly.GetTypes()
+			.Where(type => !type.ContainsGenericParameters)
+			.SelectMany(type => type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+			.Where(field => !field.IsLiteral && !field.IsInitOnly);
+		if(firstStatics == null)
+			firstStatics = fields.ToDictionary(field => field, field => field.GetValue(null));
+		else
+			foreach(var first in firstStatics)
+				first.Key.SetValue(null, first.Value);
 	}
 
 	/// <summary>
@@ -150,7 +169,7 @@ public static class HostGame
 
 	/// <summary>
 	/// Calls Type.Method as a button wired to it would: on the live object of that type (for a
-	/// popup, the open one), or on none for a static method.
+	/// popup, the open one; for a manager not made yet, its Instance), or on none for a static method.
 	/// </summary>
 	private static void Press(string target, string[] args)
 	{
@@ -160,7 +179,9 @@ public static class HostGame
 		MethodInfo method = type.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy)
 			.FirstOrDefault(m => m.Name == target.Substring(dot + 1) && m.GetParameters().Length == args.Length)
 			?? throw new ArgumentException("no method " + target);
-		object instance = method.IsStatic ? null : Live(type) ?? throw new ArgumentException("no live " + type.Name);
+		object instance = method.IsStatic ? null : Live(type)
+			?? type.GetProperty("Instance", BindingFlags.Static | BindingFlags.Public | BindingFlags.FlattenHierarchy)?.GetValue(null)
+			?? throw new ArgumentException("no live " + type.Name);
 		ParameterInfo[] parameters = method.GetParameters();
 		object[] values = new object[args.Length];
 		for(int i = 0; i < args.Length; i++)

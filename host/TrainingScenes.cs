@@ -322,11 +322,18 @@ public static class TrainingScenes
 			("totalSitUps", Build.Label("TotalSitUps", situps)), ("scoreSitUps", Build.Label("ScoreSitUps", situps)),
 			("totalRunning", Build.Label("TotalRunning", running)), ("scoreRunning", Build.Label("ScoreRunning", running)),
 			("newRecord", record), ("menuButtons", buttons));
-		Build.Button("MainMenuButton", buttons).onClick.AddListener(behaviour.GoMainMenu);
-		Build.Button("GymButton", buttons).onClick.AddListener(behaviour.GoTrainMenu);
-		Button video = Build.Button("ExtraExperienceButton", buttons);
+		Button("MainMenuButton", buttons, "Main menu").onClick.AddListener(behaviour.GoMainMenu);
+		Button("GymButton", buttons, "Gym").onClick.AddListener(behaviour.GoTrainMenu);
+		Button video = Button("ExtraExperienceButton", buttons, "Extra experience");
 		video.onClick.AddListener(() => behaviour.GetExtraExpirienceByAd(video.gameObject));
 		return panel;
+	}
+
+	static Button Button(string name, GameObject parent, string text)
+	{
+		Button button = Build.Button(name, parent);
+		Build.Label("Label", button.gameObject, text);
+		return button;
 	}
 
 	static GameObject Row(string name, GameObject parent, float y)

@@ -148,6 +148,14 @@ public static class GoogleMobileAd
 		Engine.OnReset(Clear);
 	}
 
+	/// <summary>
+	/// The ids of the banners that exist now (for the tests).
+	/// </summary>
+	public static IEnumerable<int> BannerIds
+	{
+		get { return banners.Keys; }
+	}
+
 	public static event Action<string, int> OnRewarded = (type, amount) => { };
 	public static event Action OnRewardedVideoAdClosed = () => { };
 	public static event Action OnRewardedVideoLoaded = () => { };

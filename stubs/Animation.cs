@@ -311,7 +311,8 @@ namespace UnityEngine
 			boolsSeenTrue = new HashSet<string>();
 			layerWeights = new Dictionary<int, float>(layerWeights);
 			behaviours = new Dictionary<RuntimeAnimatorController.State, StateMachineBehaviour[]>();
-			current = null;
+			// A copy starts from its controller's parameter defaults, as in Unity.
+			runtimeAnimatorController = controller;
 		}
 
 		internal override void EngineUpdate()

@@ -114,6 +114,10 @@ namespace UnityEngine
 					bundle.SetFields(asset, members);
 				}
 			}
+			// A loaded data asset gets Awake once its fields are set, as in Unity.
+			foreach((Object asset, JsonElement entry) in entries)
+				if(asset is ScriptableObject)
+					asset.GetType().GetMethod("Awake", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(asset, null);
 			return bundle;
 		}
 

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using TMPro;
 using UnityEngine;
 using UnityEngine.StandIn;
 using VelviZa;
@@ -38,11 +37,22 @@ public class FightTests : IDisposable
 	}
 
 	/// <summary>
+	/// A new game on a new data folder, with no gesture left over from an earlier test (the
+	/// gesture flags are static, and a swipe not yet read would throw a punch or a dodge).
+	/// </summary>
+	private static void NewGame()
+	{
+		PriledexInput.tap = PriledexInput.doubleTap = PriledexInput.joystick = false;
+		PriledexInput.swipeLeft = PriledexInput.swipeRight = PriledexInput.swipeUp = PriledexInput.swipeDown = false;
+		HostGame.Setup(new HostSettings { DataPath = Path.Combine(Path.GetTempPath(), "boxing-fight-" + Guid.NewGuid().ToString("N")) });
+	}
+
+	/// <summary>
 	/// A new player through the Preloader to the main menu, with the tutorial offer still open.
 	/// </summary>
 	private static void StartNewPlayer()
 	{
-		HostGame.Setup(new HostSettings { DataPath = Path.Combine(Path.GetTempPath(), "boxing-fight-" + Guid.NewGuid().ToString("N")) });
+		NewGame();
 		WaitFor("Choose your language");
 		HostGame.Execute("press LanguageMode.EngClick");
 		WaitFor("remove the ads");
@@ -61,6 +71,7 @@ public class FightTests : IDisposable
 		HostGame.Execute("press GoTutorialPopUp.OnClickDodgeTutorialWarining");
 		WaitFor("popups: CharacterNamePopup");
 		HostGame.Execute("type Rocky");
+		HostGame.Execute("wait 0.1");
 		HostGame.Execute("press CharacterNamePopup.OnClickStart");
 		HostGame.Execute("wait 1");
 		foreach(string press in new[] { "MainScreen.VersusButtonAction", "VersusModeScreen.ArcadeButtonAction", "ArcadeModeCharacterPickScreen.PickBoxer 1",
@@ -78,7 +89,7 @@ public class FightTests : IDisposable
 	/// </summary>
 	private static void StartRulesFight()
 	{
-		HostGame.Setup(new HostSettings { DataPath = Path.Combine(Path.GetTempPath(), "boxing-fight-" + Guid.NewGuid().ToString("N")) });
+		NewGame();
 		HostGame.Execute("wait 2");
 		FightManager.player = Content<CharacterInfo>("boxers/boxer1.bundle", "Boxer1");
 		FightManager.enemy = Content<CharacterInfo>("boxers/boxer3.bundle", "Boxer3");
@@ -107,12 +118,12 @@ public class FightTests : IDisposable
 	}
 
 	/// <summary>
-	/// A move of the given damage and stamina cost, as the content's moves are.
+	/// A move of the given damage.
 	/// </summary>
-	private static AttackMove Move(float damage, float staminaCost = 0f)
+	private static AttackMove Move(float damage)
 	{
 		AttackMove move = ScriptableObject.CreateInstance<AttackMove>();
-		move.CurrentAttackType = new AttackTypeInfo(null, 0f, 0.1f, 0.1f, staminaCost, damage);
+		move.CurrentAttackType = new AttackTypeInfo(null, 0f, 0.1f, 0.1f, 0f, damage);
 		return move;
 	}
 
@@ -124,6 +135,7 @@ public class FightTests : IDisposable
 		Assert.Equal(9, GameManager.Instance.SavedData.currentEnergy);
 		Assert.Equal(FightType.Versus, FightManager.fightType);
 		Assert.Equal(1, Player.characterInfo.Identifier);
+		Assert.Contains("CharacterName: " + Player.characterInfo.Name, HostGame.Execute("show"));
 		Assert.NotEqual(1, Enemy.characterInfo.Identifier);
 
 		// The joystick steps in, and taps throw jabs that land on the foe in front.

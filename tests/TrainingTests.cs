@@ -4,7 +4,6 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.StandIn;
-using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
@@ -90,7 +89,7 @@ public class TrainingTests
 		HostGame.Execute("press MainScreen.GymButtonAction");
 		WaitFor("screen: GymScreen");
 		HostGame.Execute("press GymScreen." + button);
-		WaitFor("popups: GoTrainPopUp");
+		WaitFor("GoTrainPopUp");
 		HostGame.Execute("press GoTrainPopUp.Accept");
 		WaitFor("scene: TrainingScene");
 	}
@@ -133,7 +132,7 @@ public class TrainingTests
 	{
 		StartAtMainMenu();
 		StartTraining("StrenghtButtonAction");
-		GameObject tapScreen = Find("TapScreen");
+		GameObject tapScreen = Build.Get<GameObject>(SitupsSceneManager.me, "tapScreenAnimation");
 		for(int rep = 0; rep < 15; rep++)
 		{
 			int total = SitupsSceneManager.me.totalSitups;
@@ -150,7 +149,7 @@ public class TrainingTests
 		string shown = WaitFor("You earned 50 strength points.");
 		Assert.Contains("TrainLevel: Medium", shown);
 		Assert.Contains("You did 8.0 sit-ups.", shown);
-		WaitFor("MainMenuButton");
+		WaitFor("Label: Main menu");
 		Assert.Equal(50, Saved.strenghtExpirience);
 	}
 
@@ -172,7 +171,7 @@ public class TrainingTests
 		Assert.InRange(onTarget, 40, 50);
 		Assert.Equal(Build.Get<int>(bag, "totalHits"), onTarget + Build.Get<int>(bag, "missedHits"));
 		Assert.InRange(Build.Get<int>(bag, "damageDone"), 4 * onTarget, 6 * onTarget);
-		WaitFor("MainMenuButton");
+		WaitFor("Label: Main menu");
 		Assert.Equal(onTarget, Saved.boxingBagTotalHits);
 	}
 
@@ -213,7 +212,7 @@ public class TrainingTests
 		summary.GetComponent<EndTrainPanelBehaviour>().SetPanel(25, 25, 50);
 		Assert.Equal(50, Saved.enduranceExpirience);
 
-		string shown = WaitFor("MainMenuButton", 15f);
+		string shown = WaitFor("Label: Main menu", 15f);
 		Assert.Contains("TotalBag: 125 HITS", shown);
 		Assert.Contains("ScoreBag: 25 HITS", shown);
 		Assert.True(Find("NewRecord").activeSelf);

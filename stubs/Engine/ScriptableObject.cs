@@ -4,7 +4,7 @@ using System;
 namespace UnityEngine
 {
 	/// <summary>
-	/// A data asset. No messages are sent to it.
+	/// A data asset. Its only message is Awake, when a bundle loads it.
 	/// </summary>
 	public class ScriptableObject : Object
 	{

@@ -1,0 +1,235 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>
+/// Story mode (job 14): the chapters, the bracket, the fights and what they carry to the next one.
+/// </summary>
+public class StoryTests : IDisposable
+{
+	/// <summary>
+	/// Unloads the scene with its messages, so that a fight's GUI leaves the boxers' static events.
+	/// </summary>
+	public void Dispose()
+	{
+		Engine.LoadScene("Logo");
+	}
+
+	/// <summary>
+	/// From the main screen to the progress screen of the chapter.
+	/// </summary>
+	private static string OpenChapter(int chapter)
+	{
+		Bouts.Press("MainScreen.StoryButtonAction");
+		Bouts.Press("StorySelectionScreen.ChapterButtonAction " + chapter);
+		Bouts.Press("StorySelectionScreen.ContinueButtonAction");
+		return Play.WaitFor("screen: StoryProgressScreen");
+	}
+
+	private static SavedData Saved => Play.Saved;
+
+	private static bool Marked(string portrait) => Play.Find(portrait).transform.GetChild(0).gameObject.activeSelf;
+
+	private static Sprite Portrait(int boxer) => GameManager.Get<BoxerManager>().boxerSet.Boxers[boxer].CharacterInfo.Portrait;
+
+	[Fact]
+	public void ChapterBracketFightsAndDefeat()
+	{
+		Play.StartReturning();
+		Bouts.Press("MainScreen.StoryButtonAction");
+		Assert.True(Play.Find("Chapter0").GetComponent<Button>().interactable);
+		Assert.True(Play.Find("Chapter1").transform.Find("Locked").gameObject.activeSelf);
+		Assert.False(Play.Find("Chapter1").GetComponent<Button>().interactable);
+		Assert.Contains("ChampionshipLevel: Amateur", HostGame.Execute("show"));
+		Bouts.Press("StorySelectionScreen.ChapterButtonAction 0");
+		Bouts.Press("StorySelectionScreen.ContinueButtonAction");
+		string shown = Play.WaitFor("screen: StoryProgressScreen");
+		Assert.Contains("Health: 100%", shown);
+		Assert.Contains("StageText: Stage 1", shown);
+
+		// Eight boxers in the quarter-finals, the player first.
+		Fight[] quarters = Saved.currentCharacterIndexQuarters;
+		Assert.Equal(4, quarters.Length);
+		Assert.Equal(0, quarters[0].characterIdentifier1);
+		for(int i = 0; i < 8; i++)
+		{
+			int boxer = i % 2 == 0 ? quarters[i / 2].characterIdentifier1 : quarters[i / 2].characterIdentifier2;
+			Assert.Same(Portrait(boxer), Play.Find("Quarter" + i).GetComponent<Image>().sprite);
+		}
+
+		// A won fight: the win is recorded, the health left is carried.
+		Bouts.Press("StoryProgressScreen.ContinueButtonAction");
+		Assert.Equal(FightType.Story, FightManager.fightType);
+		Assert.Same(GameManager.Get<BoxerManager>().boxerSet.Boxers[quarters[0].characterIdentifier2].CharacterInfo, FightManager.enemy);
+		Bouts.Fight(true, 20f);
+		Assert.Equal(2, Saved.currentCharacterIndexQuarters[0].winner);
+		Assert.Equal(1, Saved.currentCombatIndex);
+		Assert.Equal(80, Saved.storyModeHealth);
+		Bouts.Press("BattleStats.GoMainMenu");
+
+		// The bracket marks the beaten boxer and the player meets the winner of the next bout.
+		OpenChapter(0);
+		Assert.True(Marked("Quarter1"));
+		Fight next = Saved.currentCharacterIndexQuarters[1];
+		Fight semi = StoryFightTree.me.currentFight;
+		Assert.Equal(0, semi.characterIdentifier1);
+		Assert.Equal(next.winner == 1 ? next.characterIdentifier2 : next.characterIdentifier1, semi.characterIdentifier2);
+		Assert.Same(Portrait(semi.characterIdentifier2), Play.Find("Semi1").GetComponent<Image>().sprite);
+		Bouts.Press("StoryProgressScreen.ContinueButtonAction");
+		Play.WaitFor("Round: 1");
+		Assert.Equal(80f, CharacterInstantiator.me.Player.Health.CurrentHealth);
+		Assert.Equal(8, Saved.currentEnergy);
+
+		// A lost fight: the defeat popup, whose Continue resets the bracket at full health.
+		Bouts.Fight(false);
+		Assert.Equal(1, Saved.currentCharacterIndexSemis[0].winner);
+		Assert.Equal(0, Saved.storyModeHealth);
+		Bouts.Press("BattleStats.GoMainMenu");
+		Assert.Contains("YouDefeatedPopUp", OpenChapter(0));
+		Bouts.Press("YouDefeatedPopUp.OnClickContinue");
+		Assert.Equal(0, Saved.currentCombatIndex);
+		Assert.Equal(Saved.MaxHP(), Saved.storyModeHealth);
+		Assert.Empty(Saved.currentCharacterIndexSemis);
+		Assert.NotEqual(quarters, Saved.currentCharacterIndexQuarters);
+		Assert.Equal(0, StoryFightTree.me.currentFight.winner);
+	}
+
+	[Fact]
+	public void BracketRunsThroughQuarterSemiAndFinalToTheNextChapter()
+	{
+		Play.StartReturning();
+		OpenChapter(0);
+		Bouts.Press("StoryProgressScreen.ContinueButtonAction");
+		foreach(string round in new[] { "Quarters", "Semis", "Final" })
+		{
+			// NextFight goes back through the progress screen straight into the next fight.
+			Bouts.Fight(true);
+			Bouts.Press("BattleStats.NextFight");
+			if(round == "Final")
+				break;
+			Fight[] done = round == "Quarters" ? Saved.currentCharacterIndexQuarters : Saved.currentCharacterIndexSemis;
+			Fight next = round == "Quarters" ? Saved.currentCharacterIndexSemis[0] : Saved.currentCharacterIndexFinal[0];
+			Assert.Equal(2, done[0].winner);
+			Assert.NotEqual(0, done[1].winner);
+			Assert.Equal(0, next.characterIdentifier1);
+			Assert.Equal(done[1].winner == 1 ? done[1].characterIdentifier2 : done[1].characterIdentifier1, next.characterIdentifier2);
+			Assert.Same(GameManager.Get<BoxerManager>().boxerSet.Boxers[next.characterIdentifier2].CharacterInfo, FightManager.enemy);
+		}
+
+		// The final won: the next chapter, at full health, with a cleared bracket.
+		string shown = Play.WaitFor("WinStagePopUp");
+		Assert.Equal("MainMenu", Engine.ActiveScene);
+		Assert.Same(Portrait(0), Play.Find("Winner").GetComponent<Image>().sprite);
+		Assert.Equal(1, Saved.currentStoryModeChapter);
+		Assert.Equal(0, Saved.currentCombatIndex);
+		Assert.Empty(Saved.currentCharacterIndexQuarters);
+		Assert.Equal(Saved.MaxHP(), Saved.storyModeHealth);
+		Assert.False(Build.Get<Button>(StoryProgressScreen.me, "continueButton").interactable);
+		Bouts.Press("WinStagePopUp.Close");
+		Bouts.Press("StoryProgressScreen.BackButtonAction");
+		Assert.True(Play.Find("Chapter0").transform.Find("Won").gameObject.activeSelf);
+		Assert.True(Play.Find("Chapter1").GetComponent<Button>().interactable);
+	}
+
+	[Fact]
+	public void FifthChapterWonRaisesThePrestigeAndReportsTheAchievement()
+	{
+		Play.StartReturning();
+		UM_GameServiceManager.Instance.Connect((signedIn, message) => { });
+		Fight won = new Fight { characterIdentifier1 = 0, characterIdentifier2 = 3, winner = 2 };
+		Fight other = new Fight { characterIdentifier1 = 5, characterIdentifier2 = 7, winner = 1 };
+		Saved.currentStoryModeChapter = 4;
+		Saved.currentCombatIndex = 2;
+		Saved.currentCharacterIndexQuarters = new[] { won, other, other, other };
+		Saved.currentCharacterIndexSemis = new[] { won, other };
+
+		// The final is the player against the other semi-final's winner; winning it wraps the chapter.
+		OpenChapter(4);
+		Assert.Equal(7, StoryFightTree.me.currentFight.characterIdentifier2);
+		Bouts.Press("StoryProgressScreen.ContinueButtonAction");
+		Bouts.Fight(true);
+		Bouts.Press("BattleStats.GoMainMenu");
+		Assert.Equal(0, Saved.currentStoryModeChapter);
+		Assert.Equal(1, Saved.prestige);
+		Assert.Contains("achievement_championship_level_2", UM_GameServiceManager.Instance.UnlockedAchievements);
+
+		// The progress screen wraps a won fifth chapter the same way, with its popup.
+		Saved.currentStoryModeChapter = 4;
+		Saved.currentCombatIndex = 3;
+		Saved.currentCharacterIndexFinal = new[] { won };
+		Assert.Contains("WinChampionshipPopUp", OpenChapter(4));
+		Assert.Equal(0, Saved.currentStoryModeChapter);
+		Assert.Equal(2, Saved.prestige);
+		Bouts.Press("WinChampionshipPopUp.Close");
+		Bouts.Press("StoryProgressScreen.BackButtonAction");
+		Assert.Contains("ChampionshipLevel: " + GameManager.Instance.engChampionshipNames[2], HostGame.Execute("show"));
+		Transform stars = Play.Live<StorySelectionScreen>().transform.Find("Header/Star");
+		Assert.Equal(3, Enumerable.Range(0, stars.childCount).Count(i => stars.GetChild(i).gameObject.activeSelf));
+	}
+
+	[Fact]
+	public void EnergyAndHealthGatesAndTheMedikit()
+	{
+		Play.StartReturning();
+		Saved.currentEnergy = 0;
+		OpenChapter(0);
+		Assert.Contains("NotEnoughtEnergyPopUp", Bouts.Press("StoryProgressScreen.ContinueButtonAction") + HostGame.Execute("show"));
+		Bouts.Press("NotEnoughtEnergyPopUp.OnClickClose");
+		Saved.currentEnergy = 5;
+		Saved.storyModeHealth = 0;
+		Bouts.Press("StoryProgressScreen.ContinueButtonAction");
+		Assert.Contains("NotEnoughtHealPopUp", HostGame.Execute("show"));
+		Bouts.Press("NotEnoughtHealPopUp.OnClickClose");
+		Assert.Equal("MainMenu", Engine.ActiveScene);
+
+		// No medikit: its popup. One heals a third of the maximum, never past it, and none is spent at full health.
+		Bouts.Press("StoryProgressScreen.OnClickHeal");
+		Assert.Contains("NotEnoughtMedikitsPopUp", HostGame.Execute("show"));
+		Bouts.Press("NotEnoughtMedikitsPopUp.OnClickClose");
+		Saved.medikits = 3;
+		Saved.storyModeHealth = 10;
+		Bouts.Press("StoryProgressScreen.OnClickHeal");
+		Assert.Equal(43, Saved.storyModeHealth);
+		Assert.Contains("Health: 43%", HostGame.Execute("show"));
+		Saved.storyModeHealth = 90;
+		Bouts.Press("StoryProgressScreen.OnClickHeal");
+		Assert.Equal(100, Saved.storyModeHealth);
+		Bouts.Press("StoryProgressScreen.OnClickHeal");
+		Assert.Equal(1, Saved.medikits);
+	}
+}
+
+/// <summary>
+/// What the story and survival tests share: pressing a button as the player does, and a fight played
+/// to its end.
+/// </summary>
+public static class Bouts
+{
+	/// <summary>
+	/// Presses a button, then waits for the screen change it may start.
+	/// </summary>
+	public static string Press(string command)
+	{
+		string printed = HostGame.Execute("press " + command);
+		HostGame.Execute("wait 1");
+		return printed;
+	}
+
+	/// <summary>
+	/// Plays the fight that is starting to its end: the player takes the given damage, then the loser's
+	/// health goes to 0 through the game's own damage call and the count runs out.
+	/// </summary>
+	public static void Fight(bool win, float damage = 0f)
+	{
+		Play.WaitFor("scene: FightScene");
+		Play.WaitFor("Round: 1");
+		CharacterInstantiator.me.CpuInputs.GetComponent<CPUInputs>().StopCpu();
+		HealthBehaviour loser = (win ? CharacterInstantiator.me.Enemy : CharacterInstantiator.me.Player).Health;
+		CharacterInstantiator.me.Player.Health.SubtractHelath(damage);
+		loser.SubtractHelath(loser.CurrentHealth);
+		Play.WaitFor("EXP. POINTS", 40f);
+	}
+}
