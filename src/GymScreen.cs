@@ -7,6 +7,17 @@ using UnityEngine.SceneManagement;
 /// </summary>
 public class GymScreen : BaseScreen
 {
+    /// <summary>
+    /// Entering the gym runs the daily update: once a day the trainings are refilled to 3 and the
+    /// experience decays.
+    /// </summary>
+    protected override void Awake()
+    {
+        base.Awake();
+        Singleton<GameManager>.Instance.SavedData.CheckTimeForExpiriencePenalty();
+        Singleton<GameManager>.Instance.SaveGame();
+    }
+
     public void StrenghtButtonAction()
     {
         AskToTrain(TrainingType.Strenght);

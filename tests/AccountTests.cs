@@ -10,13 +10,8 @@ using Xunit;
 /// The account (job 8), the pause popup (job 9), energy over time (job 24) and experience and
 /// levels (job 25), from the start with typed commands; then the rules they rest on.
 /// </summary>
-public class AccountTests : IDisposable
+public class AccountTests
 {
-	public void Dispose()
-	{
-		UM_GameServiceManager.RefuseSignIn = false;
-	}
-
 	private static long Now => DateTime.UtcNow.ToUnixMillisecs();
 
 	private static UM_GameServiceManager Services => UM_GameServiceManager.Instance;
@@ -125,9 +120,7 @@ public class AccountTests : IDisposable
 		HostGame.Execute("wait 1");
 		HostGame.Execute("press StorySelectionScreen.ChapterButtonAction 0");
 		HostGame.Execute("press StorySelectionScreen.ContinueButtonAction");
-		string shown = Play.WaitFor("Endurance: 15");
-		Assert.Contains("Endurance: 15", shown);
-		Assert.Contains("Strength: 2", shown);
+		Assert.Contains("Strength: 2", Play.WaitFor("Endurance: 15"));
 		Assert.Equal(475, Play.Saved.MaxHP());
 		Assert.Contains("achievement_iron_fist", Services.UnlockedAchievements);
 	}
@@ -151,7 +144,8 @@ public class AccountTests : IDisposable
 				HostGame.Execute("wait 1");
 			}
 			Play.WaitFor("Round: 1");
-			while(!HostGame.Execute("show").Contains("EXP. POINTS"))
+			// The CPU may rise from a KO: knocked down again until the result shows.
+			for(int knockDowns = 0; knockDowns < 60 && !HostGame.Execute("show").Contains("EXP. POINTS"); knockDowns++)
 			{
 				HostGame.Execute("press CustomBattleGUI.EnemyKo");
 				HostGame.Execute("wait 1");
@@ -279,15 +273,20 @@ public class AccountTests : IDisposable
 		Assert.Equal(150, Play.Saved.MaxHP());
 		Assert.DoesNotContain("achievement_iron_fist", Services.UnlockedAchievements);
 
-		// The daily update: trainings back up to 3 (never down), 10 experience off each stat, once.
+		// The daily update, on entering the gym: trainings back up to 3 (never down), 10 experience
+		// off each stat, once.
 		SavedData saved = Play.Saved;
 		(saved.availableStrengthTrainings, saved.availableEnduranceTraining, saved.availableSpeedTraining) = (0, 5, 1);
 		(saved.strenghtExpirience, saved.enduranceExpirience, saved.speedExpirience) = (25, 5, 0);
 		saved.timestampOfLastExpiriencePenalty = Now - 23 * 3600000L;
-		saved.CheckTimeForExpiriencePenalty();
+		HostGame.Execute("press MainScreen.GymButtonAction");
+		Play.WaitFor("screen: GymScreen");
 		Assert.Equal(0, saved.availableStrengthTrainings);
 		saved.timestampOfLastExpiriencePenalty = Now - 50 * 3600000L;
-		saved.CheckTimeForExpiriencePenalty();
+		HostGame.Execute("press GymScreen.BackButtonAction");
+		Play.WaitFor("screen: MainScreen");
+		HostGame.Execute("press MainScreen.GymButtonAction");
+		Play.WaitFor("screen: GymScreen");
 		saved.CheckTimeForExpiriencePenalty();
 		Assert.Equal((3, 5, 3), (saved.availableStrengthTrainings, saved.availableEnduranceTraining, saved.availableSpeedTraining));
 		Assert.Equal((15, 0, 0), (saved.strenghtExpirience, saved.enduranceExpirience, saved.speedExpirience));

@@ -93,6 +93,7 @@ public static class Play
 			if(name)
 			{
 				HostGame.Execute("type Rocky");
+				HostGame.Execute("wait 0.1");
 				HostGame.Execute("press CharacterNamePopup.OnClickStart");
 				HostGame.Execute("wait 1");
 				named = folder;

@@ -14,11 +14,13 @@ using Xunit;
 public class ShopTests : IDisposable
 {
 	/// <summary>
-	/// Unloads a fight or training with its messages, so that nothing of it stays on static events.
+	/// Unloads a fight or training with its messages, so that nothing of it stays on static events,
+	/// and puts the platform back.
 	/// </summary>
 	public void Dispose()
 	{
 		Engine.LoadScene("Logo");
+		Engine.Platform = RuntimePlatform.Android;
 	}
 
 	/// <summary>
@@ -225,7 +227,7 @@ public class ShopTests : IDisposable
 		summary.SetActive(true);
 		AdsManager.Instance.timeForNextFightIntersticial = clock;
 		summary.GetComponent<EndTrainPanelBehaviour>().SetPanel(25, 25, 50);
-		Play.WaitFor("MainMenuButton");
+		Play.WaitFor("Main menu");
 		string showing = AdStandIn.Showing;
 		HostGame.Execute("ad finished");
 		HostGame.Execute("press EndTrainPanelBehaviour.GoMainMenu");
@@ -298,6 +300,14 @@ public class ShopTests : IDisposable
 	[Fact]
 	public void PurchasesStayUnpaidAndRestoreAnswersOnlyWhileTheShopShows()
 	{
+		HostGame.Setup(new HostSettings { DataPath = Play.NewDataFolder() });
+		Play.WaitFor("Choose your language");
+		HostGame.Execute("press LanguageMode.EngClick");
+		Play.WaitFor("remove the ads");
+		Assert.Contains("OnPurchaseFailed", HostGame.Execute("press AdsMode.NoAdsButtonAction"));
+		HostGame.Execute("wait 1");
+		Assert.False(Play.Saved.noAds);
+
 		OpenShop(0, 10);
 		BillingStandIn.ApprovePurchases = true;
 		Assert.Contains("Invalid receipt", HostGame.Execute("press ShopScreen.MoneyBigButtonAction"));
@@ -314,7 +324,5 @@ public class ShopTests : IDisposable
 		HostGame.Execute("wait 1");
 		HostGame.Execute("press PurchaseManager.RestorePurchases");
 		Assert.DoesNotContain("MessageBoxPopup", Play.WaitFor("screen: MainScreen"));
-		HostGame.Execute("press AdsMode.NoAdsButtonAction");
-		Assert.Contains("MessageBoxPopup", HostGame.Execute("show"));
 	}
 }

@@ -176,7 +176,8 @@ public class StoryTests : IDisposable
 		Play.StartReturning();
 		Saved.currentEnergy = 0;
 		OpenChapter(0);
-		Assert.Contains("NotEnoughtEnergyPopUp", Bouts.Press("StoryProgressScreen.ContinueButtonAction") + HostGame.Execute("show"));
+		Bouts.Press("StoryProgressScreen.ContinueButtonAction");
+		Assert.Contains("NotEnoughtEnergyPopUp", HostGame.Execute("show"));
 		Bouts.Press("NotEnoughtEnergyPopUp.OnClickClose");
 		Saved.currentEnergy = 5;
 		Saved.storyModeHealth = 0;

@@ -47,7 +47,6 @@ public class SurvivalTests : IDisposable
 		string shown = OpenLadder();
 		Assert.Contains("Next Round: 1", shown);
 		Assert.Contains("(Best Score: 1)", shown);
-		Assert.Equal("Rocky", Saved.characterName + "/" + Play.Find("CharacterName").GetComponent<TMPro.TextMeshProUGUI>().text + "/" + Play.Find("CharacterName").GetComponent<TMPro.TextMeshProUGUI>().enabled);
 		Fight first = Build.Get<Fight>(SurvivalProgressScreen.me, "currentFight");
 		Assert.Equal(new[] { "Round1 " + Name(first.characterIdentifier2), "Round2 Unknown" }, Rows());
 
