@@ -37,7 +37,8 @@ public class ShopScreen : BaseScreen {
     /// </summary>
     private void OnEnable()
     {
-
+        Singleton<PurchaseManager>.Instance.OnRestorePurchasesError += OnRestoredPurchasesError;
+        Singleton<PurchaseManager>.Instance.OnRestorePurchasesSuccess += OnRestoredPurchasesSucceded;
     }
 
     private void OnDisable()

@@ -269,6 +269,7 @@ public class ShopTests : IDisposable
 		OpenShop(99, 10);
 		foreach(string pack in new[] { "EnergyPackMedium", "EnergyPackBig", "MedikitSmall" })
 			HostGame.Execute("press ShopScreen." + pack + "ButtonAction");
+		Play.WaitFor("popups: NotEnoughtMoneyPopUp");
 		Assert.Equal((99, 10, 0), (Play.Saved.money, Play.Saved.currentEnergy, Play.Saved.medikits));
 		HostGame.Execute("press NotEnoughtMoneyPopUp.OnClickClose");
 		Play.Saved.currentEnergy = 9;
