@@ -170,6 +170,7 @@ public static class HostGame
 	/// <summary>
 	/// Calls Type.Method as a button wired to it would: on the live object of that type (for a
 	/// popup, the open one; for a manager not made yet, its Instance), or on none for a static method.
+	/// A GameObject argument is the active object of that name (the button that was pressed).
 	/// </summary>
 	private static void Press(string target, string[] args)
 	{
@@ -187,7 +188,8 @@ public static class HostGame
 		for(int i = 0; i < args.Length; i++)
 		{
 			Type parameter = parameters[i].ParameterType;
-			values[i] = parameter.IsEnum ? Enum.Parse(parameter, args[i], true) : Convert.ChangeType(args[i], parameter, CultureInfo.InvariantCulture);
+			values[i] = parameter == typeof(GameObject) ? Engine.AllObjects().Last(o => o.name == args[i] && o.activeInHierarchy)
+				: parameter.IsEnum ? Enum.Parse(parameter, args[i], true) : Convert.ChangeType(args[i], parameter, CultureInfo.InvariantCulture);
 		}
 		object result = method.Invoke(instance, values);
 		if(method.ReturnType != typeof(void) && !(result is System.Collections.IEnumerator))
@@ -220,11 +222,26 @@ public static class HostGame
 		{
 			TextMeshProUGUI label = gameObject.GetComponent<TextMeshProUGUI>();
 			Text text = gameObject.GetComponent<Text>();
-			string value = label != null && label.enabled ? label.text : text != null && text.enabled ? text.text : null;
+			string value = label != null && label.enabled && label.color.a > 0f ? label.text : text != null && text.enabled && text.color.a > 0f ? text.text : null;
 			value = Regex.Replace(value ?? "", "<[^>]*>", "").Trim();
-			if(value.Length > 0)
+			if(value.Length > 0 && !Faded(gameObject.transform))
 				Print("  " + gameObject.name + ": " + value);
 		}
+	}
+
+	/// <summary>
+	/// Whether a CanvasGroup at or above this object hides it (alpha 0), as the shop's unchosen
+	/// categories are.
+	/// </summary>
+	private static bool Faded(Transform transform)
+	{
+		for(; transform != null; transform = transform.parent)
+		{
+			CanvasGroup group = transform.GetComponent<CanvasGroup>();
+			if(group != null && group.alpha <= 0f)
+				return true;
+		}
+		return false;
 	}
 
 	private static void Print(string line)

@@ -78,8 +78,8 @@ public static class StartScenes
 	private static GameObject BundleManagerObject(GameObject parent)
 	{
 		GameObject gameObject = Build.Obj("BundleManager", parent, null, false);
-		GameObject download = Progress("DownloadPanel", gameObject, "Downloading");
-		GameObject load = Progress("LoadingPanel", gameObject, "Loading");
+		GameObject download = Progress("DownloadPanel", gameObject, "Preloader.Downloading");
+		GameObject load = Progress("LoadingPanel", gameObject, "Preloader.Loading");
 		Build.Add<BundleManager>(gameObject, ("downloadPanel", download), ("loadPanel", load),
 			("downloadingFill", download.transform.Find("Bar")), ("downloadingPercentage", download.transform.Find("Percentage")),
 			("loadingFill", load.transform.Find("Bar")), ("loadingPercentage", load.transform.Find("Percentage")));
@@ -91,20 +91,20 @@ public static class StartScenes
 		GameObject canvas = Build.Obj("Canvas");
 		canvas.AddComponent<Canvas>();
 
-		GameObject language = Panel("LanguagePanel", canvas, "Choose your language / Elige tu idioma");
+		GameObject language = Panel("LanguagePanel", canvas, "Preloader.Language.Caption");
 		LanguageMode languageMode = language.AddComponent<LanguageMode>();
-		Choice(language, "English", languageMode.EngClick);
-		Choice(language, "Español", languageMode.EspClick);
+		Choice(language, "English", "Preloader.Language.English", languageMode.EngClick);
+		Choice(language, "Español", "Preloader.Language.Spanish", languageMode.EspClick);
 
-		GameObject ads = Panel("AdsPanel", canvas, "Play free with ads, or remove the ads");
+		GameObject ads = Panel("AdsPanel", canvas, "Preloader.Ads.Caption");
 		AdsMode adsMode = ads.AddComponent<AdsMode>();
-		Choice(ads, "Play with ads", adsMode.AdsClick);
-		Choice(ads, "Remove ads", adsMode.NoAdsButtonAction);
+		Choice(ads, "Play with ads", "Preloader.Ads.Play", adsMode.AdsClick);
+		Choice(ads, "Remove ads", "Preloader.Ads.Remove", adsMode.NoAdsButtonAction);
 
-		GameObject storage = Panel("StoragePanel", canvas, "Keep your progress in the cloud?");
+		GameObject storage = Panel("StoragePanel", canvas, "Preloader.Storage.Caption");
 		StorageMode storageMode = storage.AddComponent<StorageMode>();
-		Choice(storage, "Yes", storageMode.YesClick);
-		Choice(storage, "No", storageMode.NoClick);
+		Choice(storage, "Yes", "UI.Button.Yes", storageMode.YesClick);
+		Choice(storage, "No", "UI.Button.No", storageMode.NoClick);
 
 		BundleManager bundleManager = BundleManagerObject(canvas).GetComponent<BundleManager>();
 		Build.Add<Preloader>(Build.Obj("Preloader"), ("userCanChooseMode", true), ("languagePanel", language), ("adspanel", ads),
@@ -112,26 +112,29 @@ public static class StartScenes
 			("bundleManager", bundleManager.gameObject));
 	}
 
-	private static GameObject Panel(string name, GameObject canvas, string caption)
+	/// <summary>
+	/// A panel, off, with its caption from Localization under the key (in the language chosen so far).
+	/// </summary>
+	private static GameObject Panel(string name, GameObject canvas, string key)
 	{
 		GameObject panel = Build.Obj(name, canvas, null, false);
-		Build.Label("Caption", panel, caption);
+		Build.Add<LocalizedText>(Build.Label("Caption", panel).gameObject, ("originalKey", key));
 		return panel;
 	}
 
-	private static void Choice(GameObject panel, string text, UnityEngine.Events.UnityAction action)
+	private static void Choice(GameObject panel, string name, string key, UnityEngine.Events.UnityAction action)
 	{
-		Button button = Build.Button(text, panel);
-		Build.Label("Label", button.gameObject, text);
+		Button button = Build.Button(name, panel);
+		Build.Add<LocalizedText>(Build.Label("Label", button.gameObject).gameObject, ("originalKey", key));
 		button.onClick.AddListener(action);
 	}
 
 	/// <summary>
 	/// A panel with a caption, the animated dots, a fill bar "Bar" and a label "Percentage".
 	/// </summary>
-	private static GameObject Progress(string name, GameObject canvas, string caption)
+	private static GameObject Progress(string name, GameObject canvas, string key)
 	{
-		GameObject panel = Panel(name, canvas, caption);
+		GameObject panel = Panel(name, canvas, key);
 		Build.Label("Dots", panel).gameObject.AddComponent<LoadingAnim>();
 		Build.Image("Bar", panel).fillAmount = 0f;
 		Build.Label("Percentage", panel, "0%");

@@ -198,7 +198,7 @@ public static class TrainingScenes
 
 		GameObject tapScreen = Build.Obj("TapScreen", root, null, false);
 		tapScreen.AddComponent<SitUpsInput>();
-		Build.Label("TapText", tapScreen, "TAP!");
+		Localized("TapText", tapScreen, "Training.Tap");
 
 		Build.Child<SitupsSceneManager>("SitupsSceneManager", root,
 			("trainingSummary", summary),
@@ -209,7 +209,7 @@ public static class TrainingScenes
 			("missedSitupsValue", Build.Label("MissedSitups", root, "0")),
 			("trainLevelValue", Build.Label("TrainLevel", root, "Low")),
 			("startCountDown", Build.Label("StartCountDown", root)),
-			("nextTrainLevel", Hidden(Build.Label("NextTrainLevel", root, "FASTER!"))),
+			("nextTrainLevel", Hidden(Localized("NextTrainLevel", root, "Training.Faster"))),
 			("tapScreenAnimation", tapScreen),
 			("resultPosition", Rect("ResultPosition", root, 0f).gameObject),
 			("goodResult", goodResult), ("badResult", badResult),
@@ -274,7 +274,7 @@ public static class TrainingScenes
 	{
 		GameObject tapScreen = Build.Obj("TapScreen", root, null, false);
 		tapScreen.AddComponent<TapDetection>();
-		Build.Label("TapText", tapScreen, "TAP FAST!");
+		Localized("TapText", tapScreen, "Training.TapFast");
 
 		GameObject track = Build.Obj("Track", root);
 		track.AddComponent<RectTransform>();
@@ -287,7 +287,7 @@ public static class TrainingScenes
 			("bestAverageTapsValue", Build.Label("BestAverageTaps", root, "0 tps")),
 			("trainLevelValue", Build.Label("TrainLevel", root, "Low")),
 			("startCountDown", Build.Label("StartCountDown", root)),
-			("nextTrainLevel", Hidden(Build.Label("NextTrainLevel", root, "NEXT ROUND!"))),
+			("nextTrainLevel", Hidden(Localized("NextTrainLevel", root, "Training.NextRound"))),
 			("timerValue", Build.Label("Timer", root, "10.0 ''")),
 			("cpuIcon1", Rect("CpuIcon1", track, -400f)),
 			("cpuIcon2", Rect("CpuIcon2", track, -400f)),
@@ -312,7 +312,7 @@ public static class TrainingScenes
 		GameObject record = Build.Obj("NewRecord", panel, null, false);
 		record.AddComponent<RectTransform>();
 		record.AddComponent<Animation>();
-		Build.Label("Text", record, "NEW RECORD!");
+		Localized("Text", record, "Training.NewRecord");
 		GameObject buttons = Build.Obj("MenuButtons", panel, null, false);
 
 		EndTrainPanelBehaviour behaviour = Build.Add<EndTrainPanelBehaviour>(panel,
@@ -322,18 +322,28 @@ public static class TrainingScenes
 			("totalSitUps", Build.Label("TotalSitUps", situps)), ("scoreSitUps", Build.Label("ScoreSitUps", situps)),
 			("totalRunning", Build.Label("TotalRunning", running)), ("scoreRunning", Build.Label("ScoreRunning", running)),
 			("newRecord", record), ("menuButtons", buttons));
-		Button("MainMenuButton", buttons, "Main menu").onClick.AddListener(behaviour.GoMainMenu);
-		Button("GymButton", buttons, "Gym").onClick.AddListener(behaviour.GoTrainMenu);
-		Button video = Button("ExtraExperienceButton", buttons, "Extra experience");
+		Button("MainMenuButton", buttons, "Popup.Pause.MainMenu").onClick.AddListener(behaviour.GoMainMenu);
+		Button("GymButton", buttons, "Screen.Gym.Title").onClick.AddListener(behaviour.GoTrainMenu);
+		Button video = Button("ExtraExperienceButton", buttons, "Training.ExtraExperience");
 		video.onClick.AddListener(() => behaviour.GetExtraExpirienceByAd(video.gameObject));
 		return panel;
 	}
 
-	static Button Button(string name, GameObject parent, string text)
+	static Button Button(string name, GameObject parent, string key)
 	{
 		Button button = Build.Button(name, parent);
-		Build.Label("Label", button.gameObject, text);
+		Localized("Label", button.gameObject, key);
 		return button;
+	}
+
+	/// <summary>
+	/// A label whose text comes from Localization under the key.
+	/// </summary>
+	static TextMeshProUGUI Localized(string name, GameObject parent, string key)
+	{
+		TextMeshProUGUI label = Build.Label(name, parent);
+		Build.Add<LocalizedText>(label.gameObject, ("originalKey", key));
+		return label;
 	}
 
 	static GameObject Row(string name, GameObject parent, float y)

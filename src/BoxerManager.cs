@@ -1,35 +1,24 @@
 using System;
 using System.Collections.Generic;
-using UnityEngine;
 
 /// <summary>
 /// Child of the GameManager prefab that loads the boxers' <see cref="CharacterInfo"/> from their
 /// content bundles, under contentBaseUri + "boxers/".
 /// </summary>
-public class BoxerManager : MonoBehaviour
+public class BoxerManager : ContentManager
 {
 	private const string bundleFolder = "boxers/";
 
 	public event Action<int> OnBoxerDownloadSuccess = (int a) => { };
 	public event Action<string> OnBoxerDownloadError = (string a) => { };
 
-	/// <summary>
-	/// Base URI of the content server, ending in "/".
-	/// </summary>
-	[SerializeField] private string contentBaseUri;
-
 	public BoxerSet boxerSet = new BoxerSet();
-
-	/// <summary>
-	/// Boxer identifier of each pending load, by its <see cref="DynamicAssetManager"/> request id.
-	/// </summary>
-	private Dictionary<int, int> requests = new Dictionary<int, int>();
 
 	public List<string> GetAllURIs()
 	{
 		List<string> uris = new List<string>();
 		foreach(GameBoxer boxer in boxerSet.Boxers)
-			uris.Add(contentBaseUri + bundleFolder + boxer.bundleName);
+			uris.Add(BundleUri(bundleFolder + boxer.bundleName));
 		return uris;
 	}
 
@@ -47,34 +36,18 @@ public class BoxerManager : MonoBehaviour
 	/// </summary>
 	public void RequestCharacter(int identifier)
 	{
-		DynamicAssetManager assetManager = GameManager.Get<DynamicAssetManager>();
-		// Unsubscribing first keeps one handler per event however many requests are made.
-		assetManager.OnAssetLoadSuccess -= OnAssetLoadSuccess;
-		assetManager.OnAssetLoadError -= OnAssetLoadError;
-		assetManager.OnAssetLoadSuccess += OnAssetLoadSuccess;
-		assetManager.OnAssetLoadError += OnAssetLoadError;
-
 		GameBoxer boxer = boxerSet.Boxers[identifier];
-		ResourcePath path = new ResourcePath(ResourceLocation.AssetBundle, contentBaseUri + bundleFolder + boxer.bundleName, boxer.assetName);
-		// The request id is known only once LoadAssetAsync returns; the load reports after a yield
-		// (the bundle read, or the download before it), so the id is stored by then.
-		requests[assetManager.LoadAssetAsync<CharacterInfo>(path)] = identifier;
+		Request<CharacterInfo>(identifier, bundleFolder + boxer.bundleName, boxer.assetName);
 	}
 
-	private void OnAssetLoadSuccess(int requestId, UnityEngine.Object asset)
+	protected override void Loaded(int identifier, UnityEngine.Object asset)
 	{
-		int identifier;
-		if(requests.TryGetValue(requestId, out identifier))
-		{
-			requests.Remove(requestId);
-			boxerSet.Boxers[identifier].CharacterInfo = (CharacterInfo)asset;
-			OnBoxerDownloadSuccess(identifier);
-		}
+		boxerSet.Boxers[identifier].CharacterInfo = (CharacterInfo)asset;
+		OnBoxerDownloadSuccess(identifier);
 	}
 
-	private void OnAssetLoadError(int requestId, string message)
+	protected override void Failed(string message)
 	{
-		if(requests.Remove(requestId))
-			OnBoxerDownloadError(message);
+		OnBoxerDownloadError(message);
 	}
 }

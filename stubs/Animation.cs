@@ -155,10 +155,6 @@ namespace UnityEngine
 	{
 		private readonly Dictionary<AnimationClip, AnimationClip> overrides = new Dictionary<AnimationClip, AnimationClip>();
 
-		public AnimatorOverrideController()
-		{
-		}
-
 		public AnimatorOverrideController(RuntimeAnimatorController controller)
 		{
 			runtimeAnimatorController = controller;
@@ -292,12 +288,6 @@ namespace UnityEngine
 			triggers.Add(name);
 		}
 
-		public float GetLayerWeight(int layerIndex)
-		{
-			float weight;
-			return layerWeights.TryGetValue(layerIndex, out weight) ? weight : (layerIndex == 0 ? 1f : 0f);
-		}
-
 		public void SetLayerWeight(int layerIndex, float weight)
 		{
 			layerWeights[layerIndex] = weight;
@@ -409,11 +399,8 @@ namespace UnityEngine
 	/// </summary>
 	public class Animation : Behaviour
 	{
-		public bool isPlaying { get; private set; }
-
 		public bool Play()
 		{
-			isPlaying = true;
 			return true;
 		}
 	}

@@ -1,4 +1,4 @@
-// Stands in for Unity's audio sources: nothing is heard; a source keeps its mute flag and whether it plays.
+// Stands in for Unity's audio sources: nothing is heard; a source keeps its mute flag.
 namespace UnityEngine
 {
 	public class AudioBehaviour : Behaviour
@@ -6,22 +6,14 @@ namespace UnityEngine
 	}
 
 	/// <summary>
-	/// A sound source. Play starts it (it plays on, as if looping) while it is enabled on an active object.
+	/// A sound source. Play starts it; nothing is heard.
 	/// </summary>
 	public class AudioSource : AudioBehaviour
 	{
-		private bool playing;
-
 		public bool mute { get; set; }
-
-		public bool isPlaying
-		{
-			get { return playing && isActiveAndEnabled; }
-		}
 
 		public void Play()
 		{
-			playing = isActiveAndEnabled;
 		}
 	}
 }

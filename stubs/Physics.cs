@@ -22,8 +22,6 @@ namespace UnityEngine
 
 		public float drag { get; set; }
 
-		public float mass { get; set; } = 1f;
-
 		public bool isKinematic { get; set; }
 
 		public bool useGravity { get; set; }
@@ -33,23 +31,13 @@ namespace UnityEngine
 			PhysicsStep.Hook();
 		}
 
-		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
+		/// <summary>
+		/// The mass is 1: an impulse or a velocity change adds the force at once, a force or an acceleration
+		/// over one fixed step.
+		/// </summary>
+		public void AddForce(Vector3 force, ForceMode mode)
 		{
-			switch(mode)
-			{
-				case ForceMode.Force:
-					velocity += force * (Time.fixedDeltaTime / mass);
-					break;
-				case ForceMode.Acceleration:
-					velocity += force * Time.fixedDeltaTime;
-					break;
-				case ForceMode.Impulse:
-					velocity += force / mass;
-					break;
-				case ForceMode.VelocityChange:
-					velocity += force;
-					break;
-			}
+			velocity += mode == ForceMode.Impulse || mode == ForceMode.VelocityChange ? force : force * Time.fixedDeltaTime;
 		}
 
 		internal void Integrate(float deltaTime)

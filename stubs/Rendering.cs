@@ -302,8 +302,6 @@ namespace UnityEngine
 		private Material[] materials = new Material[0];
 		private bool instanced;
 
-		public bool enabled { get; set; } = true;
-
 		public int lightmapIndex { get; set; } = -1;
 
 		public Vector4 lightmapScaleOffset { get; set; } = new Vector4(1f, 1f, 0f, 0f);

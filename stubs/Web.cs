@@ -3,13 +3,12 @@
 using System;
 using System.IO;
 using System.Net.Http;
-using System.Text;
 using System.Threading.Tasks;
 
 namespace UnityEngine
 {
 	/// <summary>
-	/// A download; yield it (or poll isDone), then read bytes, text or error.
+	/// A download; yield it (or poll isDone), then read bytes or error.
 	/// </summary>
 	public class WWW : CustomYieldInstruction
 	{
@@ -45,11 +44,6 @@ namespace UnityEngine
 		public byte[] bytes
 		{
 			get { return done && data != null ? data : new byte[0]; }
-		}
-
-		public string text
-		{
-			get { return Encoding.UTF8.GetString(bytes); }
 		}
 
 		/// <summary>

@@ -22,14 +22,7 @@ public class AccountTests
 	public void CloudChosenAtFirstStartSavesThereAndComesBackSignedIn()
 	{
 		string data = Play.NewDataFolder();
-		HostGame.Setup(new HostSettings { DataPath = data });
-		Play.WaitFor("Choose your language");
-		HostGame.Execute("press LanguageMode.EngClick");
-		Play.WaitFor("remove the ads");
-		HostGame.Execute("press AdsMode.AdsClick");
-		Play.WaitFor("in the cloud");
-		HostGame.Execute("press StorageMode.YesClick");
-		Play.WaitFor("popups: GoTutorialPopUp");
+		Play.FirstStart(data, cloud: true);
 		Assert.False(IdentityManager.Instance.IsGuest);
 		Assert.True(Services.IsConnected);
 		Play.Saved.money = 1234;

@@ -63,10 +63,10 @@ public static class Play
 	}
 
 	/// <summary>
-	/// A first start on a new folder (English, device storage), answered up to the main menu's
-	/// tutorial offer.
+	/// A first start on a new folder (English, device storage or the cloud), answered up to the main
+	/// menu's tutorial offer.
 	/// </summary>
-	public static string FirstStart(string folder)
+	public static string FirstStart(string folder, bool cloud = false)
 	{
 		HostGame.Setup(new HostSettings { DataPath = folder });
 		WaitFor("Choose your language");
@@ -74,7 +74,7 @@ public static class Play
 		WaitFor("remove the ads");
 		HostGame.Execute("press AdsMode.AdsClick");
 		WaitFor("in the cloud");
-		HostGame.Execute("press StorageMode.NoClick");
+		HostGame.Execute(cloud ? "press StorageMode.YesClick" : "press StorageMode.NoClick");
 		return WaitFor("popups: GoTutorialPopUp");
 	}
 

@@ -20,11 +20,12 @@ public class StartTests
 		Assert.Contains("scene: Logo", HostGame.Execute("show"));
 		Play.WaitFor("Choose your language");
 		HostGame.Execute("press LanguageMode." + languageMethod);
-		Play.WaitFor("remove the ads");
+		bool spanish = languageMethod == "EspClick";
+		Play.WaitFor(spanish ? "quita los anuncios" : "remove the ads");
 		HostGame.Execute("press AdsMode.AdsClick");
-		Play.WaitFor("in the cloud");
+		Play.WaitFor(spanish ? "en la nube" : "in the cloud");
 		HostGame.Execute("press StorageMode.NoClick");
-		Play.WaitFor("Downloading");
+		Play.WaitFor(spanish ? "Descargando" : "Downloading");
 		return Engine.AllObjects().Select(o => o.GetComponent<BundleManager>()).First(m => m != null);
 	}
 

@@ -20,12 +20,6 @@ namespace UnityEngine
 			get { return owner?.transform; }
 		}
 
-		public string tag
-		{
-			get { return owner.tag; }
-			set { owner.tag = value; }
-		}
-
 		public T GetComponent<T>()
 		{
 			return owner.GetComponent<T>();
@@ -34,11 +28,6 @@ namespace UnityEngine
 		public Component GetComponent(Type type)
 		{
 			return owner.GetComponent(type);
-		}
-
-		public T[] GetComponents<T>()
-		{
-			return owner.GetComponents<T>();
 		}
 
 		public T GetComponentInChildren<T>()

@@ -29,11 +29,6 @@ namespace UnityEngine
 			Log(string.Format(CultureInfo.InvariantCulture, format, args));
 		}
 
-		public static void LogWarningFormat(string format, params object[] args)
-		{
-			LogFormat(format, args);
-		}
-
 		public static void LogErrorFormat(string format, params object[] args)
 		{
 			LogFormat(format, args);

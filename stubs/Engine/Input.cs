@@ -11,9 +11,7 @@ namespace UnityEngine
 	{
 		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
 		public TouchPhase phase { get; set; }
-		public int tapCount { get; set; }
 	}
 
 	/// <summary>
@@ -66,7 +64,7 @@ namespace UnityEngine
 			var frame = new List<Touch>();
 			foreach(var (id, position) in fingers.ToArray())
 			{
-				var touch = new Touch { fingerId = id, position = position, tapCount = 1 };
+				var touch = new Touch { fingerId = id, position = position };
 				if(!reported.TryGetValue(id, out Vector2 last))
 				{
 					touch.phase = TouchPhase.Began;
@@ -74,7 +72,6 @@ namespace UnityEngine
 				}
 				else
 				{
-					touch.deltaPosition = position - last;
 					touch.phase = lifted.Contains(id) ? TouchPhase.Ended : position != last ? TouchPhase.Moved : TouchPhase.Stationary;
 					reported[id] = position;
 					if(touch.phase == TouchPhase.Ended)

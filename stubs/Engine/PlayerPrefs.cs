@@ -43,12 +43,6 @@ namespace UnityEngine
 			return Values.ContainsKey(key);
 		}
 
-		public static void DeleteKey(string key)
-		{
-			if(Values.Remove(key))
-				Save();
-		}
-
 		public static int GetInt(string key, int defaultValue = 0)
 		{
 			return Values.TryGetValue(key, out string text) && int.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out int value) ? value : defaultValue;
@@ -57,17 +51,6 @@ namespace UnityEngine
 		public static void SetInt(string key, int value)
 		{
 			Values[key] = value.ToString(CultureInfo.InvariantCulture);
-			Save();
-		}
-
-		public static string GetString(string key, string defaultValue = "")
-		{
-			return Values.TryGetValue(key, out string text) ? text : defaultValue;
-		}
-
-		public static void SetString(string key, string value)
-		{
-			Values[key] = value ?? "";
 			Save();
 		}
 

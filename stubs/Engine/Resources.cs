@@ -9,11 +9,6 @@ namespace UnityEngine
 	/// </summary>
 	public static class Resources
 	{
-		public static Object Load(string path)
-		{
-			return Engine.Resource(path);
-		}
-
 		public static T Load<T>(string path) where T : Object
 		{
 			return (T)Load(path, typeof(T));

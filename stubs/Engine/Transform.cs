@@ -166,11 +166,6 @@ namespace UnityEngine
 				rotation = Quaternion.LookRotation(direction);
 		}
 
-		public void LookAt(Transform target)
-		{
-			LookAt(target.position);
-		}
-
 		/// <summary>
 		/// Copies the local pose of another transform (used by Instantiate).
 		/// </summary>
