@@ -170,17 +170,22 @@ public static class HostGame
 	/// <summary>
 	/// Calls Type.Method as a button wired to it would: on the live object of that type (for a
 	/// popup, the open one; for a manager not made yet, its Instance), or on none for a static method.
-	/// A GameObject argument is the active object of that name (the button that was pressed).
+	/// A GameObject argument is the active object of that name (the button that was pressed);
+	/// Type[N] picks the N-th active object of that type.
 	/// </summary>
 	private static void Press(string target, string[] args)
 	{
 		int dot = target.LastIndexOf('.');
-		Type type = typeof(GameManager).Assembly.GetTypes().FirstOrDefault(t => t.Name == target.Substring(0, dot) || t.FullName == target.Substring(0, dot))
-			?? throw new ArgumentException("no type " + target.Substring(0, dot));
+		Match indexed = Regex.Match(target.Substring(0, dot), @"^(.+)\[(\d+)\]$");
+		string typeName = indexed.Success ? indexed.Groups[1].Value : target.Substring(0, dot);
+		Type type = typeof(GameManager).Assembly.GetTypes().FirstOrDefault(t => t.Name == typeName || t.FullName == typeName)
+			?? throw new ArgumentException("no type " + typeName);
 		MethodInfo method = type.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy)
 			.FirstOrDefault(m => m.Name == target.Substring(dot + 1) && m.GetParameters().Length == args.Length)
 			?? throw new ArgumentException("no method " + target);
-		object instance = method.IsStatic ? null : Live(type)
+		// Type[N].Method: the N-th of the active objects of that type, as one of several alike buttons.
+		object instance = method.IsStatic ? null : indexed.Success ? Engine.AllObjects().Where(o => o.activeInHierarchy).Select(o => o.GetComponent(type)).Where(c => c != null).ElementAt(int.Parse(indexed.Groups[2].Value))
+			: Live(type)
 			?? type.GetProperty("Instance", BindingFlags.Static | BindingFlags.Public | BindingFlags.FlattenHierarchy)?.GetValue(null)
 			?? throw new ArgumentException("no live " + type.Name);
 		ParameterInfo[] parameters = method.GetParameters();
