@@ -23,13 +23,7 @@ public static class Localization
 		set
 		{
 			currentLanguage = value;
-			foreach (Action<string> listener in OnLanguageChanged.GetInvocationList())
-			{
-				// A destroyed label that never unsubscribed compares equal to null and is skipped.
-				object target = listener.Target;
-				if (!(target is UnityEngine.Object) || (UnityEngine.Object)target != null)
-					listener(value);
-			}
+			OnLanguageChanged(value);
 		}
 	}
 

@@ -14,12 +14,10 @@ using Xunit;
 public class ShopTests : IDisposable
 {
 	/// <summary>
-	/// Unloads a fight or training with its messages, so that nothing of it stays on static events,
-	/// and puts the platform back.
+	/// Puts the platform back (one test plays on an iPhone).
 	/// </summary>
 	public void Dispose()
 	{
-		Engine.LoadScene("Logo");
 		Engine.Platform = RuntimePlatform.Android;
 	}
 

@@ -8,16 +8,8 @@ using Xunit;
 /// <summary>
 /// Story mode (job 14): the chapters, the bracket, the fights and what they carry to the next one.
 /// </summary>
-public class StoryTests : IDisposable
+public class StoryTests
 {
-	/// <summary>
-	/// Unloads the scene with its messages, so that a fight's GUI leaves the boxers' static events.
-	/// </summary>
-	public void Dispose()
-	{
-		Engine.LoadScene("Logo");
-	}
-
 	/// <summary>
 	/// From the main screen to the progress screen of the chapter.
 	/// </summary>

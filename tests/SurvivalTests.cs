@@ -8,16 +8,8 @@ using Xunit;
 /// <summary>
 /// Survival mode (job 15): the ladder of rounds, a won and a lost bout, the reset and the gates.
 /// </summary>
-public class SurvivalTests : IDisposable
+public class SurvivalTests
 {
-	/// <summary>
-	/// Unloads the scene with its messages, so that a fight's GUI leaves the boxers' static events.
-	/// </summary>
-	public void Dispose()
-	{
-		Engine.LoadScene("Logo");
-	}
-
 	private static SavedData Saved => Play.Saved;
 
 	/// <summary>

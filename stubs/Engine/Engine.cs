@@ -75,11 +75,16 @@ namespace UnityEngine.StandIn
 		#region Registries
 
 		/// <summary>
-		/// Destroys every object without messages and clears scenes, resources, time, input, PlayerPrefs' cache,
+		/// Destroys every live object (with OnDisable and OnDestroy, as on quitting) and every asset, and clears scenes, resources, time, input, PlayerPrefs' cache,
 		/// the frame count and QuitRequested, then runs the registered reset hooks.
 		/// </summary>
 		public static void Reset()
 		{
+			// As when the application quits, the live objects go first with their OnDisable and
+			// OnDestroy, so that nothing stays subscribed to a static event.
+			foreach(GameObject gameObject in objects.ToArray())
+				if(!gameObject.isAsset && !gameObject.destroyed && gameObject.transform.parent == null)
+					DestroyNow(gameObject);
 			foreach(GameObject gameObject in objects)
 			{
 				gameObject.destroyed = true;
