@@ -30,10 +30,10 @@ public static class FightScenes
 	{
 		using(Engine.AssetScope())
 		{
-			koSound = Sound("KOSound", null);
-			winSound = Sound("WinSound", null);
-			loseSound = Sound("LoseSound", null);
-			footPrintSound = Sound("FootPrintSound", null);
+			koSound = Build.Sound("KOSound");
+			winSound = Build.Sound("WinSound");
+			loseSound = Build.Sound("LoseSound");
+			footPrintSound = Build.Sound("FootPrintSound");
 			Engine.RegisterResource("Boxers/Boxer", BoxerTemplate());
 			Engine.RegisterResource("Boxers/BoxerMesh", MeshTemplate());
 			Engine.RegisterResource("Stages/Stage", StageTemplate());
@@ -49,22 +49,31 @@ public static class FightScenes
 	/// </summary>
 	static GameObject BoxerTemplate()
 	{
-		GameObject boxer = Build.Obj("Boxer");
+		return Boxer("Boxer", true, 0.45f, 0.6f).gameObject;
+	}
+
+	/// <summary>
+	/// A boxer's body: a Rigidbody, movement, the fight's behaviours (health only where a fight's
+	/// rounds are there to take it) and the two hand hitboxes of that radius, that far ahead.
+	/// </summary>
+	internal static Character Boxer(string name, bool health, float radius, float reach)
+	{
+		GameObject boxer = Build.Obj(name);
 		Rigidbody body = boxer.AddComponent<Rigidbody>();
 		body.useGravity = false;
 		body.drag = 20f;
 		Build.Add<MovementBehaviour>(boxer, ("moveSpeed", 0.5f), ("dodgeSpeed", 1f));
-		Build.Add<HealthBehaviour>(boxer);
+		if(health)
+			Build.Add<HealthBehaviour>(boxer);
 		Build.Add<StaminaBehaviour>(boxer);
 		Build.Add<AttackBehaviour>(boxer);
 		Build.Add<BlockBehaviour>(boxer, ("absorbDamagePercentage", 70f));
 		Build.Add<DodgeBehaviour>(boxer);
-		Build.Add<Character>(boxer, ("hitboxesList", new[]
+		return Build.Add<Character>(boxer, ("hitboxesList", new[]
 		{
-			new Hitbox { attackSide = AttackSide.Left, radius = 0.45f, offSet = new Vector3(0f, 0f, 0.6f) },
-			new Hitbox { attackSide = AttackSide.Right, radius = 0.45f, offSet = new Vector3(0f, 0f, 0.6f) }
+			new Hitbox { attackSide = AttackSide.Left, radius = radius, offSet = new Vector3(0f, 0f, reach) },
+			new Hitbox { attackSide = AttackSide.Right, radius = radius, offSet = new Vector3(0f, 0f, reach) }
 		}));
-		return boxer;
 	}
 
 	/// <summary>
@@ -114,21 +123,13 @@ public static class FightScenes
 	static RuntimeAnimatorController BoxerController()
 	{
 		return new RuntimeAnimatorController("Boxer")
-			.AddState("Attack", Clip("UppercutR", 0.5f), "Attack")
-			.AddState("Hitted", Clip("Hitted", 0.5f), "Hitted", null, ScriptableObject.CreateInstance<HitReactEnterExit>())
-			.AddState("Dodge", Clip("Dodge", 0.4f), "Dodge")
-			.AddState("Knock out", Clip("KnockOut", 1f), null, "Knock out")
-			.AddState("Block", Clip("Block", 0.3f), null, "Block")
+			.AddState("Attack", Build.Clip("UppercutR", 0.5f), "Attack")
+			.AddState("Hitted", Build.Clip("Hitted", 0.5f), "Hitted", null, ScriptableObject.CreateInstance<HitReactEnterExit>())
+			.AddState("Dodge", Build.Clip("Dodge", 0.4f), "Dodge")
+			.AddState("Knock out", Build.Clip("KnockOut", 1f), null, "Knock out")
+			.AddState("Block", Build.Clip("Block", 0.3f), null, "Block")
 			.AddParameter("HorizontalAxis", 0f)
 			.AddParameter("VerticalAxis", 0f);
-	}
-
-	/// <summary>
-	/// A blank clip of that name and length.
-	/// </summary>
-	static AnimationClip Clip(string name, float length)
-	{
-		return new AnimationClip { name = name, length = length };
 	}
 
 	/// <summary>
@@ -142,16 +143,6 @@ public static class FightScenes
 		crowd.AddComponent<Animation>();
 		crowd.AddComponent<RandomAnimationStart>();
 		return stage;
-	}
-
-	/// <summary>
-	/// An object with an AudioSource, tagged "sound" so the sound setting mutes it.
-	/// </summary>
-	static GameObject Sound(string name, GameObject parent)
-	{
-		GameObject sound = Build.Obj(name, parent, "sound");
-		sound.AddComponent<AudioSource>();
-		return sound;
 	}
 	#endregion
 
@@ -173,10 +164,10 @@ public static class FightScenes
 			("rotationEuler", new Vector3(25f, 215f, 0f)),
 			("cameraController", cameraController)).enabled = false;
 
-		Sound("Music", null).tag = "music";
-		GameObject people = Sound("PeopleSound", null);
-		GameObject applause = Sound("ApplauseSound", null);
-		GameObject bell = Sound("BellSound", null);
+		Build.Sound("Music").tag = "music";
+		GameObject people = Build.Sound("PeopleSound");
+		GameObject applause = Build.Sound("ApplauseSound");
+		GameObject bell = Build.Sound("BellSound");
 
 		GameObject canvas = Build.Obj("BattleCanvas");
 		canvas.AddComponent<Canvas>();
@@ -236,9 +227,9 @@ public static class FightScenes
 		Build.Set(gui, "foeBehaviourKO", foeKO);
 		Build.Set(gui, "handlerKO", handlerKO);
 		Build.Set(gui, "countdownKO", Build.Label("CountdownKO", panelKO));
-		Build.Set(gui, "leftMargin", Rect("LeftMargin", handlerKO, -200f));
-		Build.Set(gui, "rightMargin", Rect("RightMargin", handlerKO, 200f));
-		Build.Set(gui, "handler", Rect("Handler", handlerKO, -200f));
+		Build.Set(gui, "leftMargin", Build.Placed("LeftMargin", handlerKO, -200f));
+		Build.Set(gui, "rightMargin", Build.Placed("RightMargin", handlerKO, 200f));
+		Build.Set(gui, "handler", Build.Placed("Handler", handlerKO, -200f));
 
 		Button cameraView = Build.Button("CameraViewButton", root);
 		cameraView.onClick.AddListener(gui.OnCameraViewClick);
@@ -273,16 +264,6 @@ public static class FightScenes
 			text.gameObject.AddComponent<Animation>();
 			Build.Set(gui, prefix + label, text);
 		}
-	}
-
-	/// <summary>
-	/// A placed RectTransform (the KO bar's margins and handle).
-	/// </summary>
-	static RectTransform Rect(string name, GameObject parent, float x)
-	{
-		RectTransform rect = Build.Obj(name, parent).AddComponent<RectTransform>();
-		rect.anchoredPosition = new Vector2(x, 0f);
-		return rect;
 	}
 
 	/// <summary>

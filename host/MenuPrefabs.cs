@@ -35,7 +35,7 @@ public static class MenuPrefabs
 	{
 		Build.Obj("Main Camera", null, "MainCamera").AddComponent<Camera>();
 		Build.Obj("Music", null, "music").AddComponent<AudioSource>();
-		Build.Obj("Sound", null, "sound").AddComponent<AudioSource>();
+		Build.Sound("Sound");
 		Build.Obj("MainMenuSceneManager").AddComponent<MainMenuSceneManager>();
 	}
 
@@ -47,27 +47,6 @@ public static class MenuPrefabs
 	private static Sprite Art()
 	{
 		return Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), new Vector2(0.5f, 0.5f));
-	}
-
-	/// <summary>
-	/// A label whose text comes from Localization under the key.
-	/// </summary>
-	private static TextMeshProUGUI Localized(string name, GameObject parent, string key)
-	{
-		var label = Build.Label(name, parent);
-		Build.Add<LocalizedText>(label.gameObject, ("originalKey", key));
-		return label;
-	}
-
-	/// <summary>
-	/// A button with a localized label, or none when the key is null.
-	/// </summary>
-	private static Button Button(string name, GameObject parent, string key = null)
-	{
-		var button = Build.Button(name, parent);
-		if(key != null)
-			Localized("Label", button.gameObject, key);
-		return button;
 	}
 
 	/// <summary>
@@ -95,7 +74,7 @@ public static class MenuPrefabs
 		root.AddComponent<CanvasGroup>();
 		var screen = Build.Add<T>(root, ("showBanner", showBanner));
 		if(titleKey != null)
-			Localized("Title", root, titleKey);
+			Build.Localized("Title", root, titleKey);
 		return screen;
 	}
 
@@ -110,11 +89,11 @@ public static class MenuPrefabs
 		panel = Build.Obj("Panel", root);
 		var popup = Build.Add<T>(root, ("popupPanelAnimator", ShownAnimator(panel)));
 		if(titleKey != null)
-			Localized("Title", panel, titleKey);
+			Build.Localized("Title", panel, titleKey);
 		if(acceptKey != null)
-			Build.Set(popup, "acceptButton", Button("AcceptButton", panel, acceptKey));
+			Build.Set(popup, "acceptButton", Build.Button("AcceptButton", panel, acceptKey));
 		if(closeKey != null)
-			Build.Set(popup, "closeButton", Button("CloseButton", panel, closeKey));
+			Build.Set(popup, "closeButton", Build.Button("CloseButton", panel, closeKey));
 		return popup;
 	}
 
@@ -153,23 +132,23 @@ public static class MenuPrefabs
 	{
 		var panel = Build.Obj("BoxerPanel", screen.gameObject);
 		Build.Set(screen, "characterName", Build.Label("CharacterName", panel));
-		Localized("StrengthTitle", panel, "Screen.Gym.Strength");
+		Build.Localized("StrengthTitle", panel, "Screen.Gym.Strength");
 		Build.Set(screen, "strenght", Build.Label("Strength", panel));
-		Localized("EnduranceTitle", panel, "Screen.Gym.Endurance");
+		Build.Localized("EnduranceTitle", panel, "Screen.Gym.Endurance");
 		Build.Set(screen, "endurance", Build.Label("Endurance", panel));
-		Localized("SpeedTitle", panel, "Screen.Gym.Speed");
+		Build.Localized("SpeedTitle", panel, "Screen.Gym.Speed");
 		Build.Set(screen, "agility", Build.Label("Speed", panel));
 		Build.Set(screen, "health", Build.Label("Health", panel));
 		Build.Set(screen, "healthBarFill", Build.Image("HealthBarFill", panel));
-		Button("HealButton", panel, "UI.Button.Heal");
-		Button("GlovesButton", panel, null);
-		Button("PantsButton", panel, null);
+		Build.Button("HealButton", panel, "UI.Button.Heal");
+		Build.Button("GlovesButton", panel, null);
+		Build.Button("PantsButton", panel, null);
 		Build.Set(screen, "playerGloves", Build.Image("PlayerGloves", panel));
 		Build.Set(screen, "playerPants", Build.Image("PlayerPants", panel));
 		Build.Set(screen, "glovesWearMenu", WearMenu("GlovesWearMenu", panel, holderName, true));
 		Build.Set(screen, "pantsWearMenu", WearMenu("PantsWearMenu", panel, holderName, false));
-		Build.Set(screen, "continueButton", Button("ContinueButton", screen.gameObject, "UI.Button.Continue"));
-		Button("BackButton", screen.gameObject, "UI.Button.Back");
+		Build.Set(screen, "continueButton", Build.Button("ContinueButton", screen.gameObject, "UI.Button.Continue"));
+		Build.Button("BackButton", screen.gameObject, "UI.Button.Back");
 	}
 
 	#endregion
@@ -202,7 +181,7 @@ public static class MenuPrefabs
 		var clock = Build.Obj("Clock", energy);
 		var refill = Build.Obj("RefillAnim", energy, null, false);
 		refill.AddComponent<Image>();
-		Button("SettingsButton", root);
+		Build.Button("SettingsButton", root);
 		var shine = Shader.Register("UI/Shine", "_MainTex", "_Color", "_ShineTex");
 		return Build.Add<UpperBarDecoration>(root, ("energyText", Build.Label("EnergyText", energy)),
 			("energyFill", Build.Image("EnergyFill", energy)), ("clock", clock), ("clockFill", Build.Image("ClockFill", clock)),
@@ -215,7 +194,7 @@ public static class MenuPrefabs
 	{
 		var screen = Screen<MainScreen>("MainScreen", null);
 		foreach(var name in new[] { "Story", "Versus", "Gym", "Shop", "MoreGames", "DailyReward", "Exit", "Screenshot" })
-			Button(name + "Button", screen.gameObject, "Screen.Main." + name);
+			Build.Button(name + "Button", screen.gameObject, "Screen.Main." + name);
 		return screen;
 	}
 
@@ -234,7 +213,7 @@ public static class MenuPrefabs
 			chapters[i].name = "Chapter" + i;
 			Build.Set(chapters[i], "identifier", i);
 			Build.Set(chapters[i], "stageIdentifier", i);
-			var button = Button("Chapter" + i, holder);
+			var button = Build.Button("Chapter" + i, holder);
 			buttons[i] = Build.Add<AutoSineScale_Rect>(button.gameObject, ("offset", Vector3.one),
 				("won", Build.Image("Won", button.gameObject).gameObject), ("locked", Build.Image("Locked", button.gameObject).gameObject));
 		}
@@ -242,8 +221,8 @@ public static class MenuPrefabs
 		Build.Set(screen, "championshipLevel", Build.Label("ChampionshipLevel", header));
 		Build.Set(screen, "chapters", chapters);
 		Build.Set(screen, "buttons", buttons);
-		Build.Set(screen, "continueButton", Button("ContinueButton", screen.gameObject, "UI.Button.Continue"));
-		Button("BackButton", screen.gameObject, "UI.Button.Back");
+		Build.Set(screen, "continueButton", Build.Button("ContinueButton", screen.gameObject, "UI.Button.Continue"));
+		Build.Button("BackButton", screen.gameObject, "UI.Button.Back");
 		return screen;
 	}
 
@@ -270,9 +249,9 @@ public static class MenuPrefabs
 	private static BaseScreen VersusModeScreen()
 	{
 		var screen = Screen<VersusModeScreen>("VersusModeScreen", "Screen.Main.Versus");
-		Button("ArcadeButton", screen.gameObject, "Screen.Versus.Arcade");
-		Button("SurvivalButton", screen.gameObject, "Screen.Survival.Title");
-		Button("BackButton", screen.gameObject, "UI.Button.Back");
+		Build.Button("ArcadeButton", screen.gameObject, "Screen.Versus.Arcade");
+		Build.Button("SurvivalButton", screen.gameObject, "Screen.Survival.Title");
+		Build.Button("BackButton", screen.gameObject, "UI.Button.Back");
 		return screen;
 	}
 
@@ -282,18 +261,18 @@ public static class MenuPrefabs
 		var boxers = Build.Obj("Boxers", screen.gameObject);
 		var locks = new GameObject[12];
 		for(int id = 0; id < locks.Length; id++)
-			locks[id] = Build.Image("Lock", Button("Boxer" + id, boxers).gameObject).gameObject;
+			locks[id] = Build.Image("Lock", Build.Button("Boxer" + id, boxers).gameObject).gameObject;
 		Build.Set(screen, "boxerLocks", locks);
 		Build.Set(screen, "playerPortrait", Build.Image("PlayerPortrait", screen.gameObject));
 		Build.Set(screen, "playerName", Build.Label("PlayerName", screen.gameObject));
 		Build.Set(screen, "playerGloves", Build.Image("PlayerGloves", screen.gameObject));
 		Build.Set(screen, "playerPants", Build.Image("PlayerPants", screen.gameObject));
-		Button("GlovesButton", screen.gameObject);
-		Button("PantsButton", screen.gameObject);
+		Build.Button("GlovesButton", screen.gameObject);
+		Build.Button("PantsButton", screen.gameObject);
 		Build.Set(screen, "glovesWearMenu", WearMenu("GlovesWearMenu", screen.gameObject, "ArcadeHolder", true));
 		Build.Set(screen, "pantsWearMenu", WearMenu("PantsWearMenu", screen.gameObject, "ArcadeHolder", false));
-		Button("ContinueButton", screen.gameObject, "UI.Button.Continue");
-		Button("BackButton", screen.gameObject, "UI.Button.Back");
+		Build.Button("ContinueButton", screen.gameObject, "UI.Button.Continue");
+		Build.Button("BackButton", screen.gameObject, "UI.Button.Back");
 		return screen;
 	}
 
@@ -318,10 +297,10 @@ public static class MenuPrefabs
 		var screen = Screen<StagePickScreen>("StagePickScreen", "Screen.StagePick.Title");
 		Build.Set(screen, "stageName", Build.Label("StageName", screen.gameObject));
 		Build.Set(screen, "stagePreview", Build.Image("StagePreview", screen.gameObject));
-		Button("PreviousButton", screen.gameObject);
-		Button("NextButton", screen.gameObject);
-		Button("ContinueButton", screen.gameObject, "UI.Button.Continue");
-		Button("BackButton", screen.gameObject, "UI.Button.Back");
+		Build.Button("PreviousButton", screen.gameObject);
+		Build.Button("NextButton", screen.gameObject);
+		Build.Button("ContinueButton", screen.gameObject, "UI.Button.Continue");
+		Build.Button("BackButton", screen.gameObject, "UI.Button.Back");
 		return screen;
 	}
 
@@ -329,8 +308,8 @@ public static class MenuPrefabs
 	{
 		var screen = Screen<GymScreen>("GymScreen", "Screen.Gym.Title", true);
 		foreach(var name in new[] { "Strength", "Endurance", "Speed" })
-			Button(name + "Button", screen.gameObject, "Screen.Gym." + name);
-		Button("BackButton", screen.gameObject, "UI.Button.Back");
+			Build.Button(name + "Button", screen.gameObject, "Screen.Gym." + name);
+		Build.Button("BackButton", screen.gameObject, "UI.Button.Back");
 		return screen;
 	}
 
@@ -343,24 +322,24 @@ public static class MenuPrefabs
 		var groups = new GameObject[categories.Length];
 		for(int i = 0; i < categories.Length; i++)
 		{
-			Button(categories[i] + "Tab", tabs, "Screen.Shop." + categories[i]);
+			Build.Button(categories[i] + "Tab", tabs, "Screen.Shop." + categories[i]);
 			groups[i] = Build.Obj(categories[i], panels);
 			groups[i].AddComponent<CanvasGroup>();
 		}
-		Button("EnergyPackSmall", groups[0], "Screen.Shop.Videos");
-		Build.Label("Label", Button("EnergyPackMedium", groups[0]).gameObject, "+5  150");
-		Build.Label("Label", Button("EnergyPackBig", groups[0]).gameObject, "+10  250");
-		Button("MedikitForVideo", groups[1], "Screen.Shop.Videos");
-		Build.Label("Label", Button("MedikitSmall", groups[1]).gameObject, "x1  100");
-		Build.Label("Label", Button("MedikitMedium", groups[1]).gameObject, "x5  300");
-		Build.Label("Label", Button("MedikitBig", groups[1]).gameObject, "x10  500");
-		Button("MoneyTiny", groups[2], "Screen.Shop.Videos");
-		Button("MoneySmall", groups[2], "Screen.Shop.Money");
-		Button("MoneyMedium", groups[2], "Screen.Shop.Money");
-		Button("MoneyBig", groups[2], "Screen.Shop.Money");
-		Button("NoAds", groups[3], "Screen.Shop.NoAds");
-		Button("Restore", groups[3], "Screen.Shop.Restore").gameObject.AddComponent<ShowInAppleDevices>();
-		Button("BackButton", screen.gameObject, "UI.Button.Back");
+		Build.Button("EnergyPackSmall", groups[0], "Screen.Shop.Videos");
+		Build.Label("Label", Build.Button("EnergyPackMedium", groups[0]).gameObject, "+5  150");
+		Build.Label("Label", Build.Button("EnergyPackBig", groups[0]).gameObject, "+10  250");
+		Build.Button("MedikitForVideo", groups[1], "Screen.Shop.Videos");
+		Build.Label("Label", Build.Button("MedikitSmall", groups[1]).gameObject, "x1  100");
+		Build.Label("Label", Build.Button("MedikitMedium", groups[1]).gameObject, "x5  300");
+		Build.Label("Label", Build.Button("MedikitBig", groups[1]).gameObject, "x10  500");
+		Build.Button("MoneyTiny", groups[2], "Screen.Shop.Videos");
+		Build.Button("MoneySmall", groups[2], "Screen.Shop.Money");
+		Build.Button("MoneyMedium", groups[2], "Screen.Shop.Money");
+		Build.Button("MoneyBig", groups[2], "Screen.Shop.Money");
+		Build.Button("NoAds", groups[3], "Screen.Shop.NoAds");
+		Build.Button("Restore", groups[3], "Screen.Shop.Restore").gameObject.AddComponent<ShowInAppleDevices>();
+		Build.Button("BackButton", screen.gameObject, "UI.Button.Back");
 		Build.Set(screen, "crossfadeTime", 0.3f);
 		Build.Set(screen, "canvasGroupSwitcher", panels.AddComponent<CanvasGroupSwitcher>());
 		Build.Set(screen, "rightPanelColorMap", new[] { Color.yellow, Color.red, Color.green, Color.blue });
@@ -372,10 +351,10 @@ public static class MenuPrefabs
 		var screen = Screen<MoreGamesScreen>("MoreGamesScreen", "Screen.MoreGames.Title", true);
 		string[] urls = { "https://play.google.com/store/search?q=boxing&c=apps", "https://play.google.com/store/search?q=sports&c=apps" };
 		for(int i = 0; i < urls.Length; i++)
-			Button("Game" + i, screen.gameObject);
+			Build.Button("Game" + i, screen.gameObject);
 		Build.Set(screen, "androidURL", urls);
 		Build.Set(screen, "iosURL", new[] { "https://apps.apple.com/search?term=boxing", "https://apps.apple.com/search?term=sports" });
-		Button("BackButton", screen.gameObject, "UI.Button.Back");
+		Build.Button("BackButton", screen.gameObject, "UI.Button.Back");
 		return screen;
 	}
 
@@ -383,12 +362,12 @@ public static class MenuPrefabs
 	{
 		var screen = Screen<DailyRewardScreen>("DailyRewardScreen", "Screen.DailyReward.Title");
 		var claim = Build.Obj("ClaimPanel", screen.gameObject);
-		Button("ClaimButton", claim, "UI.Button.Claim");
+		Build.Button("ClaimButton", claim, "UI.Button.Claim");
 		var countDown = Build.Label("CountDownText", screen.gameObject);
-		Localized("NextIn", countDown.gameObject, "Screen.DailyReward.NextIn");
+		Build.Localized("NextIn", countDown.gameObject, "Screen.DailyReward.NextIn");
 		Build.Set(screen, "claimPanel", claim);
 		Build.Set(screen, "countDownText", countDown);
-		Button("BackButton", screen.gameObject, "UI.Button.Back");
+		Build.Button("BackButton", screen.gameObject, "UI.Button.Back");
 		return screen;
 	}
 
@@ -449,14 +428,14 @@ public static class MenuPrefabs
 		var popup = Popup<CharacterNamePopup>("CharacterNamePopup", "Popup.CharacterName.Title", null, null, out GameObject panel);
 		var input = Build.Obj("InputField", panel);
 		Build.Set(popup, "inputFieldText", Build.Label("Text", input));
-		Build.Set(popup, "startButton", Button("StartButton", panel, "UI.Button.Start"));
+		Build.Set(popup, "startButton", Build.Button("StartButton", panel, "UI.Button.Start"));
 		return popup;
 	}
 
 	private static Popup RateMe()
 	{
 		var popup = Popup<RateMePopup>("RateMePopup", "Popup.RateMe.Title", "UI.Button.OK", "Popup.WantToConnectAuth.Later", out GameObject panel);
-		Localized("Caption", panel, "Popup.RateMe.Caption");
+		Build.Localized("Caption", panel, "Popup.RateMe.Caption");
 		var stars = Build.Obj("Stars", panel);
 		for(int i = 1; i <= 5; i++)
 			Build.Button("Star" + i, stars);
@@ -474,23 +453,23 @@ public static class MenuPrefabs
 			("gameServices", "Popup.Settings.GameServices"), ("music", "Popup.Settings.Music"), ("sound", "Popup.Settings.Sound") })
 		{
 			var toggle = Build.Toggle(field, panel);
-			Localized("Label", toggle.gameObject, key);
+			Build.Localized("Label", toggle.gameObject, key);
 			Build.Set(popup, field, toggle);
 		}
-		Button("TutorialButton", panel, "Popup.Settings.Tutorial");
-		Button("CloseButton", panel, "UI.Button.Close");
+		Build.Button("TutorialButton", panel, "Popup.Settings.Tutorial");
+		Build.Button("CloseButton", panel, "UI.Button.Close");
 		return popup;
 	}
 
 	private static Popup GoTutorial()
 	{
 		var popup = Popup<GoTutorialPopUp>("GoTutorialPopUp", "Popup.GoTutorial.Title", null, null, out GameObject panel);
-		Localized("Caption", panel, "Popup.GoTutorial.Caption");
-		Button("GoTutorialButton", panel, "UI.Button.Start");
-		Button("DodgeButton", panel, "Popup.GoTutorial.Skip");
+		Build.Localized("Caption", panel, "Popup.GoTutorial.Caption");
+		Build.Button("GoTutorialButton", panel, "UI.Button.Start");
+		Build.Button("DodgeButton", panel, "Popup.GoTutorial.Skip");
 		var warning = Build.Obj("DodgeWarning", panel, null, false);
-		Localized("Caption", warning, "Popup.GoTutorial.Warning");
-		Button("ConfirmButton", warning, "UI.Button.OK");
+		Build.Localized("Caption", warning, "Popup.GoTutorial.Warning");
+		Build.Button("ConfirmButton", warning, "UI.Button.OK");
 		popup.dodgeWarning = warning;
 		return popup;
 	}
@@ -499,7 +478,7 @@ public static class MenuPrefabs
 	{
 		var popup = Popup<GoTrainPopUp>("GoTrainPopUp", null, null, "UI.Button.Close", out GameObject panel);
 		// The start button accepts: the gym screen listens to the accept.
-		var start = Button("StartButton", panel, "UI.Button.Start");
+		var start = Build.Button("StartButton", panel, "UI.Button.Start");
 		Build.Set(popup, "acceptButton", start);
 		popup.startButton = start;
 		popup.trainIcon = Build.Image("TrainIcon", panel).gameObject;
@@ -517,8 +496,8 @@ public static class MenuPrefabs
 		Build.Set(popup, "boxerPortrait", Build.Image("Portrait", panel));
 		Build.Set(popup, "boxerName", Build.Label("BoxerName", panel));
 		Build.Set(popup, "priceLabel", Build.Label("Price", panel));
-		Button("BuyButton", panel, "UI.Button.Buy");
-		Button("CloseButton", panel, "UI.Button.Close");
+		Build.Button("BuyButton", panel, "UI.Button.Buy");
+		Build.Button("CloseButton", panel, "UI.Button.Close");
 		return popup;
 	}
 
@@ -531,7 +510,7 @@ public static class MenuPrefabs
 		Build.Set(popup, "currencyIcon", Build.Image("CurrencyIcon", panel));
 		Build.Set(popup, "hardCurrencyIcon", Art());
 		Build.Set(popup, "softCurrencyIcon", Art());
-		Button("BuyButton", panel, "UI.Button.Buy");
+		Build.Button("BuyButton", panel, "UI.Button.Buy");
 		return popup;
 	}
 
@@ -541,12 +520,12 @@ public static class MenuPrefabs
 	private static Popup NotEnough<T>(string name, string key, bool video, bool shop) where T : Popup
 	{
 		var popup = Popup<T>(name, key + ".Title", null, null, out GameObject panel);
-		Localized("Caption", panel, key + ".Caption");
+		Build.Localized("Caption", panel, key + ".Caption");
 		if(shop)
-			Button("ShopButton", panel, "Screen.Main.Shop");
+			Build.Button("ShopButton", panel, "Screen.Main.Shop");
 		if(video)
-			Button("VideoButton", panel, "Screen.Shop.Videos");
-		Button("CloseButton", panel, "UI.Button.Close");
+			Build.Button("VideoButton", panel, "Screen.Shop.Videos");
+		Build.Button("CloseButton", panel, "UI.Button.Close");
 		return popup;
 	}
 
@@ -558,7 +537,7 @@ public static class MenuPrefabs
 	private static Popup NotEnoughHeal()
 	{
 		var popup = NotEnough<NotEnoughtHealPopUp>("NotEnoughtHealPopUp", "Popup.NotEnoughHealth", true, false);
-		Button("MedikitButton", popup.transform.GetChild(0).gameObject, "UI.Button.Heal");
+		Build.Button("MedikitButton", popup.transform.GetChild(0).gameObject, "UI.Button.Heal");
 		return popup;
 	}
 
@@ -575,24 +554,24 @@ public static class MenuPrefabs
 	private static Popup Pause()
 	{
 		var popup = Popup<PausePopUp>("PausePopUp", "Popup.Pause.Title", null, null, out GameObject panel);
-		popup.noSound = Build.Image("NoSound", Button("SoundButton", panel).gameObject).gameObject;
-		popup.noMusic = Build.Image("NoMusic", Button("MusicButton", panel).gameObject).gameObject;
-		Button("ResumeButton", panel, "Popup.Pause.Resume");
-		Button("MainMenuButton", panel, "Popup.Pause.MainMenu");
+		popup.noSound = Build.Image("NoSound", Build.Button("SoundButton", panel).gameObject).gameObject;
+		popup.noMusic = Build.Image("NoMusic", Build.Button("MusicButton", panel).gameObject).gameObject;
+		Build.Button("ResumeButton", panel, "Popup.Pause.Resume");
+		Build.Button("MainMenuButton", panel, "Popup.Pause.MainMenu");
 		return popup;
 	}
 
 	private static Popup SurvivalDefeated()
 	{
 		var popup = Popup<SurvivalDefeatedPopUp>("SurvivalDefeatedPopUp", "Popup.SurvivalDefeated.Title", null, null, out GameObject panel);
-		Button("ContinueButton", panel, "PopUp.YouDefeated.Button");
+		Build.Button("ContinueButton", panel, "PopUp.YouDefeated.Button");
 		return popup;
 	}
 
 	private static Popup YouDefeated()
 	{
 		var popup = Popup<YouDefeatedPopUp>("YouDefeatedPopUp", "Popup.YouDefeated.Title", null, null, out GameObject panel);
-		Button("ContinueButton", panel, "PopUp.YouDefeated.Button");
+		Build.Button("ContinueButton", panel, "PopUp.YouDefeated.Button");
 		return popup;
 	}
 

@@ -35,11 +35,9 @@ public static class StartScenes
 		var numbers = new GameObject[10];
 		for(int i = 0; i < numbers.Length; i++)
 		{
-			numbers[i] = Build.Obj("Number" + (i + 1), null, "sound");
-			numbers[i].AddComponent<AudioSource>();
+			numbers[i] = Build.Sound("Number" + (i + 1));
 		}
-		GameObject hitSound = Build.Obj("HitSound", null, "sound");
-		hitSound.AddComponent<AudioSource>();
+		GameObject hitSound = Build.Sound("HitSound");
 		var gloveIcons = new Sprite[12];
 		var pantIcons = new Sprite[12];
 		var gloveTextures = new Texture[12];
@@ -118,15 +116,13 @@ public static class StartScenes
 	private static GameObject Panel(string name, GameObject canvas, string key)
 	{
 		GameObject panel = Build.Obj(name, canvas, null, false);
-		Build.Add<LocalizedText>(Build.Label("Caption", panel).gameObject, ("originalKey", key));
+		Build.Localized("Caption", panel, key);
 		return panel;
 	}
 
 	private static void Choice(GameObject panel, string name, string key, UnityEngine.Events.UnityAction action)
 	{
-		Button button = Build.Button(name, panel);
-		Build.Add<LocalizedText>(Build.Label("Label", button.gameObject).gameObject, ("originalKey", key));
-		button.onClick.AddListener(action);
+		Build.Button(name, panel, key).onClick.AddListener(action);
 	}
 
 	/// <summary>

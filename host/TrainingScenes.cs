@@ -30,17 +30,17 @@ public static class TrainingScenes
 	{
 		using(Engine.AssetScope())
 		{
-			sound1 = Sound("Sound1");
-			sound2 = Sound("Sound2");
-			sound3 = Sound("Sound3");
-			winSound = Sound("WinSound");
-			loseSound = Sound("LoseSound");
-			hitSound = Sound("HitSound");
+			sound1 = Build.Sound("Sound1");
+			sound2 = Build.Sound("Sound2");
+			sound3 = Build.Sound("Sound3");
+			winSound = Build.Sound("WinSound");
+			loseSound = Build.Sound("LoseSound");
+			hitSound = Build.Sound("HitSound");
 			hitEffect = Build.Obj("HitEffect");
 			goodResult = Result("GoodResult", "GOOD!");
 			badResult = Result("BadResult", "MISS");
 			strenghtBoxer = Boxer("StrenghtBoxer", Controller("SitUps", "NextSitUp", "GetUp")
-				.AddState("Win", Clip("Win"), @bool: "Win").AddParameter("SitUpSpeed", 1f));
+				.AddState("Win", Build.Clip("Win"), @bool: "Win").AddParameter("SitUpSpeed", 1f));
 			runningBoxer = Boxer("RunningBoxer", Controller("Running", "Win", "Lose").AddParameter("speedMultiplier", 1f));
 			bagBoxer = BagBoxer();
 			Engine.RegisterResource("Stages/Training0", Stage("Training0", "Mat"));
@@ -51,13 +51,6 @@ public static class TrainingScenes
 	}
 
 	#region Templates
-	static GameObject Sound(string name)
-	{
-		GameObject sound = Build.Obj(name, null, "sound");
-		sound.AddComponent<AudioSource>();
-		return sound;
-	}
-
 	/// <summary>
 	/// A sit-up's verdict, shown under the result position for a second.
 	/// </summary>
@@ -88,13 +81,8 @@ public static class TrainingScenes
 	{
 		var controller = new RuntimeAnimatorController(name);
 		foreach(string trigger in triggers)
-			controller.AddState(trigger, Clip(trigger), trigger);
+			controller.AddState(trigger, Build.Clip(trigger), trigger);
 		return controller;
-	}
-
-	static AnimationClip Clip(string name)
-	{
-		return new AnimationClip { name = name, length = 1f };
 	}
 
 	/// <summary>
@@ -104,20 +92,9 @@ public static class TrainingScenes
 	/// </summary>
 	static Character BagBoxer()
 	{
-		GameObject boxer = Build.Obj("BagBoxer");
-		Rigidbody body = boxer.AddComponent<Rigidbody>();
-		body.useGravity = false;
-		body.drag = 20f;
-		Build.Add<MovementBehaviour>(boxer, ("moveSpeed", 0.5f), ("dodgeSpeed", 1f));
-		Build.Add<StaminaBehaviour>(boxer);
-		Build.Add<AttackBehaviour>(boxer);
-		Build.Add<BlockBehaviour>(boxer, ("absorbDamagePercentage", 70f));
-		Build.Add<DodgeBehaviour>(boxer);
-		return Build.Add<Character>(boxer, ("boxingBagTraining", true), ("hitboxesList", new[]
-		{
-			new Hitbox { attackSide = AttackSide.Left, radius = 0.35f, offSet = new Vector3(0f, 0f, 0.4f) },
-			new Hitbox { attackSide = AttackSide.Right, radius = 0.35f, offSet = new Vector3(0f, 0f, 0.4f) }
-		}));
+		Character boxer = FightScenes.Boxer("BagBoxer", false, 0.35f, 0.4f);
+		Build.Set(boxer, "boxingBagTraining", true);
+		return boxer;
 	}
 
 	static GameObject Stage(string name, string floor)
@@ -187,10 +164,10 @@ public static class TrainingScenes
 	{
 		GameObject bar = Build.Obj("SitUpBar", root);
 		bar.AddComponent<RectTransform>();
-		RectTransform handle = Rect("Handle", bar, -300f);
+		RectTransform handle = Build.Placed("Handle", bar, -300f);
 		handle.gameObject.AddComponent<BoxCollider>().size = new Vector3(20f, 100f, 10f);
 		handle.gameObject.AddComponent<Rigidbody>().isKinematic = true;
-		RectTransform green = Rect("GreenArea", bar, 120f);
+		RectTransform green = Build.Placed("GreenArea", bar, 120f);
 		BoxCollider area = green.gameObject.AddComponent<BoxCollider>();
 		area.isTrigger = true;
 		area.size = new Vector3(120f, 100f, 10f);
@@ -198,7 +175,7 @@ public static class TrainingScenes
 
 		GameObject tapScreen = Build.Obj("TapScreen", root, null, false);
 		tapScreen.AddComponent<SitUpsInput>();
-		Localized("TapText", tapScreen, "Training.Tap");
+		Build.Localized("TapText", tapScreen, "Training.Tap");
 
 		Build.Child<SitupsSceneManager>("SitupsSceneManager", root,
 			("trainingSummary", summary),
@@ -209,13 +186,13 @@ public static class TrainingScenes
 			("missedSitupsValue", Build.Label("MissedSitups", root, "0")),
 			("trainLevelValue", Build.Label("TrainLevel", root, "Low")),
 			("startCountDown", Build.Label("StartCountDown", root)),
-			("nextTrainLevel", Hidden(Localized("NextTrainLevel", root, "Training.Faster"))),
+			("nextTrainLevel", Hidden(Build.Localized("NextTrainLevel", root, "Training.Faster"))),
 			("tapScreenAnimation", tapScreen),
-			("resultPosition", Rect("ResultPosition", root, 0f).gameObject),
+			("resultPosition", Build.Placed("ResultPosition", root, 0f).gameObject),
 			("goodResult", goodResult), ("badResult", badResult),
 			("handler", handle.gameObject),
-			("leftLimit", Rect("LeftLimit", bar, -300f).gameObject),
-			("rightLimit", Rect("RightLimit", bar, 300f).gameObject),
+			("leftLimit", Build.Placed("LeftLimit", bar, -300f).gameObject),
+			("rightLimit", Build.Placed("RightLimit", bar, 300f).gameObject),
 			("greenArea", green.gameObject),
 			("animationCurve", new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f))));
 	}
@@ -274,7 +251,7 @@ public static class TrainingScenes
 	{
 		GameObject tapScreen = Build.Obj("TapScreen", root, null, false);
 		tapScreen.AddComponent<TapDetection>();
-		Localized("TapText", tapScreen, "Training.TapFast");
+		Build.Localized("TapText", tapScreen, "Training.TapFast");
 
 		GameObject track = Build.Obj("Track", root);
 		track.AddComponent<RectTransform>();
@@ -287,13 +264,13 @@ public static class TrainingScenes
 			("bestAverageTapsValue", Build.Label("BestAverageTaps", root, "0 tps")),
 			("trainLevelValue", Build.Label("TrainLevel", root, "Low")),
 			("startCountDown", Build.Label("StartCountDown", root)),
-			("nextTrainLevel", Hidden(Localized("NextTrainLevel", root, "Training.NextRound"))),
+			("nextTrainLevel", Hidden(Build.Localized("NextTrainLevel", root, "Training.NextRound"))),
 			("timerValue", Build.Label("Timer", root, "10.0 ''")),
-			("cpuIcon1", Rect("CpuIcon1", track, -400f)),
-			("cpuIcon2", Rect("CpuIcon2", track, -400f)),
-			("playerIcon", Rect("PlayerIcon", track, -400f)),
-			("leftMargin", Rect("LeftMargin", track, -400f)),
-			("rightMargin", Rect("RightMargin", track, 400f)),
+			("cpuIcon1", Build.Placed("CpuIcon1", track, -400f)),
+			("cpuIcon2", Build.Placed("CpuIcon2", track, -400f)),
+			("playerIcon", Build.Placed("PlayerIcon", track, -400f)),
+			("leftMargin", Build.Placed("LeftMargin", track, -400f)),
+			("rightMargin", Build.Placed("RightMargin", track, 400f)),
 			("tapScreenAnimation", tapScreen));
 	}
 
@@ -306,13 +283,13 @@ public static class TrainingScenes
 		GameObject panel = Build.Obj("TrainingSummary", canvas, null, false);
 		panel.AddComponent<RectTransform>();
 		panel.AddComponent<Animation>();
-		GameObject bag = Row("BagRow", panel, 100f);
-		GameObject situps = Row("SitUpsRow", panel, 0f);
-		GameObject running = Row("RunningRow", panel, -100f);
+		GameObject bag = Build.Placed("BagRow", panel, 0f, 100f).gameObject;
+		GameObject situps = Build.Placed("SitUpsRow", panel, 0f, 0f).gameObject;
+		GameObject running = Build.Placed("RunningRow", panel, 0f, -100f).gameObject;
 		GameObject record = Build.Obj("NewRecord", panel, null, false);
 		record.AddComponent<RectTransform>();
 		record.AddComponent<Animation>();
-		Localized("Text", record, "Training.NewRecord");
+		Build.Localized("Text", record, "Training.NewRecord");
 		GameObject buttons = Build.Obj("MenuButtons", panel, null, false);
 
 		EndTrainPanelBehaviour behaviour = Build.Add<EndTrainPanelBehaviour>(panel,
@@ -322,35 +299,11 @@ public static class TrainingScenes
 			("totalSitUps", Build.Label("TotalSitUps", situps)), ("scoreSitUps", Build.Label("ScoreSitUps", situps)),
 			("totalRunning", Build.Label("TotalRunning", running)), ("scoreRunning", Build.Label("ScoreRunning", running)),
 			("newRecord", record), ("menuButtons", buttons));
-		Button("MainMenuButton", buttons, "Popup.Pause.MainMenu").onClick.AddListener(behaviour.GoMainMenu);
-		Button("GymButton", buttons, "Screen.Gym.Title").onClick.AddListener(behaviour.GoTrainMenu);
-		Button video = Button("ExtraExperienceButton", buttons, "Training.ExtraExperience");
+		Build.Button("MainMenuButton", buttons, "Popup.Pause.MainMenu").onClick.AddListener(behaviour.GoMainMenu);
+		Build.Button("GymButton", buttons, "Screen.Gym.Title").onClick.AddListener(behaviour.GoTrainMenu);
+		Button video = Build.Button("ExtraExperienceButton", buttons, "Training.ExtraExperience");
 		video.onClick.AddListener(() => behaviour.GetExtraExpirienceByAd(video.gameObject));
 		return panel;
-	}
-
-	static Button Button(string name, GameObject parent, string key)
-	{
-		Button button = Build.Button(name, parent);
-		Localized("Label", button.gameObject, key);
-		return button;
-	}
-
-	/// <summary>
-	/// A label whose text comes from Localization under the key.
-	/// </summary>
-	static TextMeshProUGUI Localized(string name, GameObject parent, string key)
-	{
-		TextMeshProUGUI label = Build.Label(name, parent);
-		Build.Add<LocalizedText>(label.gameObject, ("originalKey", key));
-		return label;
-	}
-
-	static GameObject Row(string name, GameObject parent, float y)
-	{
-		RectTransform row = Build.Obj(name, parent).AddComponent<RectTransform>();
-		row.anchoredPosition = new Vector2(0f, y);
-		return row.gameObject;
 	}
 
 	/// <summary>
@@ -366,13 +319,6 @@ public static class TrainingScenes
 	{
 		label.gameObject.SetActive(false);
 		return label;
-	}
-
-	static RectTransform Rect(string name, GameObject parent, float x)
-	{
-		RectTransform rect = Build.Obj(name, parent).AddComponent<RectTransform>();
-		rect.anchoredPosition = new Vector2(x, 0f);
-		return rect;
 	}
 	#endregion
 }
