@@ -40,12 +40,8 @@ public class AccountTests
 	public void PauseStopsTheFightTogglesSoundAndMusicResumesAndGoesToTheMainMenu()
 	{
 		Play.StartReturning();
-		foreach(string press in new[] { "MainScreen.VersusButtonAction", "VersusModeScreen.ArcadeButtonAction", "ArcadeModeCharacterPickScreen.PickBoxer 1",
-			"ArcadeModeCharacterPickScreen.ContinueButtonAction", "StagePickScreen.OnContinueButtonAction" })
-		{
-			HostGame.Execute("press " + press);
-			HostGame.Execute("wait 1");
-		}
+		Play.Press("MainScreen.VersusButtonAction", "VersusModeScreen.ArcadeButtonAction", "ArcadeModeCharacterPickScreen.PickBoxer 1",
+			"ArcadeModeCharacterPickScreen.ContinueButtonAction", "StagePickScreen.OnContinueButtonAction");
 		Play.WaitFor("Round: 1");
 		HostGame.Execute("press CustomBattleGUI.PauseGame");
 		HostGame.Execute("wait 0.5");
@@ -63,8 +59,7 @@ public class AccountTests
 		HostGame.Execute("press PausePopUp.SoundClick");
 		Assert.False(GameObject.FindGameObjectsWithTag("sound")[0].GetComponent<AudioSource>().mute);
 
-		HostGame.Execute("press PausePopUp.Resume");
-		HostGame.Execute("wait 1");
+		Play.Press("PausePopUp.Resume");
 		Assert.Equal(1f, Time.timeScale);
 		Assert.True(Time.time > fightTime);
 		Assert.DoesNotContain("PausePopUp", HostGame.Execute("show"));
@@ -109,8 +104,7 @@ public class AccountTests
 		HostGame.Execute("press SettingsPopUp.CloseButton");
 		Play.Saved.enduranceExpirience = 3000;
 		Play.Saved.strenghtExpirience = 80;
-		HostGame.Execute("press MainScreen.StoryButtonAction");
-		HostGame.Execute("wait 1");
+		Play.Press("MainScreen.StoryButtonAction");
 		HostGame.Execute("press StorySelectionScreen.ChapterButtonAction 0");
 		HostGame.Execute("press StorySelectionScreen.ContinueButtonAction");
 		Assert.Contains("Strength: 2", Play.WaitFor("Endurance: 15"));
@@ -131,17 +125,12 @@ public class AccountTests
 		HostGame.Execute("press SettingsPopUp.GameServicesValueChange true");
 		for(int fight = 0; fight < 3; fight++)
 		{
-			foreach(string press in new[] { "MainScreen.StoryButtonAction", "StorySelectionScreen.ChapterButtonAction 4", "StorySelectionScreen.ContinueButtonAction", "StoryProgressScreen.ContinueButtonAction" })
-			{
-				HostGame.Execute("press " + press);
-				HostGame.Execute("wait 1");
-			}
+			Play.Press("MainScreen.StoryButtonAction", "StorySelectionScreen.ChapterButtonAction 4", "StorySelectionScreen.ContinueButtonAction", "StoryProgressScreen.ContinueButtonAction");
 			Play.WaitFor("Round: 1");
 			// The CPU may rise from a KO: knocked down again until the result shows.
 			for(int knockDowns = 0; knockDowns < 60 && !HostGame.Execute("show").Contains("EXP. POINTS"); knockDowns++)
 			{
-				HostGame.Execute("press CustomBattleGUI.EnemyKo");
-				HostGame.Execute("wait 1");
+				Play.Press("CustomBattleGUI.EnemyKo");
 			}
 			Assert.Equal(fight + 1, Play.Saved.currentCombatIndex);
 			HostGame.Execute("press BattleStats.GoMainMenu");
@@ -174,8 +163,7 @@ public class AccountTests
 		UM_GameServiceManager.RefuseSignIn = false;
 		HostGame.Execute("press SwitchToAuthManager.CheckIfConnectedToAuth");
 		HostGame.Execute("wait 0.5");
-		HostGame.Execute("press YesNoPopup.CancelButtonAction");
-		HostGame.Execute("wait 1");
+		Play.Press("YesNoPopup.CancelButtonAction");
 		Assert.DoesNotContain("Popup", HostGame.Execute("show").Replace("RateMePopup", ""));
 		Assert.True(IdentityManager.Instance.IsGuest);
 
@@ -188,8 +176,7 @@ public class AccountTests
 		Assert.False(IdentityManager.Instance.IsGuest);
 		Assert.Equal(5000, Play.Saved.money);
 		Assert.Equal(1, PlayerPrefs.GetInt("authmode"));
-		HostGame.Execute("press MessageBoxPopup.Accept");
-		HostGame.Execute("wait 1");
+		Play.Press("MessageBoxPopup.Accept");
 
 		// A signed-in player is not asked.
 		HostGame.Execute("press SwitchToAuthManager.CheckIfConnectedToAuth");

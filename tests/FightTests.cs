@@ -18,12 +18,8 @@ public class FightTests
 	private static void StartVersusFight()
 	{
 		Play.StartReturning();
-		foreach(string press in new[] { "MainScreen.VersusButtonAction", "VersusModeScreen.ArcadeButtonAction", "ArcadeModeCharacterPickScreen.PickBoxer 1",
-			"ArcadeModeCharacterPickScreen.ContinueButtonAction", "StagePickScreen.NextStage 1", "StagePickScreen.OnContinueButtonAction" })
-		{
-			HostGame.Execute("press " + press);
-			HostGame.Execute("wait 1");
-		}
+		Play.Press("MainScreen.VersusButtonAction", "VersusModeScreen.ArcadeButtonAction", "ArcadeModeCharacterPickScreen.PickBoxer 1",
+			"ArcadeModeCharacterPickScreen.ContinueButtonAction", "StagePickScreen.NextStage 1", "StagePickScreen.OnContinueButtonAction");
 		Play.WaitFor("Round: 1");
 	}
 

@@ -115,6 +115,36 @@ public static class Play
 	}
 
 	/// <summary>
+	/// Presses each button in turn as the player does, waiting a second after each for the screen
+	/// change it may start; returns what the last press printed.
+	/// </summary>
+	public static string Press(params string[] commands)
+	{
+		string printed = "";
+		foreach(string command in commands)
+		{
+			printed = HostGame.Execute("press " + command);
+			HostGame.Execute("wait 1");
+		}
+		return printed;
+	}
+
+	/// <summary>
+	/// Plays the fight that is starting to its end: the player takes the given damage, then the loser's
+	/// health goes to 0 through the game's own damage call and the count runs out.
+	/// </summary>
+	public static void Fight(bool win, float damage = 0f)
+	{
+		WaitFor("scene: FightScene");
+		WaitFor("Round: 1");
+		CharacterInstantiator.me.CpuInputs.GetComponent<CPUInputs>().StopCpu();
+		HealthBehaviour loser = (win ? CharacterInstantiator.me.Enemy : CharacterInstantiator.me.Player).Health;
+		CharacterInstantiator.me.Player.Health.SubtractHelath(damage);
+		loser.SubtractHelath(loser.CurrentHealth);
+		WaitFor("EXP. POINTS", 40f);
+	}
+
+	/// <summary>
 	/// Changes the save of the running game (before a screen reads it), as a saved game with those
 	/// values would.
 	/// </summary>

@@ -69,11 +69,7 @@ public class ShopTests : IDisposable
 	/// </summary>
 	private static void Go(string screen, params string[] presses)
 	{
-		foreach(string press in presses)
-		{
-			HostGame.Execute("press " + press);
-			HostGame.Execute("wait 1");
-		}
+		Play.Press(presses);
 		Play.WaitFor("screen: " + screen);
 	}
 
@@ -81,8 +77,7 @@ public class ShopTests : IDisposable
 	public void ShopSellsEnergyAndMedikitsForMoneyOrVideosAndBillingGrantsNothing()
 	{
 		OpenShop(1000, 4);
-		HostGame.Execute("press ShopScreen.CategoryButtonClick 1");
-		HostGame.Execute("wait 1");
+		Play.Press("ShopScreen.CategoryButtonClick 1");
 		Assert.Equal(1, Play.Live<CanvasGroupSwitcher>().ActiveIndex);
 
 		HostGame.Execute("press ShopScreen.EnergyPackMediumButtonAction");
@@ -273,8 +268,7 @@ public class ShopTests : IDisposable
 		Play.Saved.currentEnergy = 9;
 		HostGame.Execute("press ShopScreen.EnergyPackMediumButtonAction");
 		Play.WaitFor("popups: NotEnoughtMoneyPopUp");
-		HostGame.Execute("press NotEnoughtMoneyPopUp.OnClickGoShop");
-		HostGame.Execute("wait 1");
+		Play.Press("NotEnoughtMoneyPopUp.OnClickGoShop");
 
 		Play.Saved.money = 999;
 		Go("StoryProgressScreen", "ShopScreen.BackButtonAction", "MainScreen.StoryButtonAction", "StorySelectionScreen.ChapterButtonAction 0",

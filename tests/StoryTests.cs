@@ -15,9 +15,9 @@ public class StoryTests
 	/// </summary>
 	private static string OpenChapter(int chapter)
 	{
-		Bouts.Press("MainScreen.StoryButtonAction");
-		Bouts.Press("StorySelectionScreen.ChapterButtonAction " + chapter);
-		Bouts.Press("StorySelectionScreen.ContinueButtonAction");
+		Play.Press("MainScreen.StoryButtonAction");
+		Play.Press("StorySelectionScreen.ChapterButtonAction " + chapter);
+		Play.Press("StorySelectionScreen.ContinueButtonAction");
 		return Play.WaitFor("screen: StoryProgressScreen");
 	}
 
@@ -31,13 +31,13 @@ public class StoryTests
 	public void ChapterBracketFightsAndDefeat()
 	{
 		Play.StartReturning();
-		Bouts.Press("MainScreen.StoryButtonAction");
+		Play.Press("MainScreen.StoryButtonAction");
 		Assert.True(Play.Find("Chapter0").GetComponent<Button>().interactable);
 		Assert.True(Play.Find("Chapter1").transform.Find("Locked").gameObject.activeSelf);
 		Assert.False(Play.Find("Chapter1").GetComponent<Button>().interactable);
 		Assert.Contains("ChampionshipLevel: Amateur", HostGame.Execute("show"));
-		Bouts.Press("StorySelectionScreen.ChapterButtonAction 0");
-		Bouts.Press("StorySelectionScreen.ContinueButtonAction");
+		Play.Press("StorySelectionScreen.ChapterButtonAction 0");
+		Play.Press("StorySelectionScreen.ContinueButtonAction");
 		string shown = Play.WaitFor("screen: StoryProgressScreen");
 		Assert.Contains("Health: 100%", shown);
 		Assert.Contains("StageText: Stage 1", shown);
@@ -53,14 +53,14 @@ public class StoryTests
 		}
 
 		// A won fight: the win is recorded, the health left is carried.
-		Bouts.Press("StoryProgressScreen.ContinueButtonAction");
+		Play.Press("StoryProgressScreen.ContinueButtonAction");
 		Assert.Equal(FightType.Story, FightManager.fightType);
 		Assert.Same(GameManager.Get<BoxerManager>().boxerSet.Boxers[quarters[0].characterIdentifier2].CharacterInfo, FightManager.enemy);
-		Bouts.Fight(true, 20f);
+		Play.Fight(true, 20f);
 		Assert.Equal(2, Saved.currentCharacterIndexQuarters[0].winner);
 		Assert.Equal(1, Saved.currentCombatIndex);
 		Assert.Equal(80, Saved.storyModeHealth);
-		Bouts.Press("BattleStats.GoMainMenu");
+		Play.Press("BattleStats.GoMainMenu");
 
 		// The bracket marks the beaten boxer and the player meets the winner of the next bout.
 		OpenChapter(0);
@@ -70,18 +70,18 @@ public class StoryTests
 		Assert.Equal(0, semi.characterIdentifier1);
 		Assert.Equal(next.winner == 1 ? next.characterIdentifier2 : next.characterIdentifier1, semi.characterIdentifier2);
 		Assert.Same(Portrait(semi.characterIdentifier2), Play.Find("Semi1").GetComponent<Image>().sprite);
-		Bouts.Press("StoryProgressScreen.ContinueButtonAction");
+		Play.Press("StoryProgressScreen.ContinueButtonAction");
 		Play.WaitFor("Round: 1");
 		Assert.Equal(80f, CharacterInstantiator.me.Player.Health.CurrentHealth);
 		Assert.Equal(8, Saved.currentEnergy);
 
 		// A lost fight: the defeat popup, whose Continue resets the bracket at full health.
-		Bouts.Fight(false);
+		Play.Fight(false);
 		Assert.Equal(1, Saved.currentCharacterIndexSemis[0].winner);
 		Assert.Equal(0, Saved.storyModeHealth);
-		Bouts.Press("BattleStats.GoMainMenu");
+		Play.Press("BattleStats.GoMainMenu");
 		Assert.Contains("YouDefeatedPopUp", OpenChapter(0));
-		Bouts.Press("YouDefeatedPopUp.OnClickContinue");
+		Play.Press("YouDefeatedPopUp.OnClickContinue");
 		Assert.Equal(0, Saved.currentCombatIndex);
 		Assert.Equal(Saved.MaxHP(), Saved.storyModeHealth);
 		Assert.Empty(Saved.currentCharacterIndexSemis);
@@ -94,12 +94,12 @@ public class StoryTests
 	{
 		Play.StartReturning();
 		OpenChapter(0);
-		Bouts.Press("StoryProgressScreen.ContinueButtonAction");
+		Play.Press("StoryProgressScreen.ContinueButtonAction");
 		foreach(string round in new[] { "Quarters", "Semis", "Final" })
 		{
 			// NextFight goes back through the progress screen straight into the next fight.
-			Bouts.Fight(true);
-			Bouts.Press("BattleStats.NextFight");
+			Play.Fight(true);
+			Play.Press("BattleStats.NextFight");
 			if(round == "Final")
 				break;
 			Fight[] done = round == "Quarters" ? Saved.currentCharacterIndexQuarters : Saved.currentCharacterIndexSemis;
@@ -120,8 +120,8 @@ public class StoryTests
 		Assert.Empty(Saved.currentCharacterIndexQuarters);
 		Assert.Equal(Saved.MaxHP(), Saved.storyModeHealth);
 		Assert.False(Build.Get<Button>(StoryProgressScreen.me, "continueButton").interactable);
-		Bouts.Press("WinStagePopUp.Close");
-		Bouts.Press("StoryProgressScreen.BackButtonAction");
+		Play.Press("WinStagePopUp.Close");
+		Play.Press("StoryProgressScreen.BackButtonAction");
 		Assert.True(Play.Find("Chapter0").transform.Find("Won").gameObject.activeSelf);
 		Assert.True(Play.Find("Chapter1").GetComponent<Button>().interactable);
 	}
@@ -141,9 +141,9 @@ public class StoryTests
 		// The final is the player against the other semi-final's winner; winning it wraps the chapter.
 		OpenChapter(4);
 		Assert.Equal(7, StoryFightTree.me.currentFight.characterIdentifier2);
-		Bouts.Press("StoryProgressScreen.ContinueButtonAction");
-		Bouts.Fight(true);
-		Bouts.Press("BattleStats.GoMainMenu");
+		Play.Press("StoryProgressScreen.ContinueButtonAction");
+		Play.Fight(true);
+		Play.Press("BattleStats.GoMainMenu");
 		Assert.Equal(0, Saved.currentStoryModeChapter);
 		Assert.Equal(1, Saved.prestige);
 		Assert.Contains("achievement_championship_level_2", UM_GameServiceManager.Instance.UnlockedAchievements);
@@ -155,8 +155,8 @@ public class StoryTests
 		Assert.Contains("WinChampionshipPopUp", OpenChapter(4));
 		Assert.Equal(0, Saved.currentStoryModeChapter);
 		Assert.Equal(2, Saved.prestige);
-		Bouts.Press("WinChampionshipPopUp.Close");
-		Bouts.Press("StoryProgressScreen.BackButtonAction");
+		Play.Press("WinChampionshipPopUp.Close");
+		Play.Press("StoryProgressScreen.BackButtonAction");
 		Assert.Contains("ChampionshipLevel: " + GameManager.Instance.engChampionshipNames[2], HostGame.Execute("show"));
 		Transform stars = Play.Live<StorySelectionScreen>().transform.Find("Header/Star");
 		Assert.Equal(3, Enumerable.Range(0, stars.childCount).Count(i => stars.GetChild(i).gameObject.activeSelf));
@@ -168,61 +168,29 @@ public class StoryTests
 		Play.StartReturning();
 		Saved.currentEnergy = 0;
 		OpenChapter(0);
-		Bouts.Press("StoryProgressScreen.ContinueButtonAction");
+		Play.Press("StoryProgressScreen.ContinueButtonAction");
 		Assert.Contains("NotEnoughtEnergyPopUp", HostGame.Execute("show"));
-		Bouts.Press("NotEnoughtEnergyPopUp.OnClickClose");
+		Play.Press("NotEnoughtEnergyPopUp.OnClickClose");
 		Saved.currentEnergy = 5;
 		Saved.storyModeHealth = 0;
-		Bouts.Press("StoryProgressScreen.ContinueButtonAction");
+		Play.Press("StoryProgressScreen.ContinueButtonAction");
 		Assert.Contains("NotEnoughtHealPopUp", HostGame.Execute("show"));
-		Bouts.Press("NotEnoughtHealPopUp.OnClickClose");
+		Play.Press("NotEnoughtHealPopUp.OnClickClose");
 		Assert.Equal("MainMenu", Engine.ActiveScene);
 
 		// No medikit: its popup. One heals a third of the maximum, never past it, and none is spent at full health.
-		Bouts.Press("StoryProgressScreen.OnClickHeal");
+		Play.Press("StoryProgressScreen.OnClickHeal");
 		Assert.Contains("NotEnoughtMedikitsPopUp", HostGame.Execute("show"));
-		Bouts.Press("NotEnoughtMedikitsPopUp.OnClickClose");
+		Play.Press("NotEnoughtMedikitsPopUp.OnClickClose");
 		Saved.medikits = 3;
 		Saved.storyModeHealth = 10;
-		Bouts.Press("StoryProgressScreen.OnClickHeal");
+		Play.Press("StoryProgressScreen.OnClickHeal");
 		Assert.Equal(43, Saved.storyModeHealth);
 		Assert.Contains("Health: 43%", HostGame.Execute("show"));
 		Saved.storyModeHealth = 90;
-		Bouts.Press("StoryProgressScreen.OnClickHeal");
+		Play.Press("StoryProgressScreen.OnClickHeal");
 		Assert.Equal(100, Saved.storyModeHealth);
-		Bouts.Press("StoryProgressScreen.OnClickHeal");
+		Play.Press("StoryProgressScreen.OnClickHeal");
 		Assert.Equal(1, Saved.medikits);
-	}
-}
-
-/// <summary>
-/// What the story and survival tests share: pressing a button as the player does, and a fight played
-/// to its end.
-/// </summary>
-public static class Bouts
-{
-	/// <summary>
-	/// Presses a button, then waits for the screen change it may start.
-	/// </summary>
-	public static string Press(string command)
-	{
-		string printed = HostGame.Execute("press " + command);
-		HostGame.Execute("wait 1");
-		return printed;
-	}
-
-	/// <summary>
-	/// Plays the fight that is starting to its end: the player takes the given damage, then the loser's
-	/// health goes to 0 through the game's own damage call and the count runs out.
-	/// </summary>
-	public static void Fight(bool win, float damage = 0f)
-	{
-		Play.WaitFor("scene: FightScene");
-		Play.WaitFor("Round: 1");
-		CharacterInstantiator.me.CpuInputs.GetComponent<CPUInputs>().StopCpu();
-		HealthBehaviour loser = (win ? CharacterInstantiator.me.Enemy : CharacterInstantiator.me.Player).Health;
-		CharacterInstantiator.me.Player.Health.SubtractHelath(damage);
-		loser.SubtractHelath(loser.CurrentHealth);
-		Play.WaitFor("EXP. POINTS", 40f);
 	}
 }

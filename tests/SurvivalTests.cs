@@ -25,8 +25,8 @@ public class SurvivalTests
 
 	private static string OpenLadder()
 	{
-		Bouts.Press("MainScreen.VersusButtonAction");
-		Bouts.Press("VersusModeScreen.SurvivalButtonAction");
+		Play.Press("MainScreen.VersusButtonAction");
+		Play.Press("VersusModeScreen.SurvivalButtonAction");
 		return Play.WaitFor("screen: SurvivalProgressScreen");
 	}
 
@@ -43,25 +43,25 @@ public class SurvivalTests
 		Assert.Equal(new[] { "Round1 " + Name(first.characterIdentifier2), "Round2 Unknown" }, Rows());
 
 		// A won bout is added to the ladder, with the next round and the best one.
-		Bouts.Press("SurvivalProgressScreen.ContinueButtonAction");
+		Play.Press("SurvivalProgressScreen.ContinueButtonAction");
 		Assert.Equal(FightType.Survival, FightManager.fightType);
 		Assert.Same(GameManager.Get<BoxerManager>().boxerSet.Boxers[first.characterIdentifier2].CharacterInfo, FightManager.enemy);
-		Bouts.Fight(true, 30f);
+		Play.Fight(true, 30f);
 		Assert.Equal(new[] { first }, Saved.currentSurvivalFights);
 		Assert.Equal(1, Saved.currentSurvivalRound);
 		Assert.Equal(1, Saved.bestSurvivalRound);
 		Assert.Equal(70, Saved.survivalModeHealth);
 
 		// Next fight goes on with the health left; a lost bout leaves none.
-		Bouts.Press("BattleStats.NextFight");
+		Play.Press("BattleStats.NextFight");
 		Play.WaitFor("Round: 1");
 		Assert.Equal(70f, CharacterInstantiator.me.Player.Health.CurrentHealth);
-		Bouts.Fight(false);
+		Play.Fight(false);
 		Assert.Equal(0, Saved.survivalModeHealth);
 		Assert.Equal(1, Saved.currentSurvivalRound);
 
 		// The ladder shows the won bout, the lost one and "Unknown", and can only be reset.
-		Bouts.Press("BattleStats.GoFightMenu");
+		Play.Press("BattleStats.GoFightMenu");
 		shown = Play.WaitFor("screen: SurvivalProgressScreen");
 		Assert.Contains("Next Round: 2", shown);
 		Assert.Contains("(Best Score: 2)", shown);
@@ -69,7 +69,7 @@ public class SurvivalTests
 		Assert.Equal("Round1 " + Name(first.characterIdentifier2) + " won", Rows()[0]);
 		Assert.Equal("Round3 Unknown", Rows()[2]);
 		Assert.False(Build.Get<Button>(SurvivalProgressScreen.me, "continueButton").interactable);
-		Bouts.Press("SurvivalDefeatedPopUp.OnClickContinue");
+		Play.Press("SurvivalDefeatedPopUp.OnClickContinue");
 		Assert.Equal(0, Saved.currentSurvivalRound);
 		Assert.Empty(Saved.currentSurvivalFights);
 		Assert.Equal(Saved.MaxHP(), Saved.survivalModeHealth);
@@ -94,21 +94,21 @@ public class SurvivalTests
 		Assert.Equal(next.championshipLeveL + 1, Enumerable.Range(0, stars.childCount).Count(i => stars.GetChild(i).gameObject.activeSelf));
 		Assert.Equal("Round6 Unknown", Rows()[5]);
 
-		Bouts.Press("SurvivalProgressScreen.ContinueButtonAction");
+		Play.Press("SurvivalProgressScreen.ContinueButtonAction");
 		Assert.Contains("NotEnoughtEnergyPopUp", HostGame.Execute("show"));
 		Assert.Equal("MainMenu", Engine.ActiveScene);
-		Bouts.Press("NotEnoughtEnergyPopUp.OnClickClose");
+		Play.Press("NotEnoughtEnergyPopUp.OnClickClose");
 
 		// A medikit heals a third of the maximum, capped; none is spent at 0 health.
 		Saved.medikits = 3;
 		Saved.survivalModeHealth = 50;
-		Bouts.Press("SurvivalProgressScreen.OnClickHeal");
+		Play.Press("SurvivalProgressScreen.OnClickHeal");
 		Assert.Equal(83, Saved.survivalModeHealth);
 		Assert.Contains("Health: 83%", HostGame.Execute("show"));
-		Bouts.Press("SurvivalProgressScreen.OnClickHeal");
+		Play.Press("SurvivalProgressScreen.OnClickHeal");
 		Assert.Equal(100, Saved.survivalModeHealth);
 		Saved.survivalModeHealth = 0;
-		Bouts.Press("SurvivalProgressScreen.OnClickHeal");
+		Play.Press("SurvivalProgressScreen.OnClickHeal");
 		Assert.Equal(0, Saved.survivalModeHealth);
 		Assert.Equal(1, Saved.medikits);
 	}

@@ -12,11 +12,6 @@ using Xunit;
 /// </summary>
 public class TrainingTests
 {
-	private static void StartAtMainMenu()
-	{
-		Play.StartReturning();
-	}
-
 	/// <summary>
 	/// From the main menu through the gym's popup into the training of that kind.
 	/// </summary>
@@ -34,7 +29,7 @@ public class TrainingTests
 	[Fact]
 	public void GymShowsTheTrainingsLeftAndStartSpendsOne()
 	{
-		StartAtMainMenu();
+		Play.StartReturning();
 		HostGame.Execute("press MainScreen.GymButtonAction");
 		Play.WaitFor("screen: GymScreen");
 		HostGame.Execute("press GymScreen.EnduranceButtonAction");
@@ -60,7 +55,7 @@ public class TrainingTests
 	[Fact]
 	public void SitUpsCountTapsInTheGreenArea()
 	{
-		StartAtMainMenu();
+		Play.StartReturning();
 		StartTraining("StrenghtButtonAction");
 		GameObject tapScreen = Build.Get<GameObject>(SitupsSceneManager.me, "tapScreenAnimation");
 		for(int rep = 0; rep < 15; rep++)
@@ -86,7 +81,7 @@ public class TrainingTests
 	[Fact]
 	public void BagCountsThePunchesThatLand()
 	{
-		StartAtMainMenu();
+		Play.StartReturning();
 		StartTraining("EnduranceButtonAction");
 		Play.WaitFor("GO!");
 		var bag = BoxingBagSceneManager.me;
@@ -108,7 +103,7 @@ public class TrainingTests
 	[Fact]
 	public void RunningCountsTheTapsOfThreeRounds()
 	{
-		StartAtMainMenu();
+		Play.StartReturning();
 		StartTraining("SpeedButtonAction");
 		var running = RunningSceneManager.me;
 		int sent = 0;
@@ -133,7 +128,7 @@ public class TrainingTests
 	[Fact]
 	public void ResultsAddExperienceCountTheTotalUpAndFlagANewBest()
 	{
-		StartAtMainMenu();
+		Play.StartReturning();
 		Play.Saved.boxingBagTotalHits = 100;
 		Play.Saved.boxingBagBestScore = 10;
 		StartTraining("EnduranceButtonAction");
@@ -161,7 +156,7 @@ public class TrainingTests
 	[Fact]
 	public void GradingRules()
 	{
-		StartAtMainMenu();
+		Play.StartReturning();
 		StartTraining("StrenghtButtonAction");
 		var situps = SitupsSceneManager.me;
 		foreach(var (good, level, points) in new[] { (5, "Low", 0), (6, "Medium", 50), (9, "Medium", 50), (10, "High", 100) })
