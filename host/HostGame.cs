@@ -47,7 +47,10 @@ public static class HostGame
 		Engine.Log += Print;
 		fingers.Clear();
 		Engine.PersistentDataPath = settings.DataPath ?? Path.Combine(Directory.GetCurrentDirectory(), "data");
-		Engine.PicturesPath = Path.Combine(Engine.PersistentDataPath, "Pictures");
+		// Screenshots go to the MyPictures folder, which follows XDG_PICTURES_DIR: here, the data folder's.
+		string pictures = Path.Combine(Engine.PersistentDataPath, "Pictures");
+		Directory.CreateDirectory(pictures);
+		Environment.SetEnvironmentVariable("XDG_PICTURES_DIR", pictures);
 		Engine.SystemLanguage = settings.Language;
 		UnityEngine.Random.InitState(settings.Seed);
 		UM_GameServiceManager.RefuseSignIn = settings.RefuseSignIn;

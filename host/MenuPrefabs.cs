@@ -17,12 +17,6 @@ public static class MenuPrefabs
 	/// </summary>
 	public static void Register()
 	{
-		// The main screen's screenshot goes to the MyPictures folder, which follows XDG_PICTURES_DIR.
-		if(Engine.PicturesPath != null)
-		{
-			System.IO.Directory.CreateDirectory(Engine.PicturesPath);
-			Environment.SetEnvironmentVariable("XDG_PICTURES_DIR", Engine.PicturesPath);
-		}
 		Engine.RegisterScene("MainMenu", MainMenu);
 		using(Engine.AssetScope())
 		{

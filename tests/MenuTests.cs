@@ -108,7 +108,7 @@ public class MenuTests
 		StartReturning();
 		HostGame.Execute("press GameManager.TakeScreenshot");
 		HostGame.Execute("wait 0.1");
-		Assert.Single(Directory.GetFiles(Engine.PicturesPath, "Screenshot 1280x720 *.png"));
+		Assert.Single(Directory.GetFiles(Environment.GetFolderPath(Environment.SpecialFolder.MyPictures), "Screenshot 1280x720 *.png"));
 
 		HostGame.Execute("press MainScreen.MoreGamesButtonAction");
 		Play.WaitFor("screen: MoreGamesScreen");

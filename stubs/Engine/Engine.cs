@@ -51,8 +51,6 @@ namespace UnityEngine.StandIn
 
 		public static string Identifier { get; set; } = "com.example.boxing";
 
-		public static string PicturesPath { get; set; }
-
 		public static bool QuitRequested { get; internal set; }
 
 		/// <summary>
