@@ -41,18 +41,13 @@ public class UM_GameServiceManager : SA.Common.Pattern.Singleton<UM_GameServiceM
 	private readonly List<string> achievements = new List<string>();
 
 	/// <summary>
-	/// When set, Connect fails. Starts from env BOXING_SIGNIN_REFUSE=1; the host or a test may set it.
+	/// When set, Connect fails: the host's setting (--refuse-signin) or a test sets it.
 	/// </summary>
-	public static bool RefuseSignIn { get; set; } = RefusedByEnvironment();
+	public static bool RefuseSignIn { get; set; }
 
 	static UM_GameServiceManager()
 	{
-		Engine.OnReset(() => RefuseSignIn = RefusedByEnvironment());
-	}
-
-	private static bool RefusedByEnvironment()
-	{
-		return Environment.GetEnvironmentVariable("BOXING_SIGNIN_REFUSE") == "1";
+		Engine.OnReset(() => RefuseSignIn = false);
 	}
 
 	public bool IsConnected { get; private set; }
