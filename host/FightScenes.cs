@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using TMPro;
+using UnityEditor.Events;
 using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
@@ -231,10 +232,8 @@ public static class FightScenes
 		Build.Set(gui, "rightMargin", Build.Placed("RightMargin", handlerKO, 200f));
 		Build.Set(gui, "handler", Build.Placed("Handler", handlerKO, -200f));
 
-		Button cameraView = Build.Button("CameraViewButton", root);
-		cameraView.onClick.AddListener(gui.OnCameraViewClick);
-		Button pause = Build.Button("PauseButton", root);
-		pause.onClick.AddListener(gui.PauseGame);
+		Button cameraView = Build.Button("CameraViewButton", root, null, gui.OnCameraViewClick);
+		Button pause = Build.Button("PauseButton", root, null, gui.PauseGame);
 		Build.Set(gui, "cameraViewButton", cameraView);
 		Build.Set(gui, "pauseButton", pause);
 		Build.Set(gui, "koSound", koSound);
@@ -297,11 +296,11 @@ public static class FightScenes
 		Build.Add<EndFightReward>(panel,
 			("expirience", Build.Label("Experience", panel)), ("money", Build.Label("Money", panel)),
 			("expirienceAmount", experience), ("moneyAmount", money));
-		Build.Button("MainMenuButton", panel).onClick.AddListener(battleStats.GoMainMenu);
-		Build.Button("NextFightButton", panel).onClick.AddListener(battleStats.NextFight);
-		Build.Button("FightMenuButton", panel).onClick.AddListener(battleStats.GoFightMenu);
+		Build.Button("MainMenuButton", panel, null, battleStats.GoMainMenu);
+		Build.Button("NextFightButton", panel, null, battleStats.NextFight);
+		Build.Button("FightMenuButton", panel, null, battleStats.GoFightMenu);
 		Button video = Build.Button("VideoButton", panel);
-		video.onClick.AddListener(() => battleStats.OnClickVideo(video.gameObject));
+		UnityEventTools.AddObjectPersistentListener(video.onClick, battleStats.OnClickVideo, video.gameObject);
 		return panel;
 	}
 

@@ -171,53 +171,111 @@ public static class HostGame
 	}
 
 	/// <summary>
-	/// Calls Type.Method as a button wired to it would: on the live object of that type (for a
-	/// popup, the open one; for a manager not made yet, its Instance), or on none for a static method.
-	/// A GameObject argument is the active object of that name (the button that was pressed);
-	/// Type[N] picks the N-th active object of that type.
+	/// Clicks the button wired to Type.Method with those arguments, as a player does: one that is
+	/// active, interactable (its own flag and every CanvasGroup above it) and not covered by an open
+	/// popup (only the newest open popup's buttons take clicks). A toggle wired to a method that takes
+	/// its bool is set to the argument. Type[N] picks the N-th of several alike buttons. Otherwise one
+	/// error line says why, and nothing changes.
 	/// </summary>
 	private static void Press(string target, string[] args)
 	{
 		int dot = target.LastIndexOf('.');
 		Match indexed = Regex.Match(target.Substring(0, dot), @"^(.+)\[(\d+)\]$");
 		string typeName = indexed.Success ? indexed.Groups[1].Value : target.Substring(0, dot);
-		Type type = typeof(GameManager).Assembly.GetTypes().FirstOrDefault(t => t.Name == typeName || t.FullName == typeName)
-			?? throw new ArgumentException("no type " + typeName);
-		MethodInfo method = type.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy)
-			.FirstOrDefault(m => m.Name == target.Substring(dot + 1) && m.GetParameters().Length == args.Length)
-			?? throw new ArgumentException("no method " + target);
-		// Type[N].Method: the N-th of the active objects of that type, as one of several alike buttons.
-		object instance = method.IsStatic ? null : indexed.Success ? Engine.AllObjects().Where(o => o.activeInHierarchy).Select(o => o.GetComponent(type)).Where(c => c != null).ElementAt(int.Parse(indexed.Groups[2].Value))
-			: Live(type)
-			?? type.GetProperty("Instance", BindingFlags.Static | BindingFlags.Public | BindingFlags.FlattenHierarchy)?.GetValue(null)
-			?? throw new ArgumentException("no live " + type.Name);
-		ParameterInfo[] parameters = method.GetParameters();
-		object[] values = new object[args.Length];
-		for(int i = 0; i < args.Length; i++)
+		string methodName = target.Substring(dot + 1);
+		List<Selectable> wired = Engine.AllObjects().SelectMany(o => o.GetComponents<Selectable>())
+			.Where(control => Event(control).Calls().Any(call => call.target is Component component && component != null
+				&& Named(component.GetType(), typeName) && call.method.Name == methodName && Arguments(call.arguments, call.method, args)))
+			.ToList();
+		List<Selectable> shown = wired.Where(control => control.gameObject.activeInHierarchy).ToList();
+		if(wired.Count == 0 || shown.Count == 0)
+			throw new ArgumentException((wired.Count == 0 ? "no button is wired to " : "no button shown is wired to ") + string.Join(" ", args.Prepend(target)));
+		Selectable pressed = indexed.Success ? shown.ElementAtOrDefault(int.Parse(indexed.Groups[2].Value))
+			?? throw new ArgumentException("only " + shown.Count + " buttons are wired to " + target)
+			: shown.FirstOrDefault(control => Refusal(control) == null) ?? shown[0];
+		string refusal = Refusal(pressed);
+		if(refusal != null)
+			throw new ArgumentException(pressed.name + " (" + target + ") is " + refusal);
+		if(pressed is Toggle toggle)
 		{
-			Type parameter = parameters[i].ParameterType;
-			values[i] = parameter == typeof(GameObject) ? Engine.AllObjects().Last(o => o.name == args[i] && o.activeInHierarchy)
-				: parameter.IsEnum ? Enum.Parse(parameter, args[i], true) : Convert.ChangeType(args[i], parameter, CultureInfo.InvariantCulture);
+			bool value = bool.Parse(args[0]);
+			if(toggle.isOn == value)
+				throw new ArgumentException(pressed.name + " (" + target + ") is already " + (value ? "on" : "off"));
+			toggle.isOn = value;
 		}
-		object result = method.Invoke(instance, values);
-		if(method.ReturnType != typeof(void) && !(result is System.Collections.IEnumerator))
-			Print(target + " -> " + result);
+		else
+			((Button)pressed).onClick.Invoke();
+	}
+
+	private static UnityEngine.Events.UnityEventBase Event(Selectable control)
+	{
+		return control is Toggle toggle ? toggle.onValueChanged : ((Button)control).onClick;
+	}
+
+	private static bool Named(Type type, string name)
+	{
+		for(; type != null; type = type.BaseType)
+			if(type.Name == name || type.FullName == name)
+				return true;
+		return false;
 	}
 
 	/// <summary>
-	/// The live component of that type: for a popup the newest one still open, else the first on
-	/// an active object, else the first on an inactive one.
+	/// Whether the call's arguments are the typed ones: those set in the editor (an object by its
+	/// name), or, for a call given the event's own argument, as many as the method takes.
+	/// </summary>
+	private static bool Arguments(object[] set, MethodInfo method, string[] typed)
+	{
+		if(set == null)
+			return method.GetParameters().Length == typed.Length;
+		return set.Length == typed.Length && set.Zip(typed, (value, text) => string.Equals(value is UnityEngine.Object asset ? asset.name
+			: Convert.ToString(value, CultureInfo.InvariantCulture), text, StringComparison.OrdinalIgnoreCase)).All(same => same);
+	}
+
+	/// <summary>
+	/// Why a click does not reach the control: "disabled" (its own flag, or a CanvasGroup above it
+	/// that is not interactable or lets clicks through), "covered by" the newest open popup when it
+	/// lies outside it; null when it does.
+	/// </summary>
+	private static string Refusal(Selectable control)
+	{
+		if(!Interactable(control))
+			return "disabled";
+		Popup top = Engine.AllObjects().Where(o => o.activeInHierarchy).Select(o => o.GetComponent<Popup>())
+			.LastOrDefault(popup => popup != null && popup.GetComponent<CanvasGroup>().blocksRaycasts);
+		if(top == null)
+			return null;
+		for(Transform transform = control.transform; transform != null; transform = transform.parent)
+			if(transform == top.transform)
+				return null;
+		return "covered by " + top.GetType().Name;
+	}
+
+	private static bool Interactable(Selectable control)
+	{
+		if(!control.enabled || !control.interactable)
+			return false;
+		for(Transform transform = control.transform; transform != null; transform = transform.parent)
+		{
+			CanvasGroup group = transform.GetComponent<CanvasGroup>();
+			if(group != null && (!group.interactable || !group.blocksRaycasts))
+				return false;
+		}
+		return true;
+	}
+
+	/// <summary>
+	/// The newest open popup of that type.
 	/// </summary>
 	private static Component Live(Type type)
 	{
-		List<Component> found = Engine.AllObjects().Select(o => o.GetComponent(type)).Where(c => c != null).ToList();
-		if(typeof(Popup).IsAssignableFrom(type))
-			return found.LastOrDefault(c => c.gameObject.activeInHierarchy && c.GetComponent<CanvasGroup>().interactable);
-		return found.FirstOrDefault(c => c.gameObject.activeInHierarchy) ?? found.FirstOrDefault();
+		return Engine.AllObjects().Select(o => o.GetComponent(type))
+			.LastOrDefault(c => c != null && c.gameObject.activeInHierarchy && c.GetComponent<CanvasGroup>().interactable);
 	}
 
 	/// <summary>
-	/// Prints the scene, the current screen, the open popups and every visible label.
+	/// Prints the scene, the current screen, the open popups, every visible label and every visible
+	/// button or toggle, with its label, marked when it is disabled.
 	/// </summary>
 	private static void Show()
 	{
@@ -226,15 +284,29 @@ public static class HostGame
 		Print("scene: " + Engine.ActiveScene);
 		Print("screen: " + (screens != null && screens.CurrentScreen != null ? screens.CurrentScreen.GetType().Name : "-"));
 		Print("popups: " + string.Join(", ", active.Select(o => o.GetComponent<Popup>()).Where(p => p != null && p.GetComponent<CanvasGroup>().interactable).Select(p => p.GetType().Name)));
-		foreach(GameObject gameObject in active)
+		foreach(GameObject gameObject in active.Where(o => !Faded(o.transform)))
 		{
-			TextMeshProUGUI label = gameObject.GetComponent<TextMeshProUGUI>();
-			Text text = gameObject.GetComponent<Text>();
-			string value = label != null && label.enabled && label.color.a > 0f ? label.text : text != null && text.enabled && text.color.a > 0f ? text.text : null;
-			value = Regex.Replace(value ?? "", "<[^>]*>", "").Trim();
-			if(value.Length > 0 && !Faded(gameObject.transform))
-				Print("  " + gameObject.name + ": " + value);
+			Selectable control = gameObject.GetComponent<Selectable>();
+			if(control != null)
+			{
+				string label = string.Join(" ", Enumerable.Range(0, gameObject.transform.childCount).Select(gameObject.transform.GetChild)
+					.Where(child => child.gameObject.activeSelf).Select(child => Text(child.gameObject)).Where(text => text.Length > 0));
+				Print("  " + gameObject.name + (label.Length > 0 ? ": " + label : "") + (Interactable(control) ? "" : " (disabled)"));
+			}
+			else if(Text(gameObject).Length > 0 && gameObject.transform.parent?.GetComponent<Selectable>() == null)
+				Print("  " + gameObject.name + ": " + Text(gameObject));
 		}
+	}
+
+	/// <summary>
+	/// The visible text of a label on the object, without its rich-text tags; "" when none.
+	/// </summary>
+	private static string Text(GameObject gameObject)
+	{
+		TextMeshProUGUI label = gameObject.GetComponent<TextMeshProUGUI>();
+		Text text = gameObject.GetComponent<Text>();
+		string value = label != null && label.enabled && label.color.a > 0f ? label.text : text != null && text.enabled && text.color.a > 0f ? text.text : null;
+		return Regex.Replace(value ?? "", "<[^>]*>", "").Trim();
 	}
 
 	/// <summary>

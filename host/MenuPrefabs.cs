@@ -1,6 +1,8 @@
 using System;
 using TMPro;
+using UnityEditor.Events;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 
@@ -113,16 +115,18 @@ public static class MenuPrefabs
 		{
 			var button = Build.Button(holderName, menu);
 			var lockIcon = Build.Image("Lock", button.gameObject).gameObject;
-			Build.Add<WearButton>(button.gameObject, ("price", 1000), ("id", id), ("isGloveItem", gloves), ("isPantItem", !gloves),
+			var wear = Build.Add<WearButton>(button.gameObject, ("price", 1000), ("id", id), ("isGloveItem", gloves), ("isPantItem", !gloves),
 				("lockIcon", lockIcon), ("itemIcon", Art()), ("wearImage", button.GetComponent<Image>()));
+			UnityEventTools.AddPersistentListener(button.onClick, wear.OnButtonClick);
 		}
 		return menu;
 	}
 
 	/// <summary>
-	/// The boxer's panel of the story and survival screens: name, stats, health, gear.
+	/// The boxer's panel of the story and survival screens: name, stats, health, gear, with the heal,
+	/// continue and back buttons; the screen wires its own gear buttons.
 	/// </summary>
-	private static void BoxerPanel(BaseScreen screen, string holderName)
+	private static GameObject BoxerPanel(BaseScreen screen, string holderName, UnityAction heal, UnityAction next, UnityAction back)
 	{
 		var panel = Build.Obj("BoxerPanel", screen.gameObject);
 		Build.Set(screen, "characterName", Build.Label("CharacterName", panel));
@@ -134,15 +138,14 @@ public static class MenuPrefabs
 		Build.Set(screen, "agility", Build.Label("Speed", panel));
 		Build.Set(screen, "health", Build.Label("Health", panel));
 		Build.Set(screen, "healthBarFill", Build.Image("HealthBarFill", panel));
-		Build.Button("HealButton", panel, "UI.Button.Heal");
-		Build.Button("GlovesButton", panel, null);
-		Build.Button("PantsButton", panel, null);
+		Build.Button("HealButton", panel, "UI.Button.Heal", heal);
 		Build.Set(screen, "playerGloves", Build.Image("PlayerGloves", panel));
 		Build.Set(screen, "playerPants", Build.Image("PlayerPants", panel));
 		Build.Set(screen, "glovesWearMenu", WearMenu("GlovesWearMenu", panel, holderName, true));
 		Build.Set(screen, "pantsWearMenu", WearMenu("PantsWearMenu", panel, holderName, false));
-		Build.Set(screen, "continueButton", Build.Button("ContinueButton", screen.gameObject, "UI.Button.Continue"));
-		Build.Button("BackButton", screen.gameObject, "UI.Button.Back");
+		Build.Set(screen, "continueButton", Build.Button("ContinueButton", screen.gameObject, "UI.Button.Continue", next));
+		Build.Button("BackButton", screen.gameObject, "UI.Button.Back", back);
+		return panel;
 	}
 
 	#endregion
@@ -175,20 +178,25 @@ public static class MenuPrefabs
 		var clock = Build.Obj("Clock", energy);
 		var refill = Build.Obj("RefillAnim", energy, null, false);
 		refill.AddComponent<Image>();
-		Build.Button("SettingsButton", root);
 		var shine = Shader.Register("UI/Shine", "_MainTex", "_Color", "_ShineTex");
-		return Build.Add<UpperBarDecoration>(root, ("energyText", Build.Label("EnergyText", energy)),
+		var bar = Build.Add<UpperBarDecoration>(root, ("energyText", Build.Label("EnergyText", energy)),
 			("energyFill", Build.Image("EnergyFill", energy)), ("clock", clock), ("clockFill", Build.Image("ClockFill", clock)),
 			("refillAnim", refill), ("moneyText", Build.Label("MoneyText", root)), ("medikitText", Build.Label("MedikitText", root)),
 			("pulseMaterial", new Material(shine)), ("moneyMaterial", new Material(shine)),
 			("medikitMaterial", new Material(shine)));
+		Build.Button("SettingsButton", root, null, bar.GoSettings);
+		return bar;
 	}
 
 	private static BaseScreen MainScreen()
 	{
 		var screen = Screen<MainScreen>("MainScreen", null);
-		foreach(var name in new[] { "Story", "Versus", "Gym", "Shop", "MoreGames", "DailyReward", "Exit", "Screenshot" })
-			Build.Button(name + "Button", screen.gameObject, "Screen.Main." + name);
+		// Exit and Screenshot call the GameManager prefab, whose methods act on the live one.
+		var game = Resources.Load<GameObject>("Managers/GameManager").GetComponent<GameManager>();
+		foreach(var (name, click) in new (string, UnityAction)[] { ("Story", screen.StoryButtonAction), ("Versus", screen.VersusButtonAction),
+			("Gym", screen.GymButtonAction), ("Shop", screen.ShopButtonAction), ("MoreGames", screen.MoreGamesButtonAction),
+			("DailyReward", screen.DailyRewardButtonAction), ("Exit", game.ExitApplication), ("Screenshot", game.TakeScreenshot) })
+			Build.Button(name + "Button", screen.gameObject, "Screen.Main." + name, click);
 		return screen;
 	}
 
@@ -208,6 +216,7 @@ public static class MenuPrefabs
 			Build.Set(chapters[i], "identifier", i);
 			Build.Set(chapters[i], "stageIdentifier", i);
 			var button = Build.Button("Chapter" + i, holder);
+			UnityEventTools.AddIntPersistentListener(button.onClick, screen.ChapterButtonAction, i);
 			buttons[i] = Build.Add<AutoSineScale_Rect>(button.gameObject, ("offset", Vector3.one),
 				("won", Build.Image("Won", button.gameObject).gameObject), ("locked", Build.Image("Locked", button.gameObject).gameObject));
 		}
@@ -215,15 +224,17 @@ public static class MenuPrefabs
 		Build.Set(screen, "championshipLevel", Build.Label("ChampionshipLevel", header));
 		Build.Set(screen, "chapters", chapters);
 		Build.Set(screen, "buttons", buttons);
-		Build.Set(screen, "continueButton", Build.Button("ContinueButton", screen.gameObject, "UI.Button.Continue"));
-		Build.Button("BackButton", screen.gameObject, "UI.Button.Back");
+		Build.Set(screen, "continueButton", Build.Button("ContinueButton", screen.gameObject, "UI.Button.Continue", screen.ContinueButtonAction));
+		Build.Button("BackButton", screen.gameObject, "UI.Button.Back", screen.BackButtonAction);
 		return screen;
 	}
 
 	private static BaseScreen StoryProgressScreen()
 	{
 		var screen = Screen<StoryProgressScreen>("StoryProgressScreen", null);
-		BoxerPanel(screen, "StoryHolder");
+		var panel = BoxerPanel(screen, "StoryHolder", screen.OnClickHeal, screen.ContinueButtonAction, screen.BackButtonAction);
+		UnityEventTools.AddBoolPersistentListener(Build.Button("GlovesButton", panel).onClick, screen.ShowGloves, true);
+		UnityEventTools.AddBoolPersistentListener(Build.Button("PantsButton", panel).onClick, screen.ShowPants, true);
 		Build.Set(screen, "championshipName", Build.Label("ChampionshipName", screen.gameObject));
 		Build.Set(screen, "stars", Icons("Star", screen.gameObject, 5));
 		var tree = Build.Obj("StoryFightTree", screen.gameObject);
@@ -243,9 +254,9 @@ public static class MenuPrefabs
 	private static BaseScreen VersusModeScreen()
 	{
 		var screen = Screen<VersusModeScreen>("VersusModeScreen", "Screen.Main.Versus");
-		Build.Button("ArcadeButton", screen.gameObject, "Screen.Versus.Arcade");
-		Build.Button("SurvivalButton", screen.gameObject, "Screen.Survival.Title");
-		Build.Button("BackButton", screen.gameObject, "UI.Button.Back");
+		Build.Button("ArcadeButton", screen.gameObject, "Screen.Versus.Arcade", screen.ArcadeButtonAction);
+		Build.Button("SurvivalButton", screen.gameObject, "Screen.Survival.Title", screen.SurvivalButtonAction);
+		Build.Button("BackButton", screen.gameObject, "UI.Button.Back", screen.BackButtonAction);
 		return screen;
 	}
 
@@ -255,25 +266,31 @@ public static class MenuPrefabs
 		var boxers = Build.Obj("Boxers", screen.gameObject);
 		var locks = new GameObject[12];
 		for(int id = 0; id < locks.Length; id++)
-			locks[id] = Build.Image("Lock", Build.Button("Boxer" + id, boxers).gameObject).gameObject;
+		{
+			var button = Build.Button("Boxer" + id, boxers);
+			UnityEventTools.AddIntPersistentListener(button.onClick, screen.PickBoxer, id);
+			locks[id] = Build.Image("Lock", button.gameObject).gameObject;
+		}
 		Build.Set(screen, "boxerLocks", locks);
 		Build.Set(screen, "playerPortrait", Build.Image("PlayerPortrait", screen.gameObject));
 		Build.Set(screen, "playerName", Build.Label("PlayerName", screen.gameObject));
 		Build.Set(screen, "playerGloves", Build.Image("PlayerGloves", screen.gameObject));
 		Build.Set(screen, "playerPants", Build.Image("PlayerPants", screen.gameObject));
-		Build.Button("GlovesButton", screen.gameObject);
-		Build.Button("PantsButton", screen.gameObject);
+		Build.Button("GlovesButton", screen.gameObject, null, screen.ShowGloves);
+		Build.Button("PantsButton", screen.gameObject, null, screen.ShowPants);
 		Build.Set(screen, "glovesWearMenu", WearMenu("GlovesWearMenu", screen.gameObject, "ArcadeHolder", true));
 		Build.Set(screen, "pantsWearMenu", WearMenu("PantsWearMenu", screen.gameObject, "ArcadeHolder", false));
-		Build.Button("ContinueButton", screen.gameObject, "UI.Button.Continue");
-		Build.Button("BackButton", screen.gameObject, "UI.Button.Back");
+		Build.Button("ContinueButton", screen.gameObject, "UI.Button.Continue", screen.ContinueButtonAction);
+		Build.Button("BackButton", screen.gameObject, "UI.Button.Back", screen.BackButtonAction);
 		return screen;
 	}
 
 	private static BaseScreen SurvivalProgressScreen()
 	{
 		var screen = Screen<SurvivalProgressScreen>("SurvivalProgressScreen", "Screen.Survival.Title");
-		BoxerPanel(screen, "SurvivalHolder");
+		var panel = BoxerPanel(screen, "SurvivalHolder", screen.OnClickHeal, screen.ContinueButtonAction, screen.BackButtonAction);
+		Build.Button("GlovesButton", panel, null, screen.ShowGloves);
+		Build.Button("PantsButton", panel, null, screen.ShowPants);
 		Build.Set(screen, "nextRound", Build.Label("NextRound", screen.gameObject));
 		Build.Set(screen, "bestScore", Build.Label("BestScore", screen.gameObject));
 		Build.Set(screen, "opponentContainer", Build.Obj("Opponents", screen.gameObject).transform);
@@ -291,19 +308,20 @@ public static class MenuPrefabs
 		var screen = Screen<StagePickScreen>("StagePickScreen", "Screen.StagePick.Title");
 		Build.Set(screen, "stageName", Build.Label("StageName", screen.gameObject));
 		Build.Set(screen, "stagePreview", Build.Image("StagePreview", screen.gameObject));
-		Build.Button("PreviousButton", screen.gameObject);
-		Build.Button("NextButton", screen.gameObject);
-		Build.Button("ContinueButton", screen.gameObject, "UI.Button.Continue");
-		Build.Button("BackButton", screen.gameObject, "UI.Button.Back");
+		UnityEventTools.AddIntPersistentListener(Build.Button("PreviousButton", screen.gameObject).onClick, screen.NextStage, -1);
+		UnityEventTools.AddIntPersistentListener(Build.Button("NextButton", screen.gameObject).onClick, screen.NextStage, 1);
+		Build.Button("ContinueButton", screen.gameObject, "UI.Button.Continue", screen.OnContinueButtonAction);
+		Build.Button("BackButton", screen.gameObject, "UI.Button.Back", screen.BackButtonAction);
 		return screen;
 	}
 
 	private static BaseScreen GymScreen()
 	{
 		var screen = Screen<GymScreen>("GymScreen", "Screen.Gym.Title", true);
-		foreach(var name in new[] { "Strength", "Endurance", "Speed" })
-			Build.Button(name + "Button", screen.gameObject, "Screen.Gym." + name);
-		Build.Button("BackButton", screen.gameObject, "UI.Button.Back");
+		foreach(var (name, click) in new (string, UnityAction)[] { ("Strength", screen.StrenghtButtonAction), ("Endurance", screen.EnduranceButtonAction),
+			("Speed", screen.SpeedButtonAction) })
+			Build.Button(name + "Button", screen.gameObject, "Screen.Gym." + name, click);
+		Build.Button("BackButton", screen.gameObject, "UI.Button.Back", screen.BackButtonAction);
 		return screen;
 	}
 
@@ -316,24 +334,24 @@ public static class MenuPrefabs
 		var groups = new GameObject[categories.Length];
 		for(int i = 0; i < categories.Length; i++)
 		{
-			Build.Button(categories[i] + "Tab", tabs, "Screen.Shop." + categories[i]);
+			UnityEventTools.AddIntPersistentListener(Build.Button(categories[i] + "Tab", tabs, "Screen.Shop." + categories[i]).onClick, screen.CategoryButtonClick, i);
 			groups[i] = Build.Obj(categories[i], panels);
 			groups[i].AddComponent<CanvasGroup>();
 		}
-		Build.Button("EnergyPackSmall", groups[0], "Screen.Shop.Videos");
-		Build.Label("Label", Build.Button("EnergyPackMedium", groups[0]).gameObject, "+5  150");
-		Build.Label("Label", Build.Button("EnergyPackBig", groups[0]).gameObject, "+10  250");
-		Build.Button("MedikitForVideo", groups[1], "Screen.Shop.Videos");
-		Build.Label("Label", Build.Button("MedikitSmall", groups[1]).gameObject, "x1  100");
-		Build.Label("Label", Build.Button("MedikitMedium", groups[1]).gameObject, "x5  300");
-		Build.Label("Label", Build.Button("MedikitBig", groups[1]).gameObject, "x10  500");
-		Build.Button("MoneyTiny", groups[2], "Screen.Shop.Videos");
-		Build.Button("MoneySmall", groups[2], "Screen.Shop.Money");
-		Build.Button("MoneyMedium", groups[2], "Screen.Shop.Money");
-		Build.Button("MoneyBig", groups[2], "Screen.Shop.Money");
-		Build.Button("NoAds", groups[3], "Screen.Shop.NoAds");
-		Build.Button("Restore", groups[3], "Screen.Shop.Restore").gameObject.AddComponent<ShowInAppleDevices>();
-		Build.Button("BackButton", screen.gameObject, "UI.Button.Back");
+		Build.Button("EnergyPackSmall", groups[0], "Screen.Shop.Videos", screen.EnergyPackSmallButtonAction);
+		Build.Label("Label", Build.Button("EnergyPackMedium", groups[0], null, screen.EnergyPackMediumButtonAction).gameObject, "+5  150");
+		Build.Label("Label", Build.Button("EnergyPackBig", groups[0], null, screen.EnergyPackBigButtonAction).gameObject, "+10  250");
+		Build.Button("MedikitForVideo", groups[1], "Screen.Shop.Videos", screen.MedikitForVideoButtonAction);
+		Build.Label("Label", Build.Button("MedikitSmall", groups[1], null, screen.MedikitSmallButtonAction).gameObject, "x1  100");
+		Build.Label("Label", Build.Button("MedikitMedium", groups[1], null, screen.MedikitMediumButtonAction).gameObject, "x5  300");
+		Build.Label("Label", Build.Button("MedikitBig", groups[1], null, screen.MedikitBigButtonAction).gameObject, "x10  500");
+		Build.Button("MoneyTiny", groups[2], "Screen.Shop.Videos", screen.MoneyTinyButtonAction);
+		Build.Button("MoneySmall", groups[2], "Screen.Shop.Money", screen.MoneySmallButtonAction);
+		Build.Button("MoneyMedium", groups[2], "Screen.Shop.Money", screen.MoneyMediumButtonAction);
+		Build.Button("MoneyBig", groups[2], "Screen.Shop.Money", screen.MoneyBigButtonAction);
+		Build.Button("NoAds", groups[3], "Screen.Shop.NoAds", screen.NoAdsButtonAction);
+		Build.Button("Restore", groups[3], "Screen.Shop.Restore", screen.RestoreButtonAction).gameObject.AddComponent<ShowInAppleDevices>();
+		Build.Button("BackButton", screen.gameObject, "UI.Button.Back", screen.BackButtonAction);
 		Build.Set(screen, "crossfadeTime", 0.3f);
 		Build.Set(screen, "canvasGroupSwitcher", panels.AddComponent<CanvasGroupSwitcher>());
 		Build.Set(screen, "rightPanelColorMap", new[] { Color.yellow, Color.red, Color.green, Color.blue });
@@ -345,10 +363,10 @@ public static class MenuPrefabs
 		var screen = Screen<MoreGamesScreen>("MoreGamesScreen", "Screen.MoreGames.Title", true);
 		string[] urls = { "https://play.google.com/store/search?q=boxing&c=apps", "https://play.google.com/store/search?q=sports&c=apps" };
 		for(int i = 0; i < urls.Length; i++)
-			Build.Button("Game" + i, screen.gameObject);
+			UnityEventTools.AddIntPersistentListener(Build.Button("Game" + i, screen.gameObject).onClick, screen.GamButtonAction, i);
 		Build.Set(screen, "androidURL", urls);
 		Build.Set(screen, "iosURL", new[] { "https://apps.apple.com/search?term=boxing", "https://apps.apple.com/search?term=sports" });
-		Build.Button("BackButton", screen.gameObject, "UI.Button.Back");
+		Build.Button("BackButton", screen.gameObject, "UI.Button.Back", screen.BackButtonAction);
 		return screen;
 	}
 
@@ -356,12 +374,12 @@ public static class MenuPrefabs
 	{
 		var screen = Screen<DailyRewardScreen>("DailyRewardScreen", "Screen.DailyReward.Title");
 		var claim = Build.Obj("ClaimPanel", screen.gameObject);
-		Build.Button("ClaimButton", claim, "UI.Button.Claim");
+		Build.Button("ClaimButton", claim, "UI.Button.Claim", screen.ClaimButtonAction);
 		var countDown = Build.Label("CountDownText", screen.gameObject);
 		Build.Localized("NextIn", countDown.gameObject, "Screen.DailyReward.NextIn");
 		Build.Set(screen, "claimPanel", claim);
 		Build.Set(screen, "countDownText", countDown);
-		Build.Button("BackButton", screen.gameObject, "UI.Button.Back");
+		Build.Button("BackButton", screen.gameObject, "UI.Button.Back", screen.BackButtonAction);
 		return screen;
 	}
 
@@ -405,8 +423,8 @@ public static class MenuPrefabs
 		var popup = Popup<YesNoPopup>("YesNoPopup", null, null, null, out GameObject panel);
 		Build.Set(popup, "title", Build.Label("Title", panel));
 		Build.Set(popup, "caption", Build.Label("Caption", panel));
-		Build.Set(popup, "acceptLabel", Build.Label("Label", Build.Button("YesButton", panel).gameObject));
-		Build.Set(popup, "cancelLabel", Build.Label("Label", Build.Button("NoButton", panel).gameObject));
+		Build.Set(popup, "acceptLabel", Build.Label("Label", Build.Button("YesButton", panel, null, popup.AcceptButtonAction).gameObject));
+		Build.Set(popup, "cancelLabel", Build.Label("Label", Build.Button("NoButton", panel, null, popup.CancelButtonAction).gameObject));
 		return popup;
 	}
 
@@ -422,7 +440,7 @@ public static class MenuPrefabs
 		var popup = Popup<CharacterNamePopup>("CharacterNamePopup", "Popup.CharacterName.Title", null, null, out GameObject panel);
 		var input = Build.Obj("InputField", panel);
 		Build.Set(popup, "inputFieldText", Build.Label("Text", input));
-		Build.Set(popup, "startButton", Build.Button("StartButton", panel, "UI.Button.Start"));
+		Build.Set(popup, "startButton", Build.Button("StartButton", panel, "UI.Button.Start", popup.OnClickStart));
 		return popup;
 	}
 
@@ -432,7 +450,7 @@ public static class MenuPrefabs
 		Build.Localized("Caption", panel, "Popup.RateMe.Caption");
 		var stars = Build.Obj("Stars", panel);
 		for(int i = 1; i <= 5; i++)
-			Build.Button("Star" + i, stars);
+			UnityEventTools.AddIntPersistentListener(Build.Button("Star" + i, stars).onClick, popup.SetActiveStarCount, i);
 		Build.Set(popup, "starHolder", stars.transform);
 		Build.Set(popup, "enabledStarGraphic", Art());
 		Build.Set(popup, "disabledStarGraphic", Art());
@@ -443,15 +461,18 @@ public static class MenuPrefabs
 	private static Popup Settings()
 	{
 		var popup = Popup<SettingsPopUp>("SettingsPopUp", "Popup.Settings.Title", null, null, out GameObject panel);
-		foreach(var (field, key) in new[] { ("engLang", "Preloader.Language.English"), ("esLang", "Preloader.Language.Spanish"),
-			("gameServices", "Popup.Settings.GameServices"), ("music", "Popup.Settings.Music"), ("sound", "Popup.Settings.Sound") })
+		// The toggles start as an English guest with music and sound has them; Start sets them from the save.
+		foreach(var (field, key, isOn, change) in new (string, string, bool, UnityAction<bool>)[] {
+			("engLang", "Preloader.Language.English", true, popup.EngLanguageValueChange), ("esLang", "Preloader.Language.Spanish", false, popup.EspLanguageValueChange),
+			("gameServices", "Popup.Settings.GameServices", false, popup.GameServicesValueChange), ("music", "Popup.Settings.Music", true, popup.MusicValueChange),
+			("sound", "Popup.Settings.Sound", true, popup.SoundValueChange) })
 		{
-			var toggle = Build.Toggle(field, panel);
+			var toggle = Build.Toggle(field, panel, isOn, change);
 			Build.Localized("Label", toggle.gameObject, key);
 			Build.Set(popup, field, toggle);
 		}
-		Build.Button("TutorialButton", panel, "Popup.Settings.Tutorial");
-		Build.Button("CloseButton", panel, "UI.Button.Close");
+		Build.Button("TutorialButton", panel, "Popup.Settings.Tutorial", popup.GoTutorial);
+		Build.Button("CloseButton", panel, "UI.Button.Close", popup.CloseButton);
 		return popup;
 	}
 
@@ -459,11 +480,11 @@ public static class MenuPrefabs
 	{
 		var popup = Popup<GoTutorialPopUp>("GoTutorialPopUp", "Popup.GoTutorial.Title", null, null, out GameObject panel);
 		Build.Localized("Caption", panel, "Popup.GoTutorial.Caption");
-		Build.Button("GoTutorialButton", panel, "UI.Button.Start");
-		Build.Button("DodgeButton", panel, "Popup.GoTutorial.Skip");
+		Build.Button("GoTutorialButton", panel, "UI.Button.Start", popup.OnClickGoTutorial);
+		Build.Button("DodgeButton", panel, "Popup.GoTutorial.Skip", popup.OnClickDodge);
 		var warning = Build.Obj("DodgeWarning", panel, null, false);
 		Build.Localized("Caption", warning, "Popup.GoTutorial.Warning");
-		Build.Button("ConfirmButton", warning, "UI.Button.OK");
+		Build.Button("ConfirmButton", warning, "UI.Button.OK", popup.OnClickDodgeTutorialWarining);
 		popup.dodgeWarning = warning;
 		return popup;
 	}
@@ -490,8 +511,8 @@ public static class MenuPrefabs
 		Build.Set(popup, "boxerPortrait", Build.Image("Portrait", panel));
 		Build.Set(popup, "boxerName", Build.Label("BoxerName", panel));
 		Build.Set(popup, "priceLabel", Build.Label("Price", panel));
-		Build.Button("BuyButton", panel, "UI.Button.Buy");
-		Build.Button("CloseButton", panel, "UI.Button.Close");
+		Build.Button("BuyButton", panel, "UI.Button.Buy", popup.OnclickBuy);
+		Build.Button("CloseButton", panel, "UI.Button.Close", popup.OnClickClose);
 		return popup;
 	}
 
@@ -504,68 +525,68 @@ public static class MenuPrefabs
 		Build.Set(popup, "currencyIcon", Build.Image("CurrencyIcon", panel));
 		Build.Set(popup, "hardCurrencyIcon", Art());
 		Build.Set(popup, "softCurrencyIcon", Art());
-		Build.Button("BuyButton", panel, "UI.Button.Buy");
+		Build.Button("BuyButton", panel, "UI.Button.Buy", popup.OnclickBuy);
 		return popup;
 	}
 
 	/// <summary>
-	/// The "not enough" popups: a caption, their own buttons (shop, video, close).
+	/// The "not enough" popups: a caption, their own buttons (shop and video when given, close).
 	/// </summary>
-	private static Popup NotEnough<T>(string name, string key, bool video, bool shop) where T : Popup
+	private static T NotEnough<T>(string name, string key, Func<T, UnityAction> video, Func<T, UnityAction> shop, Func<T, UnityAction> close) where T : Popup
 	{
 		var popup = Popup<T>(name, key + ".Title", null, null, out GameObject panel);
 		Build.Localized("Caption", panel, key + ".Caption");
-		if(shop)
-			Build.Button("ShopButton", panel, "Screen.Main.Shop");
-		if(video)
-			Build.Button("VideoButton", panel, "Screen.Shop.Videos");
-		Build.Button("CloseButton", panel, "UI.Button.Close");
+		if(shop != null)
+			Build.Button("ShopButton", panel, "Screen.Main.Shop", shop(popup));
+		if(video != null)
+			Build.Button("VideoButton", panel, "Screen.Shop.Videos", video(popup));
+		Build.Button("CloseButton", panel, "UI.Button.Close", close(popup));
 		return popup;
 	}
 
 	private static Popup NotEnoughEnergy()
 	{
-		return NotEnough<NotEnoughtEnergyPopUp>("NotEnoughtEnergyPopUp", "Popup.NotEnoughEnergy", true, true);
+		return NotEnough<NotEnoughtEnergyPopUp>("NotEnoughtEnergyPopUp", "Popup.NotEnoughEnergy", p => p.OnClickVideo, p => p.OnClickGoShop, p => p.OnClickClose);
 	}
 
 	private static Popup NotEnoughHeal()
 	{
-		var popup = NotEnough<NotEnoughtHealPopUp>("NotEnoughtHealPopUp", "Popup.NotEnoughHealth", true, false);
-		Build.Button("MedikitButton", popup.transform.GetChild(0).gameObject, "UI.Button.Heal");
+		var popup = NotEnough<NotEnoughtHealPopUp>("NotEnoughtHealPopUp", "Popup.NotEnoughHealth", p => p.OnClickVideo, null, p => p.OnClickClose);
+		Build.Button("MedikitButton", popup.transform.GetChild(0).gameObject, "UI.Button.Heal", popup.OnClickHealByMedikit);
 		return popup;
 	}
 
 	private static Popup NotEnoughMedikits()
 	{
-		return NotEnough<NotEnoughtMedikitsPopUp>("NotEnoughtMedikitsPopUp", "Popup.NotEnoughMedikits", true, true);
+		return NotEnough<NotEnoughtMedikitsPopUp>("NotEnoughtMedikitsPopUp", "Popup.NotEnoughMedikits", p => p.OnClickVideo, p => p.OnClickGoShop, p => p.OnClickClose);
 	}
 
 	private static Popup NotEnoughMoney()
 	{
-		return NotEnough<NotEnoughtMoneyPopUp>("NotEnoughtMoneyPopUp", "Popup.NotEnoughMoney", false, true);
+		return NotEnough<NotEnoughtMoneyPopUp>("NotEnoughtMoneyPopUp", "Popup.NotEnoughMoney", null, p => p.OnClickGoShop, p => p.OnClickClose);
 	}
 
 	private static Popup Pause()
 	{
 		var popup = Popup<PausePopUp>("PausePopUp", "Popup.Pause.Title", null, null, out GameObject panel);
-		popup.noSound = Build.Image("NoSound", Build.Button("SoundButton", panel).gameObject).gameObject;
-		popup.noMusic = Build.Image("NoMusic", Build.Button("MusicButton", panel).gameObject).gameObject;
-		Build.Button("ResumeButton", panel, "Popup.Pause.Resume");
-		Build.Button("MainMenuButton", panel, "Popup.Pause.MainMenu");
+		popup.noSound = Build.Image("NoSound", Build.Button("SoundButton", panel, null, popup.SoundClick).gameObject).gameObject;
+		popup.noMusic = Build.Image("NoMusic", Build.Button("MusicButton", panel, null, popup.MusicClick).gameObject).gameObject;
+		Build.Button("ResumeButton", panel, "Popup.Pause.Resume", popup.Resume);
+		Build.Button("MainMenuButton", panel, "Popup.Pause.MainMenu", popup.GoMainMenu);
 		return popup;
 	}
 
 	private static Popup SurvivalDefeated()
 	{
 		var popup = Popup<SurvivalDefeatedPopUp>("SurvivalDefeatedPopUp", "Popup.SurvivalDefeated.Title", null, null, out GameObject panel);
-		Build.Button("ContinueButton", panel, "PopUp.YouDefeated.Button");
+		Build.Button("ContinueButton", panel, "PopUp.YouDefeated.Button", popup.OnClickContinue);
 		return popup;
 	}
 
 	private static Popup YouDefeated()
 	{
 		var popup = Popup<YouDefeatedPopUp>("YouDefeatedPopUp", "Popup.YouDefeated.Title", null, null, out GameObject panel);
-		Build.Button("ContinueButton", panel, "PopUp.YouDefeated.Button");
+		Build.Button("ContinueButton", panel, "PopUp.YouDefeated.Button", popup.OnClickContinue);
 		return popup;
 	}
 

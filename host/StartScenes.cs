@@ -122,7 +122,7 @@ public static class StartScenes
 
 	private static void Choice(GameObject panel, string name, string key, UnityEngine.Events.UnityAction action)
 	{
-		Build.Button(name, panel, key).onClick.AddListener(action);
+		Build.Button(name, panel, key, action);
 	}
 
 	/// <summary>

@@ -1,5 +1,6 @@
 using System.Reflection;
 using TMPro;
+using UnityEditor.Events;
 using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
@@ -153,7 +154,7 @@ public static class TrainingScenes
 			("strenghtCanvas", strenght), ("enduranceCanvas", endurance), ("speedCanvas", speed),
 			("strenghtBoxer", strenghtBoxer), ("runningBoxer", runningBoxer));
 		foreach(GameObject mode in new[] { strenght, endurance, speed })
-			Build.Button("PauseButton", mode).onClick.AddListener(selector.PauseGame);
+			Build.Button("PauseButton", mode, null, selector.PauseGame);
 	}
 
 	/// <summary>
@@ -299,10 +300,10 @@ public static class TrainingScenes
 			("totalSitUps", Build.Label("TotalSitUps", situps)), ("scoreSitUps", Build.Label("ScoreSitUps", situps)),
 			("totalRunning", Build.Label("TotalRunning", running)), ("scoreRunning", Build.Label("ScoreRunning", running)),
 			("newRecord", record), ("menuButtons", buttons));
-		Build.Button("MainMenuButton", buttons, "Popup.Pause.MainMenu").onClick.AddListener(behaviour.GoMainMenu);
-		Build.Button("GymButton", buttons, "Screen.Gym.Title").onClick.AddListener(behaviour.GoTrainMenu);
+		Build.Button("MainMenuButton", buttons, "Popup.Pause.MainMenu", behaviour.GoMainMenu);
+		Build.Button("GymButton", buttons, "Screen.Gym.Title", behaviour.GoTrainMenu);
 		Button video = Build.Button("ExtraExperienceButton", buttons, "Training.ExtraExperience");
-		video.onClick.AddListener(() => behaviour.GetExtraExpirienceByAd(video.gameObject));
+		UnityEventTools.AddObjectPersistentListener(video.onClick, behaviour.GetExtraExpirienceByAd, video.gameObject);
 		return panel;
 	}
 

@@ -189,12 +189,14 @@ public static class GoogleMobileAd
 	{
 		var banner = new Banner { id = ++nextBannerId };
 		banners[banner.id] = banner;
+		Debug.Log("Banner shown: " + banner.id);
 		return banner;
 	}
 
 	public static void DestroyBanner(int id)
 	{
-		banners.Remove(id);
+		if(banners.Remove(id))
+			Debug.Log("Banner hidden: " + id);
 	}
 
 	internal static void Rewarded()

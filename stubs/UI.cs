@@ -1,7 +1,9 @@
-// Stands in for Unity UI (uGUI): UnityEvent, the UI base classes, Image, Text, Button, Toggle, and Canvas and
-// CanvasGroup from UnityEngine. Nothing is drawn; the components keep the values the scripts set and read.
+// Stands in for Unity UI (uGUI): UnityEvent (and the editor's UnityEventTools that wire it), the UI base classes,
+// Image, Text, Button, Toggle, and Canvas and CanvasGroup from UnityEngine. Nothing is drawn; the components keep
+// the values the scripts set and read.
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -12,22 +14,72 @@ namespace UnityEngine.Events
 	public delegate void UnityAction<T0>(T0 arg0);
 
 	/// <summary>
-	/// Base of the events. (Button and Toggle drop their listeners when cloned: listeners added at run time
-	/// are not serialized in Unity.)
+	/// Base of the events: first the persistent calls that a scene or prefab holds (wired by the editor's
+	/// UnityEventTools; cloned with their object, the targets re-pointed at the copies), then the listeners
+	/// added at run time, which are not serialized (Button and Toggle drop them when cloned).
 	/// </summary>
 	[Serializable]
 	public abstract class UnityEventBase
 	{
+		/// <summary>
+		/// A target's method with the arguments set in the editor (null: the event's own argument).
+		/// </summary>
+		[Serializable]
+		private class PersistentCall
+		{
+			public UnityEngine.Object target;
+			public MethodInfo method;
+			public object[] arguments;
+		}
+
+		private List<PersistentCall> persistentCalls = new List<PersistentCall>();
+
+		protected List<Delegate> listeners = new List<Delegate>();
+
+		/// <summary>
+		/// Removes the listeners added at run time; the persistent calls stay.
+		/// </summary>
+		public void RemoveAllListeners()
+		{
+			listeners.Clear();
+		}
+
+		internal void AddPersistentListener(Delegate call, object[] arguments)
+		{
+			persistentCalls.Add(new PersistentCall { target = (UnityEngine.Object)call.Target, method = call.Method, arguments = arguments });
+		}
+
+		/// <summary>
+		/// What a click reaches, for the host: each persistent call's target, method and set arguments (null:
+		/// the event's own), then each run-time listener's target and method.
+		/// </summary>
+		public IEnumerable<(object target, MethodInfo method, object[] arguments)> Calls()
+		{
+			foreach(PersistentCall call in persistentCalls)
+				yield return (call.target, call.method, call.arguments);
+			foreach(Delegate listener in listeners)
+				yield return (listener.Target, listener.Method, null);
+		}
+
+		/// <summary>
+		/// Runs the persistent calls whose target still exists, then the run-time listeners.
+		/// </summary>
+		protected void Invoke(object[] eventArguments)
+		{
+			foreach(PersistentCall call in persistentCalls.ToArray())
+				if(call.target != null)
+					call.method.Invoke(call.target, call.arguments ?? eventArguments);
+			foreach(Delegate listener in listeners.ToArray())
+				listener.DynamicInvoke(eventArguments);
+		}
 	}
 
 	/// <summary>
-	/// An event without arguments; listeners run in the order they were added.
+	/// An event without arguments.
 	/// </summary>
 	[Serializable]
 	public class UnityEvent : UnityEventBase
 	{
-		private List<UnityAction> listeners = new List<UnityAction>();
-
 		public void AddListener(UnityAction call)
 		{
 			listeners.Add(call);
@@ -35,8 +87,7 @@ namespace UnityEngine.Events
 
 		public void Invoke()
 		{
-			foreach(UnityAction call in listeners.ToArray())
-				call();
+			Invoke(new object[0]);
 		}
 	}
 
@@ -46,8 +97,6 @@ namespace UnityEngine.Events
 	[Serializable]
 	public class UnityEvent<T0> : UnityEventBase
 	{
-		private List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
-
 		public void AddListener(UnityAction<T0> call)
 		{
 			listeners.Add(call);
@@ -55,8 +104,42 @@ namespace UnityEngine.Events
 
 		public void Invoke(T0 arg0)
 		{
-			foreach(UnityAction<T0> call in listeners.ToArray())
-				call(arg0);
+			Invoke(new object[] { arg0 });
+		}
+	}
+}
+
+namespace UnityEditor.Events
+{
+	/// <summary>
+	/// The editor's wiring of an event in a scene or prefab, done here by the host's builders: a call to a
+	/// method of an object with a set argument, or with the event's own.
+	/// </summary>
+	public static class UnityEventTools
+	{
+		public static void AddPersistentListener(UnityEvent unityEvent, UnityAction call)
+		{
+			unityEvent.AddPersistentListener(call, new object[0]);
+		}
+
+		public static void AddPersistentListener<T0>(UnityEvent<T0> unityEvent, UnityAction<T0> call)
+		{
+			unityEvent.AddPersistentListener(call, null);
+		}
+
+		public static void AddIntPersistentListener(UnityEventBase unityEvent, UnityAction<int> call, int argument)
+		{
+			unityEvent.AddPersistentListener(call, new object[] { argument });
+		}
+
+		public static void AddBoolPersistentListener(UnityEventBase unityEvent, UnityAction<bool> call, bool argument)
+		{
+			unityEvent.AddPersistentListener(call, new object[] { argument });
+		}
+
+		public static void AddObjectPersistentListener<T>(UnityEventBase unityEvent, UnityAction<T> call, T argument) where T : UnityEngine.Object
+		{
+			unityEvent.AddPersistentListener(call, new object[] { argument });
 		}
 	}
 }
@@ -128,7 +211,7 @@ namespace UnityEngine.UI
 
 		internal override void OnCloned()
 		{
-			onClick = new ButtonClickedEvent();
+			onClick.RemoveAllListeners();
 		}
 	}
 
@@ -160,7 +243,7 @@ namespace UnityEngine.UI
 
 		internal override void OnCloned()
 		{
-			onValueChanged = new ToggleEvent();
+			onValueChanged.RemoveAllListeners();
 		}
 	}
 }

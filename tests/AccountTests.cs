@@ -26,7 +26,7 @@ public class AccountTests
 		Assert.False(IdentityManager.Instance.IsGuest);
 		Assert.True(Services.IsConnected);
 		Play.Saved.money = 1234;
-		HostGame.Execute("press GameManager.SaveGame");
+		GameManager.Instance.SaveGame();
 		Assert.True(File.Exists(Path.Combine(data, "cloud", "savedgame")));
 		Assert.False(File.Exists(Path.Combine(data, "guest_save.xml")));
 
@@ -117,30 +117,6 @@ public class AccountTests
 	#region Rules
 
 	[Fact]
-	public void WinningTheLastChapterSendsTheChampionshipAchievement()
-	{
-		Play.StartReturning();
-		HostGame.Execute("press UpperBarDecoration.GoSettings");
-		HostGame.Execute("wait 0.5");
-		HostGame.Execute("press SettingsPopUp.GameServicesValueChange true");
-		for(int fight = 0; fight < 3; fight++)
-		{
-			Play.Press("MainScreen.StoryButtonAction", "StorySelectionScreen.ChapterButtonAction 4", "StorySelectionScreen.ContinueButtonAction", "StoryProgressScreen.ContinueButtonAction");
-			Play.WaitFor("Round: 1");
-			// The CPU may rise from a KO: knocked down again until the result shows.
-			for(int knockDowns = 0; knockDowns < 60 && !HostGame.Execute("show").Contains("EXP. POINTS"); knockDowns++)
-			{
-				Play.Press("CustomBattleGUI.EnemyKo");
-			}
-			Assert.Equal(fight + 1, Play.Saved.currentCombatIndex);
-			HostGame.Execute("press BattleStats.GoMainMenu");
-			Play.WaitFor("screen: MainScreen");
-		}
-		Assert.Equal(1, Play.Saved.prestige);
-		Assert.Contains("achievement_championship_level_2", Services.UnlockedAchievements);
-	}
-
-	[Fact]
 	public void SwitchToAuthAsksAGuestKeepsTheMoreValuableSaveAndTellsTheOutcome()
 	{
 		string data = Play.StartReturning();
@@ -151,8 +127,8 @@ public class AccountTests
 
 		// Refused: the failure message, still a guest with the same save.
 		UM_GameServiceManager.RefuseSignIn = true;
-		HostGame.Execute("press SwitchToAuthManager.CheckIfConnectedToAuth");
-		Assert.Contains("Caption: Connect with Google Play", Play.WaitFor("popups: RateMePopup, YesNoPopup"));
+		SwitchToAuthManager.Instance.CheckIfConnectedToAuth();
+		Assert.Contains("Caption: Connect with Google Play", Play.WaitFor("popups: YesNoPopup"));
 		HostGame.Execute("press YesNoPopup.AcceptButtonAction");
 		Assert.Contains("Caption: Could not connect.", Play.WaitFor("Connection failed"));
 		Assert.True(IdentityManager.Instance.IsGuest);
@@ -161,14 +137,14 @@ public class AccountTests
 
 		// Later: nothing happens.
 		UM_GameServiceManager.RefuseSignIn = false;
-		HostGame.Execute("press SwitchToAuthManager.CheckIfConnectedToAuth");
+		SwitchToAuthManager.Instance.CheckIfConnectedToAuth();
 		HostGame.Execute("wait 0.5");
 		Play.Press("YesNoPopup.CancelButtonAction");
-		Assert.DoesNotContain("Popup", HostGame.Execute("show").Replace("RateMePopup", ""));
+		Assert.DoesNotContain("Popup", HostGame.Execute("show"));
 		Assert.True(IdentityManager.Instance.IsGuest);
 
 		// Accepted: the waiting popup, then success with the cloud save, worth more, kept.
-		HostGame.Execute("press SwitchToAuthManager.CheckIfConnectedToAuth");
+		SwitchToAuthManager.Instance.CheckIfConnectedToAuth();
 		HostGame.Execute("wait 0.5");
 		HostGame.Execute("press YesNoPopup.AcceptButtonAction");
 		Assert.Contains("Connecting.", HostGame.Execute("show"));
@@ -179,15 +155,15 @@ public class AccountTests
 		Play.Press("MessageBoxPopup.Accept");
 
 		// A signed-in player is not asked.
-		HostGame.Execute("press SwitchToAuthManager.CheckIfConnectedToAuth");
+		SwitchToAuthManager.Instance.CheckIfConnectedToAuth();
 		HostGame.Execute("wait 0.5");
 		Assert.DoesNotContain("YesNoPopup", HostGame.Execute("show"));
 
 		// With a richer guest save, the current one is kept (and goes to the cloud).
 		data = Play.StartReturning();
 		Play.Saved.money = 9000;
-		HostGame.Execute("press GameManager.SaveGame");
-		HostGame.Execute("press SwitchToAuthManager.Switch");
+		GameManager.Instance.SaveGame();
+		SwitchToAuthManager.Instance.Switch();
 		Play.WaitFor("Connected");
 		Assert.Equal(9000, Play.Saved.money);
 		Assert.Equal(9000, ((SavedData)IberianUtils.DeserializeObject(File.ReadAllBytes(Path.Combine(data, "cloud", "savedgame")), typeof(SavedData))).money);

@@ -8,12 +8,13 @@ using Xunit;
 
 /// <summary>
 /// The menus (jobs 4-7 and 10), walked with typed commands from the main menu of a returning
-/// player who skipped the tutorial and has no name yet.
+/// player who skipped the tutorial.
 /// </summary>
 public class MenuTests
 {
 	/// <summary>
-	/// A returning player at the main menu, tutorial skipped, once the name popup shows.
+	/// A returning player at the main menu, tutorial skipped and no name yet, once the name popup
+	/// shows.
 	/// </summary>
 	private static string StartReturning()
 	{
@@ -25,7 +26,7 @@ public class MenuTests
 	[Fact]
 	public void ScreensAreReachedFromTheMainScreenAndBackWithTheUpperBar()
 	{
-		StartReturning();
+		Play.StartReturning();
 		foreach(string screen in new[] { "StorySelection", "VersusMode", "Gym", "Shop", "MoreGames", "DailyReward" })
 		{
 			string button = screen.Replace("Selection", "").Replace("Mode", "");
@@ -43,6 +44,11 @@ public class MenuTests
 	{
 		string data = StartReturning();
 		Button start = Build.Get<Button>(Play.Live<CharacterNamePopup>(), "startButton");
+		HostGame.Execute("type Al");
+		HostGame.Execute("wait 0.1");
+		Assert.Contains("StartButton: Start (disabled)", HostGame.Execute("show"));
+		Assert.Contains("error: StartButton (CharacterNamePopup.OnClickStart) is disabled", HostGame.Execute("press CharacterNamePopup.OnClickStart"));
+		Assert.Null(GameManager.Instance.SavedData.characterName);
 		foreach(var (name, valid) in new[] { ("Al", false), ("Kid Rocky Jr", false), ("Rockybalboa", false), ("Al Bundy", false), ("rOCKY", true), ("rocky balboa", true) })
 		{
 			HostGame.Execute("type " + name);
@@ -83,12 +89,12 @@ public class MenuTests
 	[Fact]
 	public void SettingsChangeLanguageMusicAndSoundAndStartTheTutorial()
 	{
-		StartReturning();
+		Play.StartReturning();
 		HostGame.Execute("press UpperBarDecoration.GoSettings");
-		Assert.Contains("Label: Story", Play.WaitFor("SettingsPopUp"));
+		Assert.Contains("StoryButton: Story", Play.WaitFor("SettingsPopUp"));
 
 		HostGame.Execute("press SettingsPopUp.EspLanguageValueChange true");
-		Assert.Contains("Label: Historia", HostGame.Execute("show"));
+		Assert.Contains("StoryButton: Historia", HostGame.Execute("show"));
 		Assert.Equal("es", GameManager.Instance.SavedData.language);
 		Assert.False(Build.Get<Toggle>(Play.Live<SettingsPopUp>(), "engLang").isOn);
 
@@ -105,7 +111,7 @@ public class MenuTests
 	[Fact]
 	public void ExitScreenshotMoreGamesAndDailyReward()
 	{
-		StartReturning();
+		Play.StartReturning();
 		HostGame.Execute("press GameManager.TakeScreenshot");
 		HostGame.Execute("wait 0.1");
 		Assert.Single(Directory.GetFiles(Environment.GetFolderPath(Environment.SpecialFolder.MyPictures), "Screenshot 1280x720 *.png"));
@@ -123,6 +129,8 @@ public class MenuTests
 		HostGame.Execute("ad finished");
 		Assert.Contains("CountDownText: 23:59", Play.WaitFor("CountDownText"));
 
+		HostGame.Execute("press DailyRewardScreen.BackButtonAction");
+		Play.WaitFor("screen: MainScreen");
 		HostGame.Execute("press GameManager.ExitApplication");
 		Assert.True(Engine.QuitRequested);
 	}

@@ -79,8 +79,9 @@ public static class Play
 	}
 
 	/// <summary>
-	/// Starts on a copy of a data folder made once by a first start with the tutorial skipped (and
-	/// the boxer named "Rocky" when named); returns the folder once the main menu shows.
+	/// Starts on a copy of a data folder made once by a first start with the tutorial skipped (and,
+	/// when named, the boxer named "Rocky" and the game rated at the next start, so that the rate-me
+	/// popup no longer opens); returns the folder once the main menu shows.
 	/// </summary>
 	public static string StartReturning(bool name = true)
 	{
@@ -88,6 +89,7 @@ public static class Play
 		{
 			string folder = NewDataFolder();
 			FirstStart(folder);
+			HostGame.Execute("press GoTutorialPopUp.OnClickDodge");
 			HostGame.Execute("press GoTutorialPopUp.OnClickDodgeTutorialWarining");
 			WaitFor("popups: CharacterNamePopup");
 			if(name)
@@ -95,6 +97,9 @@ public static class Play
 				HostGame.Execute("type Rocky");
 				HostGame.Execute("wait 0.1");
 				HostGame.Execute("press CharacterNamePopup.OnClickStart");
+				HostGame.Setup(new HostSettings { DataPath = folder });
+				WaitFor("popups: RateMePopup");
+				HostGame.Execute("press RateMePopup.Accept");
 				HostGame.Execute("wait 1");
 				named = folder;
 			}

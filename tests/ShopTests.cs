@@ -21,22 +21,13 @@ public class ShopTests : IDisposable
 		Engine.Platform = RuntimePlatform.Android;
 	}
 
-	/// <summary>
-	/// A returning player at the main menu, the rate-me popup closed.
-	/// </summary>
-	private static void StartAtMenu()
-	{
-		Play.StartReturning();
-		Play.WaitFor("popups: RateMePopup");
-		HostGame.Execute("press RateMePopup.Close");
-	}
 
 	/// <summary>
 	/// A returning player with that money and energy in the open shop.
 	/// </summary>
 	private static void OpenShop(int money, int energy)
 	{
-		StartAtMenu();
+		Play.StartReturning();
 		Play.Saved.money = money;
 		Play.Saved.currentEnergy = energy;
 		HostGame.Execute("press MainScreen.ShopButtonAction");
@@ -57,9 +48,9 @@ public class ShopTests : IDisposable
 	/// </summary>
 	private static WearButton Wear(int id, bool gloves)
 	{
-		WearButton button = Engine.AllObjects().Where(o => o.activeInHierarchy).Select(o => o.GetComponent<WearButton>())
-			.First(b => b != null && b.isGloveItem == gloves && Build.Get<int>(b, "id") == id);
-		button.OnButtonClick();
+		var shown = Engine.AllObjects().Where(o => o.activeInHierarchy).Select(o => o.GetComponent<WearButton>()).Where(b => b != null).ToList();
+		WearButton button = shown.First(b => b.isGloveItem == gloves && Build.Get<int>(b, "id") == id);
+		HostGame.Execute("press WearButton[" + shown.IndexOf(button) + "].OnButtonClick");
 		HostGame.Execute("wait 0.5");
 		return button;
 	}
@@ -77,14 +68,14 @@ public class ShopTests : IDisposable
 	public void ShopSellsEnergyAndMedikitsForMoneyOrVideosAndBillingGrantsNothing()
 	{
 		OpenShop(1000, 4);
-		Play.Press("ShopScreen.CategoryButtonClick 1");
-		Assert.Equal(1, Play.Live<CanvasGroupSwitcher>().ActiveIndex);
-
 		HostGame.Execute("press ShopScreen.EnergyPackMediumButtonAction");
 		Assert.Equal((850, 9), (Play.Saved.money, Play.Saved.currentEnergy));
 		HostGame.Execute("press ShopScreen.EnergyPackBigButtonAction");
 		Assert.Equal((600, 10), (Play.Saved.money, Play.Saved.currentEnergy));
 		Assert.Contains("MoneyText: 600", HostGame.Execute("show"));
+
+		Play.Press("ShopScreen.CategoryButtonClick 1");
+		Assert.Equal(1, Play.Live<CanvasGroupSwitcher>().ActiveIndex);
 		HostGame.Execute("press ShopScreen.MedikitBigButtonAction");
 		HostGame.Execute("press ShopScreen.MedikitSmallButtonAction");
 		Assert.Equal((0, 11), (Play.Saved.money, Play.Saved.medikits));
@@ -93,24 +84,28 @@ public class ShopTests : IDisposable
 		Assert.Equal((0, 11), (Play.Saved.money, Play.Saved.medikits));
 		HostGame.Execute("press NotEnoughtMoneyPopUp.OnClickClose");
 
+		Play.Press("ShopScreen.CategoryButtonClick 2");
 		HostGame.Execute("press ShopScreen.MoneyTinyButtonAction");
 		HostGame.Execute("ad finished");
+		Play.Press("ShopScreen.CategoryButtonClick 0");
 		HostGame.Execute("press ShopScreen.EnergyPackSmallButtonAction");
 		Assert.Contains("The maximum amount of energy is 10.", Message());
 		Assert.Null(AdStandIn.Showing);
-		HostGame.Execute("press MessageBoxPopup.Close");
+		Play.Press("MessageBoxPopup.Accept", "ShopScreen.CategoryButtonClick 2");
 
-		foreach(string pack in new[] { "MoneySmall", "MoneyMedium", "MoneyBig", "NoAds" })
+		foreach(string pack in new[] { "MoneySmall", "MoneyMedium", "MoneyBig" })
 			Assert.Contains("OnPurchaseFailed", HostGame.Execute("press ShopScreen." + pack + "ButtonAction"));
+		Play.Press("ShopScreen.CategoryButtonClick 3");
+		Assert.Contains("OnPurchaseFailed", HostGame.Execute("press ShopScreen.NoAdsButtonAction"));
 		Assert.Equal((100, false), (Play.Saved.money, Play.Saved.noAds));
-		HostGame.Execute("press ShopScreen.RestoreButtonAction");
-		Assert.Contains("Restoring is not supported on this platform", Message());
+		// Restore shows on Apple devices only.
+		Assert.Contains("error: no button shown is wired to ShopScreen.RestoreButtonAction", HostGame.Execute("press ShopScreen.RestoreButtonAction"));
 	}
 
 	[Fact]
 	public void GearAndBoxersAreBoughtThenEquipped()
 	{
-		StartAtMenu();
+		Play.StartReturning();
 		Play.Saved.money = 5000;
 		Go("StoryProgressScreen", "MainScreen.StoryButtonAction", "StorySelectionScreen.ChapterButtonAction 0", "StorySelectionScreen.ContinueButtonAction");
 		HostGame.Execute("press StoryProgressScreen.ShowGloves true");
@@ -151,6 +146,7 @@ public class ShopTests : IDisposable
 	public void VideosPayWhenFinishedAndAnInterstitialFollowsAFightAfterAMinute()
 	{
 		OpenShop(0, 5);
+		Play.Press("ShopScreen.CategoryButtonClick 1");
 		HostGame.Execute("press ShopScreen.MedikitForVideoButtonAction");
 		HostGame.Execute("ad finished");
 		Assert.Equal(1, Play.Saved.medikits);
@@ -180,7 +176,7 @@ public class ShopTests : IDisposable
 	[Fact]
 	public void RewardedVideosPayTheirOptionOnlyWhenFinished()
 	{
-		StartAtMenu();
+		Play.StartReturning();
 		Play.Saved.currentEnergy = 5;
 		TrainingModeSelector.trainingType = TrainingType.Speed;
 		EndTrainPanelBehaviour.extraPoints = 50;
@@ -197,7 +193,7 @@ public class ShopTests : IDisposable
 			foreach(string end in new[] { "skipped", "failed", "finished" })
 			{
 				int before = value();
-				HostGame.Execute("press GameManager.ShowRewardedVideoAd " + option);
+				GameManager.Instance.ShowRewardedVideoAd(option);
 				Assert.Equal("rewardedVideo", AdStandIn.Showing);
 				HostGame.Execute("ad " + end);
 				Assert.Equal(before + (end == "finished" ? gain : 0), value());
@@ -231,7 +227,7 @@ public class ShopTests : IDisposable
 	[Fact]
 	public void InterstitialsWaitAMinuteAndNeverComeWithNoAds()
 	{
-		StartAtMenu();
+		Play.StartReturning();
 		Assert.Null(TrainWithClockAt(30f));
 		Assert.Equal("video", TrainWithClockAt(61f));
 		Assert.InRange(AdsManager.Instance.timeForNextFightIntersticial, 0f, 1f);
@@ -242,7 +238,7 @@ public class ShopTests : IDisposable
 	[Fact]
 	public void BannersShowOnTheScreensThatAskUnlessNoAds()
 	{
-		StartAtMenu();
+		Play.StartReturning();
 		Assert.Empty(GoogleMobileAd.BannerIds);
 		foreach(var (button, screen) in new[] { ("Shop", "ShopScreen"), ("Gym", "GymScreen"), ("MoreGames", "MoreGamesScreen"), ("Versus", "VersusModeScreen") })
 		{
@@ -260,11 +256,11 @@ public class ShopTests : IDisposable
 	public void TooLittleMoneyOrAFullBarChangesNothing()
 	{
 		OpenShop(99, 10);
-		foreach(string pack in new[] { "EnergyPackMedium", "EnergyPackBig", "MedikitSmall" })
-			HostGame.Execute("press ShopScreen." + pack + "ButtonAction");
+		Play.Press("ShopScreen.EnergyPackMediumButtonAction", "ShopScreen.EnergyPackBigButtonAction", "ShopScreen.CategoryButtonClick 1",
+			"ShopScreen.MedikitSmallButtonAction");
 		Play.WaitFor("popups: NotEnoughtMoneyPopUp");
 		Assert.Equal((99, 10, 0), (Play.Saved.money, Play.Saved.currentEnergy, Play.Saved.medikits));
-		HostGame.Execute("press NotEnoughtMoneyPopUp.OnClickClose");
+		Play.Press("NotEnoughtMoneyPopUp.OnClickClose", "ShopScreen.CategoryButtonClick 0");
 		Play.Saved.currentEnergy = 9;
 		HostGame.Execute("press ShopScreen.EnergyPackMediumButtonAction");
 		Play.WaitFor("popups: NotEnoughtMoneyPopUp");
@@ -301,21 +297,23 @@ public class ShopTests : IDisposable
 		HostGame.Execute("wait 1");
 		Assert.False(Play.Saved.noAds);
 
+		Engine.Platform = RuntimePlatform.IPhonePlayer;
 		OpenShop(0, 10);
 		BillingStandIn.ApprovePurchases = true;
+		Play.Press("ShopScreen.CategoryButtonClick 2");
 		Assert.Contains("Invalid receipt", HostGame.Execute("press ShopScreen.MoneyBigButtonAction"));
+		Play.Press("ShopScreen.CategoryButtonClick 3");
 		Assert.Contains("Invalid receipt", HostGame.Execute("press ShopScreen.NoAdsButtonAction"));
 		Assert.Equal((0, false), (Play.Saved.money, Play.Saved.noAds));
 
-		Engine.Platform = RuntimePlatform.IPhonePlayer;
 		HostGame.Execute("press ShopScreen.RestoreButtonAction");
 		Assert.Contains("Purchases were restored successfully.", Message());
-		HostGame.Execute("press MessageBoxPopup.Close");
+		HostGame.Execute("press MessageBoxPopup.Accept");
 		Play.Saved.noAds = true;
 		Assert.Equal("", HostGame.Execute("press ShopScreen.NoAdsButtonAction"));
 		Go("MainScreen", "ShopScreen.BackButtonAction");
 		HostGame.Execute("wait 1");
-		HostGame.Execute("press PurchaseManager.RestorePurchases");
+		PurchaseManager.Instance.RestorePurchases();
 		Assert.DoesNotContain("MessageBoxPopup", Play.WaitFor("screen: MainScreen"));
 	}
 }

@@ -53,7 +53,7 @@ public class StartTests
 		Play.WaitFor("scene: MainMenu");
 		GameManager.Instance.SavedData.money = 1234;
 		GameManager.Instance.SavedData.characterName = "Rocky";
-		HostGame.Execute("press GameManager.SaveGame");
+		GameManager.Instance.SaveGame();
 		HostGame.Execute("quit");
 		var cached = Directory.GetFiles(Path.Combine(data, "cache")).ToDictionary(f => f, File.GetLastWriteTimeUtc);
 
@@ -77,7 +77,7 @@ public class StartTests
 
 		foreach(UnityEngine.MonoBehaviour manager in new UnityEngine.MonoBehaviour[] { GameManager.Get<BoxerManager>(), GameManager.Get<StageManager>(), GameManager.Get<TrainingStageManager>() })
 			Build.Set(manager, "contentBaseUri", HostGame.DefaultContentUri());
-		HostGame.Execute("press MessageBoxPopup.Close");
+		HostGame.Execute("press MessageBoxPopup.Accept");
 		Assert.Contains("screen: MainScreen", Play.WaitFor("scene: MainMenu"));
 	}
 }

@@ -120,7 +120,7 @@ public class StoryTests
 		Assert.Empty(Saved.currentCharacterIndexQuarters);
 		Assert.Equal(Saved.MaxHP(), Saved.storyModeHealth);
 		Assert.False(Build.Get<Button>(StoryProgressScreen.me, "continueButton").interactable);
-		Play.Press("WinStagePopUp.Close");
+		Play.Press("WinStagePopUp.Accept");
 		Play.Press("StoryProgressScreen.BackButtonAction");
 		Assert.True(Play.Find("Chapter0").transform.Find("Won").gameObject.activeSelf);
 		Assert.True(Play.Find("Chapter1").GetComponent<Button>().interactable);
@@ -155,7 +155,7 @@ public class StoryTests
 		Assert.Contains("WinChampionshipPopUp", OpenChapter(4));
 		Assert.Equal(0, Saved.currentStoryModeChapter);
 		Assert.Equal(2, Saved.prestige);
-		Play.Press("WinChampionshipPopUp.Close");
+		Play.Press("WinChampionshipPopUp.Accept");
 		Play.Press("StoryProgressScreen.BackButtonAction");
 		Assert.Contains("ChampionshipLevel: " + GameManager.Instance.engChampionshipNames[2], HostGame.Execute("show"));
 		Transform stars = Play.Live<StorySelectionScreen>().transform.Find("Header/Star");

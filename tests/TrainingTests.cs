@@ -74,7 +74,7 @@ public class TrainingTests
 		string shown = Play.WaitFor("You earned 50 strength points.");
 		Assert.Contains("TrainLevel: Medium", shown);
 		Assert.Contains("You did 8.0 sit-ups.", shown);
-		Play.WaitFor("Label: Main menu");
+		Play.WaitFor("MainMenuButton: Main menu");
 		Assert.Equal(50, Play.Saved.strenghtExpirience);
 	}
 
@@ -96,7 +96,7 @@ public class TrainingTests
 		Assert.InRange(onTarget, 40, 50);
 		Assert.Equal(Build.Get<int>(bag, "totalHits"), onTarget + Build.Get<int>(bag, "missedHits"));
 		Assert.InRange(Build.Get<int>(bag, "damageDone"), 4 * onTarget, 6 * onTarget);
-		Play.WaitFor("Label: Main menu");
+		Play.WaitFor("MainMenuButton: Main menu");
 		Assert.Equal(onTarget, Play.Saved.boxingBagTotalHits);
 	}
 
@@ -137,7 +137,7 @@ public class TrainingTests
 		summary.GetComponent<EndTrainPanelBehaviour>().SetPanel(25, 25, 50);
 		Assert.Equal(50, Play.Saved.enduranceExpirience);
 
-		string shown = Play.WaitFor("Label: Main menu", 15f);
+		string shown = Play.WaitFor("MainMenuButton: Main menu", 15f);
 		Assert.Contains("TotalBag: 125 HITS", shown);
 		Assert.Contains("ScoreBag: 25 HITS", shown);
 		Assert.True(Play.Find("NewRecord").activeSelf);
