@@ -118,11 +118,7 @@ namespace UnityEngine.Advertisements
 
 public enum GADBannerSize
 {
-	BANNER,
-	SMART_BANNER,
-	IAB_BANNER,
-	IAB_LEADERBOARD,
-	IAB_MRECT
+	SMART_BANNER
 }
 
 public interface GoogleMobileAdBanner

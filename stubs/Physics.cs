@@ -7,10 +7,8 @@ namespace UnityEngine
 {
 	public enum ForceMode
 	{
-		Force = 0,
 		Impulse = 1,
-		VelocityChange = 2,
-		Acceleration = 5
+		VelocityChange = 2
 	}
 
 	/// <summary>

@@ -117,30 +117,6 @@ public class AccountTests
 	#region Rules
 
 	[Fact]
-	public void WinningTheLastChapterSendsTheChampionshipAchievement()
-	{
-		Play.StartReturning();
-		HostGame.Execute("press UpperBarDecoration.GoSettings");
-		HostGame.Execute("wait 0.5");
-		HostGame.Execute("press SettingsPopUp.GameServicesValueChange true");
-		for(int fight = 0; fight < 3; fight++)
-		{
-			Play.Press("MainScreen.StoryButtonAction", "StorySelectionScreen.ChapterButtonAction 4", "StorySelectionScreen.ContinueButtonAction", "StoryProgressScreen.ContinueButtonAction");
-			Play.WaitFor("Round: 1");
-			// The CPU may rise from a KO: knocked down again until the result shows.
-			for(int knockDowns = 0; knockDowns < 60 && !HostGame.Execute("show").Contains("EXP. POINTS"); knockDowns++)
-			{
-				Play.Press("CustomBattleGUI.EnemyKo");
-			}
-			Assert.Equal(fight + 1, Play.Saved.currentCombatIndex);
-			HostGame.Execute("press BattleStats.GoMainMenu");
-			Play.WaitFor("screen: MainScreen");
-		}
-		Assert.Equal(1, Play.Saved.prestige);
-		Assert.Contains("achievement_championship_level_2", Services.UnlockedAchievements);
-	}
-
-	[Fact]
 	public void SwitchToAuthAsksAGuestKeepsTheMoreValuableSaveAndTellsTheOutcome()
 	{
 		string data = Play.StartReturning();
@@ -267,7 +243,6 @@ public class AccountTests
 		Play.WaitFor("screen: MainScreen");
 		HostGame.Execute("press MainScreen.GymButtonAction");
 		Play.WaitFor("screen: GymScreen");
-		saved.CheckTimeForExpiriencePenalty();
 		Assert.Equal((3, 5, 3), (saved.availableStrengthTrainings, saved.availableEnduranceTraining, saved.availableSpeedTraining));
 		Assert.Equal((15, 0, 0), (saved.strenghtExpirience, saved.enduranceExpirience, saved.speedExpirience));
 

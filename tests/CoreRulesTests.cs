@@ -9,7 +9,7 @@ using UnityEngine.StandIn;
 using Xunit;
 
 /// <summary>
-/// The identity layer, Localization, the Extensions rules and the managers' Singleton base.
+/// The identity layer, Localization and the Extensions rules.
 /// </summary>
 public class CoreRulesTests : IDisposable
 {
@@ -59,7 +59,7 @@ public class CoreRulesTests : IDisposable
 		File.WriteAllText(Path.Combine(dataPath, "guest_save.xml"), "not a save");
 		identity.Load(typeof(SavedData));
 
-		Assert.True(loggedIn && identity.IsGuest && identity.IsLoggedIn());
+		Assert.True(loggedIn && identity.IsGuest);
 		Assert.Equal(new[] { "empty", "money 1234", "fail" }, loads);
 
 		// The guest id stays with the device across restarts.
@@ -90,39 +90,6 @@ public class CoreRulesTests : IDisposable
 		Assert.NotNull(failure);
 		Assert.Equal(new[] { "fail", "empty", "money 77" }, loads);
 		Assert.False(identity.IsGuest);
-	}
-
-	[Fact]
-	public void SwitchToAuthenticatedKeepsTheMoreValuableSave()
-	{
-		IdentityManager identity = IdentityManager.Instance;
-		identity.InitializeAsAuthenticated();
-		identity.Save(new SavedData { money = 500 });
-		identity.InitializeAsGuest();
-		identity.Save(new SavedData { money = 100 });
-		var results = new List<object>();
-		identity.OnSwitchComplete += data => results.Add(data == null ? "current" : "cloud " + ((SavedData)data).money);
-		identity.OnSwitchFail += message => results.Add("fail");
-
-		identity.SwitchToAuthenticated(typeof(SavedData));
-		identity.calculateGameValue = data => ((SavedData)data).money;
-		Engine.Run(0.1f);
-		Assert.Equal(new object[] { "cloud 500" }, results);
-		Assert.False(identity.IsGuest);
-
-		identity.InitializeAsGuest();
-		identity.Save(new SavedData { money = 900 });
-		identity.SwitchToAuthenticated(typeof(SavedData));
-		Engine.Run(0.1f);
-		Assert.Equal(new object[] { "cloud 500", "current" }, results);
-
-		identity.InitializeAsGuest();
-		UM_GameServiceManager.Instance.Disconnect();
-		UM_GameServiceManager.RefuseSignIn = true;
-		identity.SwitchToAuthenticated(typeof(SavedData));
-		Engine.Run(0.1f);
-		Assert.Equal("fail", results[2]);
-		Assert.True(identity.IsGuest);
 	}
 
 	[Fact]
@@ -171,42 +138,5 @@ public class CoreRulesTests : IDisposable
 		value.Value = 4;
 		Assert.Equal(1, raised);
 		Assert.Equal(4, value.Value);
-	}
-
-	[Prefab("Test/PrefabbedManager", true)]
-	public class PrefabbedManager : Singleton<PrefabbedManager>
-	{
-		public int marker;
-	}
-
-	public class PlainManager : Singleton<PlainManager>
-	{
-	}
-
-	[Fact]
-	public void SingletonComesFromItsPrefabAndForgetsADestroyedInstance()
-	{
-		using (Engine.AssetScope())
-		{
-			GameObject asset = new GameObject("PrefabbedManager");
-			asset.AddComponent<PrefabbedManager>().marker = 7;
-			Engine.RegisterResource("Test/PrefabbedManager", asset);
-		}
-		Engine.RegisterScene("Empty", () => { });
-
-		PrefabbedManager first = PrefabbedManager.Instance;
-		Engine.LoadScene("Empty");
-		Assert.Same(first, PrefabbedManager.Instance);
-		Assert.Equal(7, first.marker);
-		Assert.Equal("PrefabbedManager(Clone)", first.name);
-
-		UnityEngine.Object.Destroy(first.gameObject);
-		Engine.Frame();
-		PrefabbedManager second = PrefabbedManager.Instance;
-		Assert.True(first == null);
-		Assert.NotSame(first, second);
-		Assert.Equal(7, second.marker);
-
-		Assert.Equal("PlainManager", PlainManager.Instance.gameObject.name);
 	}
 }

@@ -103,11 +103,37 @@ public class FightTests
 		int experience = GameManager.Instance.SavedData.strenghtExpirience;
 		EndFightReward reward = Engine.AllObjects().Select(o => o.GetComponent<EndFightReward>()).First(r => r != null && r.gameObject.activeInHierarchy);
 
+		// "Next fight": the reward, then the same boxer straight through the pickers into the next bout.
+		Play.Press("BattleStats.NextFight");
+		Assert.Equal(money + reward.MoneyAmount, GameManager.Instance.SavedData.money);
+		Assert.Equal(experience + reward.ExpirienceAmount, GameManager.Instance.SavedData.strenghtExpirience);
+		Play.WaitFor("scene: FightScene");
+		Play.WaitFor("Round: 1");
+		Assert.Equal(8, GameManager.Instance.SavedData.currentEnergy);
+		Assert.Equal(1, Player.characterInfo.Identifier);
+
+		// Without energy the next fight stops at the boxer picker; with energy again, the stage is
+		// picked by hand.
+		GameManager.Instance.SavedData.currentEnergy = 0;
+		Play.Fight(true);
+		Play.Press("BattleStats.NextFight");
+		Assert.Contains("NotEnoughtEnergyPopUp", Play.WaitFor("screen: ArcadeModeCharacterPickScreen"));
+		Play.Press("NotEnoughtEnergyPopUp.OnClickClose");
+		GameManager.Instance.SavedData.currentEnergy = 5;
+		Play.Press("ArcadeModeCharacterPickScreen.ContinueButtonAction");
+		Assert.Contains("scene: MainMenu", Play.WaitFor("screen: StagePickScreen"));
+
+		// Back to the main menu from the next bout: the reward again.
+		Play.Press("StagePickScreen.OnContinueButtonAction");
+		Play.Fight(true);
+		money = GameManager.Instance.SavedData.money;
+		experience = GameManager.Instance.SavedData.strenghtExpirience;
+		reward = Engine.AllObjects().Select(o => o.GetComponent<EndFightReward>()).First(r => r != null && r.gameObject.activeInHierarchy);
 		HostGame.Execute("press BattleStats.GoMainMenu");
 		Play.WaitFor("scene: MainMenu");
 		Assert.Equal(money + reward.MoneyAmount, GameManager.Instance.SavedData.money);
 		Assert.Equal(experience + reward.ExpirienceAmount, GameManager.Instance.SavedData.strenghtExpirience);
-		Assert.Equal(9, GameManager.Instance.SavedData.currentEnergy);
+		Assert.Equal(4, GameManager.Instance.SavedData.currentEnergy);
 	}
 
 	[Fact]

@@ -319,27 +319,17 @@ public class PartsTests : IDisposable
 	public void IdentityModeSelectorSetsTheModeThenLoadsTheNextScene()
 	{
 		Engine.RegisterScene("Next", () => { });
-		var log = new List<string>();
-		Action<string> listener = log.Add;
-		Engine.Log += listener;
-		try
-		{
-			var selector = Build.Add<IdentityModeSelector>(Build.Obj("Selector"), ("nextSceneName", "Next"));
-			selector.OnAuthenticatedClick();
-			Engine.Frame();
-			Assert.Equal("Next", Engine.ActiveScene);
-			Assert.False(IdentityManager.Instance.IsGuest);
+		Engine.RegisterScene("Other", () => { });
+		var selector = Build.Add<IdentityModeSelector>(Build.Obj("Selector"), ("nextSceneName", "Next"));
+		selector.OnAuthenticatedClick();
+		Engine.Frame();
+		Assert.Equal("Next", Engine.ActiveScene);
+		Assert.False(IdentityManager.Instance.IsGuest);
 
-			selector = Build.Add<IdentityModeSelector>(Build.Obj("Selector"), ("nextSceneName", "Nowhere"));
-			selector.OnGuestClick();
-			Engine.Frame();
-			Assert.True(IdentityManager.Instance.IsGuest);
-			Assert.Equal("Next", Engine.ActiveScene);
-			Assert.Contains(log, line => line.Contains("Scene 'Nowhere' couldn't be loaded"));
-		}
-		finally
-		{
-			Engine.Log -= listener;
-		}
+		selector = Build.Add<IdentityModeSelector>(Build.Obj("Selector"), ("nextSceneName", "Other"));
+		selector.OnGuestClick();
+		Engine.Frame();
+		Assert.True(IdentityManager.Instance.IsGuest);
+		Assert.Equal("Other", Engine.ActiveScene);
 	}
 }

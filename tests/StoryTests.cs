@@ -130,36 +130,43 @@ public class StoryTests
 	public void FifthChapterWonRaisesThePrestigeAndReportsTheAchievement()
 	{
 		Play.StartReturning();
-		UM_GameServiceManager.Instance.Connect((signedIn, message) => { });
+		HostGame.Execute("press UpperBarDecoration.GoSettings");
+		Play.WaitFor("SettingsPopUp");
+		HostGame.Execute("press SettingsPopUp.GameServicesValueChange true");
+		HostGame.Execute("press SettingsPopUp.CloseButton");
 		Fight won = new Fight { characterIdentifier1 = 0, characterIdentifier2 = 3, winner = 2 };
 		Fight other = new Fight { characterIdentifier1 = 5, characterIdentifier2 = 7, winner = 1 };
+
+		// The progress screen wraps a won fifth chapter: its popup, chapter 0, prestige + 1 and its stars.
+		Saved.currentStoryModeChapter = 4;
+		Saved.currentCombatIndex = 3;
+		Saved.currentCharacterIndexQuarters = new[] { won, other, other, other };
+		Saved.currentCharacterIndexSemis = new[] { won, other };
+		Saved.currentCharacterIndexFinal = new[] { won };
+		Assert.Contains("WinChampionshipPopUp", OpenChapter(4));
+		Assert.Equal(0, Saved.currentStoryModeChapter);
+		Assert.Equal(1, Saved.prestige);
+		Play.Press("WinChampionshipPopUp.Close");
+		Play.Press("StoryProgressScreen.BackButtonAction");
+		Assert.Contains("ChampionshipLevel: " + GameManager.Instance.engChampionshipNames[1], HostGame.Execute("show"));
+		Transform stars = Play.Live<StorySelectionScreen>().transform.Find("Header/Star");
+		Assert.Equal(2, Enumerable.Range(0, stars.childCount).Count(i => stars.GetChild(i).gameObject.activeSelf));
+		Play.Press("StorySelectionScreen.BackButtonAction");
+
+		// The final is the player against the other semi-final's winner. Won, and back at the chapter:
+		// prestige + 1 and the new level's achievement at the game services.
 		Saved.currentStoryModeChapter = 4;
 		Saved.currentCombatIndex = 2;
 		Saved.currentCharacterIndexQuarters = new[] { won, other, other, other };
 		Saved.currentCharacterIndexSemis = new[] { won, other };
-
-		// The final is the player against the other semi-final's winner; winning it wraps the chapter.
 		OpenChapter(4);
 		Assert.Equal(7, StoryFightTree.me.currentFight.characterIdentifier2);
 		Play.Press("StoryProgressScreen.ContinueButtonAction");
 		Play.Fight(true);
 		Play.Press("BattleStats.GoMainMenu");
-		Assert.Equal(0, Saved.currentStoryModeChapter);
-		Assert.Equal(1, Saved.prestige);
-		Assert.Contains("achievement_championship_level_2", UM_GameServiceManager.Instance.UnlockedAchievements);
-
-		// The progress screen wraps a won fifth chapter the same way, with its popup.
-		Saved.currentStoryModeChapter = 4;
-		Saved.currentCombatIndex = 3;
-		Saved.currentCharacterIndexFinal = new[] { won };
-		Assert.Contains("WinChampionshipPopUp", OpenChapter(4));
-		Assert.Equal(0, Saved.currentStoryModeChapter);
+		OpenChapter(Saved.currentStoryModeChapter);
 		Assert.Equal(2, Saved.prestige);
-		Play.Press("WinChampionshipPopUp.Close");
-		Play.Press("StoryProgressScreen.BackButtonAction");
-		Assert.Contains("ChampionshipLevel: " + GameManager.Instance.engChampionshipNames[2], HostGame.Execute("show"));
-		Transform stars = Play.Live<StorySelectionScreen>().transform.Find("Header/Star");
-		Assert.Equal(3, Enumerable.Range(0, stars.childCount).Count(i => stars.GetChild(i).gameObject.activeSelf));
+		Assert.Contains("achievement_championship_level_3", UM_GameServiceManager.Instance.UnlockedAchievements);
 	}
 
 	[Fact]

@@ -3,14 +3,9 @@ namespace UnityEngine
 {
 	public enum RuntimePlatform
 	{
-		OSXEditor = 0,
 		OSXPlayer = 1,
-		WindowsPlayer = 2,
-		WindowsEditor = 7,
 		IPhonePlayer = 8,
-		Android = 11,
-		LinuxPlayer = 13,
-		LinuxEditor = 16
+		Android = 11
 	}
 
 	/// <summary>
@@ -26,13 +21,7 @@ namespace UnityEngine
 
 	public enum ScreenOrientation
 	{
-		Unknown = 0,
-		Portrait = 1,
-		PortraitUpsideDown = 2,
-		LandscapeLeft = 3,
-		Landscape = 3,
-		LandscapeRight = 4,
-		AutoRotation = 5
+		LandscapeLeft = 3
 	}
 
 	public enum TouchPhase
@@ -40,7 +29,6 @@ namespace UnityEngine
 		Began,
 		Moved,
 		Stationary,
-		Ended,
-		Canceled
+		Ended
 	}
 }
