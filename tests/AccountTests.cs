@@ -243,7 +243,6 @@ public class AccountTests
 		Play.WaitFor("screen: MainScreen");
 		HostGame.Execute("press MainScreen.GymButtonAction");
 		Play.WaitFor("screen: GymScreen");
-		saved.CheckTimeForExpiriencePenalty();
 		Assert.Equal((3, 5, 3), (saved.availableStrengthTrainings, saved.availableEnduranceTraining, saved.availableSpeedTraining));
 		Assert.Equal((15, 0, 0), (saved.strenghtExpirience, saved.enduranceExpirience, saved.speedExpirience));
 
