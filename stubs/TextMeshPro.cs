@@ -23,7 +23,7 @@ namespace TMPro
 	/// <summary>
 	/// A text label.
 	/// </summary>
-	public class TMP_Text : MaskableGraphic
+	public class TMP_Text : Graphic
 	{
 		public string text { get; set; } = "";
 

@@ -97,11 +97,6 @@ namespace UnityEngine.Events
 	[Serializable]
 	public class UnityEvent<T0> : UnityEventBase
 	{
-		public void AddListener(UnityAction<T0> call)
-		{
-			listeners.Add(call);
-		}
-
 		public void Invoke(T0 arg0)
 		{
 			Invoke(new object[] { arg0 });
@@ -164,14 +159,10 @@ namespace UnityEngine.UI
 		public virtual Color color { get; set; } = new Color(1f, 1f, 1f, 1f);
 	}
 
-	public class MaskableGraphic : Graphic
-	{
-	}
-
 	/// <summary>
 	/// A sprite, with the fill amount clamped to 0..1.
 	/// </summary>
-	public class Image : MaskableGraphic
+	public class Image : Graphic
 	{
 		private float fill = 1f;
 
@@ -184,7 +175,7 @@ namespace UnityEngine.UI
 		}
 	}
 
-	public class Text : MaskableGraphic
+	public class Text : Graphic
 	{
 		public virtual string text { get; set; } = "";
 	}
@@ -252,15 +243,7 @@ namespace UnityEngine
 {
 	public enum TextAnchor
 	{
-		UpperLeft,
-		UpperCenter,
-		UpperRight,
-		MiddleLeft,
-		MiddleCenter,
-		MiddleRight,
-		LowerLeft,
-		LowerCenter,
-		LowerRight
+		LowerCenter
 	}
 
 	/// <summary>
