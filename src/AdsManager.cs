@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.Advertisements;
+using Extensions.System;
 
 /// <summary>
 /// Owns both ad networks: Unity Ads is tried first and Google Mobile Ads is the fallback, and both
@@ -149,7 +150,7 @@ public class AdsManager : Singleton<AdsManager>
                             Singleton<GameManager>.Instance.SavedData.money += 100;
                             break;
                         case "energy":
-                            Singleton<GameManager>.Instance.SavedData.currentEnergy += 2;
+                            Singleton<GameManager>.Instance.SavedData.currentEnergy = (Singleton<GameManager>.Instance.SavedData.currentEnergy + 2).ClampTo(0, 10);
                             break;
                         case "medikits":
                             Singleton<GameManager>.Instance.SavedData.medikits += 1;
@@ -266,7 +267,7 @@ public class AdsManager : Singleton<AdsManager>
                     Singleton<GameManager>.Instance.SavedData.money += 100;
                     break;
                 case "energy":
-                    Singleton<GameManager>.Instance.SavedData.currentEnergy += 2;
+                    Singleton<GameManager>.Instance.SavedData.currentEnergy = (Singleton<GameManager>.Instance.SavedData.currentEnergy + 2).ClampTo(0, 10);
                     break;
                 case "medikits":
                     Singleton<GameManager>.Instance.SavedData.medikits += 1;

@@ -133,7 +133,7 @@ public class BattleStats : MonoBehaviour
                 Singleton<GameManager>.Instance.SavedData.currentCharacterIndexFinal[0].winner = !loser.IsPlayable ? 2 : 1;
             }
 
-            // Only a player win advances currentCombatIndex. GoMainMenu treats index 3 as all
+            // Only a player win advances currentCombatIndex. StoryFightTree treats index 3 as all
             // three fights won.
             if (!loser.IsPlayable)
             {
@@ -234,35 +234,6 @@ public class BattleStats : MonoBehaviour
         Singleton<GameManager>.Instance.SavedData.strenghtExpirience += game.GetComponent<EndFightReward>().ExpirienceAmount;
         Singleton<GameManager>.Instance.SavedData.money += game.GetComponent<EndFightReward>().MoneyAmount;
 
-        // Index 3 is reached only after winning the three bracket fights of a chapter.
-        if (FightManager.fightType == FightType.Story && Singleton<GameManager>.Instance.SavedData.currentCombatIndex == 3 && winner)
-        {
-            Singleton<GameManager>.Instance.SavedData.currentStoryModeChapter++;
-            
-            // After chapter 4 the chapter wraps back to 0 and prestige rises by one.
-            if (Singleton<GameManager>.Instance.SavedData.currentStoryModeChapter == 5)
-            {
-                Singleton<GameManager>.Instance.SavedData.currentStoryModeChapter = 0;
-                Singleton<GameManager>.Instance.SavedData.prestige++;
-
-                // achievements is indexed by the new prestige. Prestige 8 unlocks the
-                // world-champion achievement; any other value unlocks level prestige + 1.
-                if (!Singleton<GameManager>.Instance.SavedData.achievements[Singleton<GameManager>.Instance.SavedData.prestige])
-                {
-                    if (Singleton<GameManager>.Instance.SavedData.prestige == 8)
-                    {
-                        UM_GameServiceManager.Instance.UnlockAchievement("achievement_world_champion");
-                    }
-                    else
-                    {
-                        UM_GameServiceManager.Instance.UnlockAchievement("achievement_championship_level_" + (Singleton<GameManager>.Instance.SavedData.prestige + 1));
-                    }
-
-                    Singleton<GameManager>.Instance.SaveGame();
-                }
-            }
-        }
-
         Singleton<GameManager>.Instance.SaveGame();
 
         SceneManager.LoadScene("MainMenu");
@@ -339,7 +310,7 @@ public class BattleStats : MonoBehaviour
         // Stores the showing panel before the rewarded ad starts. The button is then hidden so the
         // video is offered once per screen.
         rewardPanel = win.activeSelf ? win : lose;
-        Singleton<AdsManager>.Instance.ShowAd("rewardedVideo", "doubleReward");
+        Singleton<AdsManager>.Instance.ShowAd("rewarded_video", "doubleReward");
         videoButton.SetActive(false);
     }
 }

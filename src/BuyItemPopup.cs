@@ -38,14 +38,14 @@ public class BuyItemPopup : Popup
         if (itemType == "Gloves")
         {
                 // Labels are numbered from one, so id 0 shows "#1".
-                contentLabel.text = (GameManager.Instance.SavedData.language=="en" ? "GUANTES #" : "GLOVES #") + (id+1).ToString();
+                contentLabel.text = (GameManager.Instance.SavedData.language=="en" ? "GLOVES #" : "GUANTES #") + (id+1).ToString();
         }
 
         // Types other than "Gloves" and "Pants" leave contentLabel unchanged.
         if (itemType == "Pants")
         {
 
-            contentLabel.text = (GameManager.Instance.SavedData.language=="en" ? "CALZONES #" : "PANTS #") + (id+1).ToString();
+            contentLabel.text = (GameManager.Instance.SavedData.language=="en" ? "PANTS #" : "CALZONES #") + (id+1).ToString();
         }
     
         priceLabel.text = itemPrice.ToString();

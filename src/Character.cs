@@ -349,11 +349,10 @@ public class Character : MonoBehaviour
             stamina.MaximumStamina = characterInfo.MaximumStamina;
             if (IsPlayable)
             {
-                // The extra stamina raises only the maximum. SetStamina below still fills to the
-                // base characterInfo value, so the player starts below the full bar.
+                // The extra stamina raises the maximum, and SetStamina below fills to it.
                 stamina.MaximumStamina += (5 * characterInfo.Endurance);
             }
-            stamina.SetStamina(characterInfo.MaximumStamina);
+            stamina.SetStamina(stamina.MaximumStamina);
             stamina.RegenerationPerSecond = characterInfo.StaminaRegeneration;
         }
         else

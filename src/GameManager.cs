@@ -189,8 +189,8 @@ public sealed class GameManager : Singleton<GameManager>
 			return 0;
 		}
 		// Exp at or above the table's total of 11625 (sum of 25*i for i up to 30) ends the loop
-		// and returns 0.
-		return 0;
+		// and returns the top level.
+		return trainingExpirienceTable.Length - 1;
 	}
 
 	public int ExpirienceToNextLevel(int expirience)

@@ -43,6 +43,13 @@ public class MainMenuSceneManager : MonoBehaviour
                 PopupManager.Instance.ShowPopup<RateMePopup>();
         }
 
+        // The main screen offers a guest who has done the tutorial the cloud account, once a run.
+        if (GameManager.Instance.SavedData.isTutorialDone && ScreenManager.Instance.CurrentScreen is MainScreen && !SwitchToAuthManager.Instance.alreadyAsked)
+        {
+            SwitchToAuthManager.Instance.alreadyAsked = true;
+            SwitchToAuthManager.Instance.CheckIfConnectedToAuth();
+        }
+
         // Saves on every main menu load.
         GameManager.Instance.SaveGame();
     }

@@ -15,10 +15,7 @@ public class NotEnoughtEnergyPopUp : Popup
 
     public void OnClickVideo()
     {
-        Debug.Log("PLACE VIDEO HERE");
-        // Grants 2 energy with no upper check, so energy can go past the 10 shown as the maximum
-        // in the upper bar.
-        GameManager.Instance.SavedData.currentEnergy += 2;
+        AdsManager.Instance.ShowAd("rewarded_video", "energy");
         Close();
     }
 

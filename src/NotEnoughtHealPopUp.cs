@@ -18,19 +18,18 @@ public class NotEnoughtHealPopUp : Popup
         }
         else
         {
-            // The medkit popup opens, then this popup still closes and the previous screen is
+            // The medkit popup opens, then this popup still closes and the story progress screen is
             // shown.
             PopupManager.Instance.ShowPopup<NotEnoughtMedikitsPopUp>();
         }
 
         Close();
-        ScreenManager.Instance.ShowPreviousScreen();
+        ScreenManager.Instance.ShowScreen<StoryProgressScreen>();
     }
 
     public void OnClickVideo()
     {
-        // The placement id "rewardedVideo" and the tag "healthRecovery" are passed as they stand.
-        AdsManager.Instance.ShowAd("rewardedVideo", "healthRecovery");
+        AdsManager.Instance.ShowAd("rewarded_video", "healthRecovery");
         Close();
         ScreenManager.Instance.ShowScreen<StoryProgressScreen>();
         

@@ -11,9 +11,7 @@ public class NotEnoughtMedikitsPopUp : Popup
 
     public void OnClickVideo()
     {
-        Debug.Log("PLACE VIDEO HERE");
-        // Grants 2 medkits straight away.
-        GameManager.Instance.SavedData.medikits += 2;
+        AdsManager.Instance.ShowAd("rewarded_video", "medikits");
         Close();
     }
 

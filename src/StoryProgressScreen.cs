@@ -85,6 +85,19 @@ public class StoryProgressScreen : BaseScreen {
                 GameManager.Instance.SavedData.currentStoryModeChapter = 0;
                 GameManager.Instance.SavedData.prestige += 1;
 
+                // achievements is indexed by the new prestige. Prestige 8 unlocks the
+                // world-champion achievement; any other value unlocks level prestige + 1.
+                if (!GameManager.Instance.SavedData.achievements[GameManager.Instance.SavedData.prestige])
+                {
+                    if (GameManager.Instance.SavedData.prestige == 8)
+                    {
+                        UM_GameServiceManager.Instance.UnlockAchievement("achievement_world_champion");
+                    }
+                    else
+                    {
+                        UM_GameServiceManager.Instance.UnlockAchievement("achievement_championship_level_" + (GameManager.Instance.SavedData.prestige + 1));
+                    }
+                }
             }
             else
             {
@@ -98,7 +111,8 @@ public class StoryProgressScreen : BaseScreen {
         {
             SetUpPanel(true);
             continueButton.interactable = true;
-            if (GameManager.Instance.nextFight)
+            // The next fight waits while the defeat popup is open.
+            if (GameManager.Instance.nextFight && !Singleton<PopupManager>.Instance.HasPopup<YouDefeatedPopUp>())
             {
                 ContinueButtonAction();
             }

@@ -251,6 +251,7 @@ public class TutorialManager : MonoBehaviour
     public IEnumerator Step9()
     {
         ko = true;
+        tapsInKO = 0;
         var title = Singleton<GameManager>.Instance.SavedData.language == "en" ? "Step 9: How K.O. works." : "Paso 9: Como funciona el K.O.";
         var content = Singleton<GameManager>.Instance.SavedData.language == "en" ? "Let the enemy hit you" : "Deja que el enemigo te golpee";
 

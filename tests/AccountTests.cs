@@ -133,8 +133,8 @@ public class AccountTests
 				Play.Press("CustomBattleGUI.EnemyKo");
 			}
 			Assert.Equal(fight + 1, Play.Saved.currentCombatIndex);
-			HostGame.Execute("press BattleStats.GoMainMenu");
-			Play.WaitFor("screen: MainScreen");
+			HostGame.Execute(fight < 2 ? "press BattleStats.GoMainMenu" : "press BattleStats.GoFightMenu");
+			Play.WaitFor(fight < 2 ? "screen: MainScreen" : "WinChampionshipPopUp");
 		}
 		Assert.Equal(1, Play.Saved.prestige);
 		Assert.Contains("achievement_championship_level_2", Services.UnlockedAchievements);
@@ -143,6 +143,7 @@ public class AccountTests
 	[Fact]
 	public void SwitchToAuthAsksAGuestKeepsTheMoreValuableSaveAndTellsTheOutcome()
 	{
+		// A guest past the tutorial is asked on the main screen at the start.
 		string data = Play.StartReturning();
 		Play.Saved.money = 300;
 		SavedData cloud = new SavedData { money = 5000 };
@@ -151,7 +152,6 @@ public class AccountTests
 
 		// Refused: the failure message, still a guest with the same save.
 		UM_GameServiceManager.RefuseSignIn = true;
-		HostGame.Execute("press SwitchToAuthManager.CheckIfConnectedToAuth");
 		Assert.Contains("Caption: Connect with Google Play", Play.WaitFor("popups: RateMePopup, YesNoPopup"));
 		HostGame.Execute("press YesNoPopup.AcceptButtonAction");
 		Assert.Contains("Caption: Could not connect.", Play.WaitFor("Connection failed"));
@@ -159,17 +159,17 @@ public class AccountTests
 		Assert.Equal(300, Play.Saved.money);
 		HostGame.Execute("press MessageBoxPopup.Accept");
 
-		// Later: nothing happens.
-		UM_GameServiceManager.RefuseSignIn = false;
-		HostGame.Execute("press SwitchToAuthManager.CheckIfConnectedToAuth");
-		HostGame.Execute("wait 0.5");
+		// Later, at the next start: nothing happens, and the main menu does not ask again in that run.
+		HostGame.Setup(new HostSettings { DataPath = data });
+		Play.WaitFor("YesNoPopup");
 		Play.Press("YesNoPopup.CancelButtonAction");
-		Assert.DoesNotContain("Popup", HostGame.Execute("show").Replace("RateMePopup", ""));
+		Engine.LoadScene("MainMenu");
+		Assert.DoesNotContain("Popup", Play.WaitFor("screen: MainScreen").Replace("RateMePopup", ""));
 		Assert.True(IdentityManager.Instance.IsGuest);
 
 		// Accepted: the waiting popup, then success with the cloud save, worth more, kept.
-		HostGame.Execute("press SwitchToAuthManager.CheckIfConnectedToAuth");
-		HostGame.Execute("wait 0.5");
+		HostGame.Setup(new HostSettings { DataPath = data });
+		Play.WaitFor("YesNoPopup");
 		HostGame.Execute("press YesNoPopup.AcceptButtonAction");
 		Assert.Contains("Connecting.", HostGame.Execute("show"));
 		Assert.Contains("Caption: Your progress is now saved in the cloud.", Play.WaitFor("Connected"));
@@ -179,15 +179,14 @@ public class AccountTests
 		Play.Press("MessageBoxPopup.Accept");
 
 		// A signed-in player is not asked.
-		HostGame.Execute("press SwitchToAuthManager.CheckIfConnectedToAuth");
-		HostGame.Execute("wait 0.5");
-		Assert.DoesNotContain("YesNoPopup", HostGame.Execute("show"));
+		HostGame.Setup(new HostSettings { DataPath = data });
+		Assert.DoesNotContain("YesNoPopup", Play.WaitFor("screen: MainScreen"));
 
 		// With a richer guest save, the current one is kept (and goes to the cloud).
 		data = Play.StartReturning();
 		Play.Saved.money = 9000;
 		HostGame.Execute("press GameManager.SaveGame");
-		HostGame.Execute("press SwitchToAuthManager.Switch");
+		HostGame.Execute("press YesNoPopup.AcceptButtonAction");
 		Play.WaitFor("Connected");
 		Assert.Equal(9000, Play.Saved.money);
 		Assert.Equal(9000, ((SavedData)IberianUtils.DeserializeObject(File.ReadAllBytes(Path.Combine(data, "cloud", "savedgame")), typeof(SavedData))).money);
@@ -244,7 +243,7 @@ public class AccountTests
 	{
 		Play.StartReturning();
 		GameManager game = GameManager.Instance;
-		foreach(var (exp, level, into) in new[] { (0, 0, 0), (24, 0, 24), (25, 1, 0), (80, 2, 5), (2999, 14, 374), (3000, 15, 0), (11625, 0, 0) })
+		foreach(var (exp, level, into) in new[] { (0, 0, 0), (24, 0, 24), (25, 1, 0), (80, 2, 5), (2999, 14, 374), (3000, 15, 0), (11625, 30, 0) })
 		{
 			Assert.Equal(level, game.ExpirienceToStats(exp));
 			Assert.Equal(into, game.ExpirienceToNextLevel(exp));

@@ -24,14 +24,16 @@ public class FightTests
 	}
 
 	/// <summary>
-	/// For the rules: a versus fight of boxer 1 against boxer 3 on stage 0, set up as the pick
-	/// screens do it, from the content bundles, once the Preloader has the save.
+	/// For the rules: a versus fight of boxer 1 (or another, with that endurance experience saved)
+	/// against boxer 3 on stage 0, set up as the pick screens do it, from the content bundles, once
+	/// the Preloader has the save.
 	/// </summary>
-	private static void StartRulesFight()
+	private static void StartRulesFight(int boxer = 1, int enduranceExpirience = 0)
 	{
 		HostGame.Setup(new HostSettings { DataPath = Play.NewDataFolder() });
 		HostGame.Execute("wait 2");
-		FightManager.player = Content<CharacterInfo>("boxers/boxer1.bundle", "Boxer1");
+		GameManager.Instance.SavedData.enduranceExpirience = enduranceExpirience;
+		FightManager.player = Content<CharacterInfo>("boxers/boxer" + boxer + ".bundle", "Boxer" + boxer);
 		FightManager.enemy = Content<CharacterInfo>("boxers/boxer3.bundle", "Boxer3");
 		FightManager.stage = Content<StageInfo>("stages/stage0.bundle", "Stage0");
 		FightManager.fightType = FightType.Versus;
@@ -156,6 +158,15 @@ public class FightTests
 	}
 
 	[Fact]
+	public void EnduranceRaisesThePlayersStaminaAndTheFightStartsWithItFull()
+	{
+		// The career boxer (the playable prefab), trained to endurance 10.
+		StartRulesFight(0, 1375);
+		Assert.Equal(100f + 5 * 10, Player.Stamina.MaximumStamina);
+		Assert.Equal(Player.Stamina.MaximumStamina, Player.Stamina.CurrentStamina);
+	}
+
+	[Fact]
 	public void KnockDownsAndTheCount()
 	{
 		StartRulesFight();
@@ -217,6 +228,8 @@ public class FightTests
 	public void TutorialStepsOnThePlayersOwnMoves()
 	{
 		Play.FirstStart(Play.NewDataFolder());
+		// As a tutorial played before in the same run leaves its count of taps.
+		TutorialManager.tapsInKO = TutorialManager.totalTapsForKO;
 		HostGame.Execute("press GoTutorialPopUp.OnClickGoTutorial");
 		Play.WaitFor("Step 1: Movement.");
 		Assert.Equal("Tutorial", Engine.ActiveScene);
@@ -246,6 +259,8 @@ public class FightTests
 		Play.WaitFor("scene: Tutorial", 1f);
 		for(float waited = 0f; !CharacterInstantiator.me.Player.IsKO && waited < 60f; waited += 0.5f)
 			HostGame.Execute("wait 0.5");
+		HostGame.Execute("wait 1");
+		Assert.DoesNotContain("Congratulations", HostGame.Execute("show"));
 		for(int i = 0; i < TutorialManager.totalTapsForKO; i++)
 			HostGame.Execute("tap 900 300");
 		Play.WaitFor("Congratulations !");

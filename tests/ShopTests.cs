@@ -22,12 +22,13 @@ public class ShopTests : IDisposable
 	}
 
 	/// <summary>
-	/// A returning player at the main menu, the rate-me popup closed.
+	/// A returning player at the main menu, the cloud offer and the rate-me popup closed.
 	/// </summary>
 	private static void StartAtMenu()
 	{
 		Play.StartReturning();
-		Play.WaitFor("popups: RateMePopup");
+		Play.WaitFor("popups: RateMePopup, YesNoPopup");
+		HostGame.Execute("press YesNoPopup.CancelButtonAction");
 		HostGame.Execute("press RateMePopup.Close");
 	}
 
@@ -116,7 +117,9 @@ public class ShopTests : IDisposable
 		HostGame.Execute("press StoryProgressScreen.ShowGloves true");
 		GameObject lockIcon = Build.Get<GameObject>(Wear(2, true), "lockIcon");
 		Assert.True(lockIcon.activeSelf);
-		Assert.Contains("Price: 1000", Play.WaitFor("popups: BuyItemPopup"));
+		string popup = Play.WaitFor("popups: BuyItemPopup");
+		Assert.Contains("Price: 1000", popup);
+		Assert.Contains("Content: GLOVES #3", popup);
 		HostGame.Execute("press BuyItemPopup.OnclickBuy");
 		Assert.Equal(4000, Play.Saved.money);
 		Assert.Contains(2, Play.Saved.unlockedGloves);
@@ -173,6 +176,7 @@ public class ShopTests : IDisposable
 		EndFightReward reward = Play.Find("VideoButton").GetComponentInParent<EndFightReward>();
 		int money = Play.Saved.money;
 		Play.Find("VideoButton").GetComponent<Button>().onClick.Invoke();
+		Assert.Equal("rewardedVideo", AdStandIn.Showing);
 		HostGame.Execute("ad finished");
 		Assert.Equal(money + 2 * reward.MoneyAmount, Play.Saved.money);
 	}
@@ -181,13 +185,13 @@ public class ShopTests : IDisposable
 	public void RewardedVideosPayTheirOptionOnlyWhenFinished()
 	{
 		StartAtMenu();
-		Play.Saved.currentEnergy = 5;
+		Play.Saved.currentEnergy = 9;
 		TrainingModeSelector.trainingType = TrainingType.Speed;
 		EndTrainPanelBehaviour.extraPoints = 50;
 		var pays = new (string option, Func<int> value, int gain)[]
 		{
 			("money", () => Play.Saved.money, 100),
-			("energy", () => Play.Saved.currentEnergy, 2),
+			("energy", () => Play.Saved.currentEnergy, 1),
 			("medikits", () => Play.Saved.medikits, 1),
 			("healthRecovery", () => Play.Saved.storyModeHealth, 33),
 			("trainingExp", () => Play.Saved.speedExpirience, 50),

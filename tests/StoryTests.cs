@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.Advertisements;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
@@ -75,12 +76,16 @@ public class StoryTests
 		Assert.Equal(80f, CharacterInstantiator.me.Player.Health.CurrentHealth);
 		Assert.Equal(8, Saved.currentEnergy);
 
-		// A lost fight: the defeat popup, whose Continue resets the bracket at full health.
-		Play.Fight(false);
+		// A lost fight, counted out with health left: "Next fight" waits under the defeat popup, whose
+		// Continue resets the bracket at full health.
+		CharacterInstantiator.me.CpuInputs.GetComponent<CPUInputs>().StopCpu();
+		CharacterInstantiator.me.Player.ForceKO();
+		Play.WaitFor("EXP. POINTS", 40f);
 		Assert.Equal(1, Saved.currentCharacterIndexSemis[0].winner);
-		Assert.Equal(0, Saved.storyModeHealth);
-		Play.Press("BattleStats.GoMainMenu");
-		Assert.Contains("YouDefeatedPopUp", OpenChapter(0));
+		Assert.Equal(80, Saved.storyModeHealth);
+		Play.Press("BattleStats.NextFight");
+		Assert.Contains("YouDefeatedPopUp", Play.WaitFor("screen: StoryProgressScreen"));
+		Assert.Equal(("MainMenu", 8), (Engine.ActiveScene, Saved.currentEnergy));
 		Play.Press("YouDefeatedPopUp.OnClickContinue");
 		Assert.Equal(0, Saved.currentCombatIndex);
 		Assert.Equal(Saved.MaxHP(), Saved.storyModeHealth);
@@ -144,22 +149,18 @@ public class StoryTests
 		Play.Press("StoryProgressScreen.ContinueButtonAction");
 		Play.Fight(true);
 		Play.Press("BattleStats.GoMainMenu");
-		Assert.Equal(0, Saved.currentStoryModeChapter);
-		Assert.Equal(1, Saved.prestige);
-		Assert.Contains("achievement_championship_level_2", UM_GameServiceManager.Instance.UnlockedAchievements);
+		Assert.Equal(4, Saved.currentStoryModeChapter);
 
-		// The progress screen wraps a won fifth chapter the same way, with its popup.
-		Saved.currentStoryModeChapter = 4;
-		Saved.currentCombatIndex = 3;
-		Saved.currentCharacterIndexFinal = new[] { won };
+		// The progress screen wraps it once, with its popup and the achievement.
 		Assert.Contains("WinChampionshipPopUp", OpenChapter(4));
 		Assert.Equal(0, Saved.currentStoryModeChapter);
-		Assert.Equal(2, Saved.prestige);
+		Assert.Equal(1, Saved.prestige);
+		Assert.Single(UM_GameServiceManager.Instance.UnlockedAchievements, "achievement_championship_level_2");
 		Play.Press("WinChampionshipPopUp.Close");
 		Play.Press("StoryProgressScreen.BackButtonAction");
-		Assert.Contains("ChampionshipLevel: " + GameManager.Instance.engChampionshipNames[2], HostGame.Execute("show"));
+		Assert.Contains("ChampionshipLevel: " + GameManager.Instance.engChampionshipNames[1], HostGame.Execute("show"));
 		Transform stars = Play.Live<StorySelectionScreen>().transform.Find("Header/Star");
-		Assert.Equal(3, Enumerable.Range(0, stars.childCount).Count(i => stars.GetChild(i).gameObject.activeSelf));
+		Assert.Equal(2, Enumerable.Range(0, stars.childCount).Count(i => stars.GetChild(i).gameObject.activeSelf));
 	}
 
 	[Fact]
@@ -170,18 +171,26 @@ public class StoryTests
 		OpenChapter(0);
 		Play.Press("StoryProgressScreen.ContinueButtonAction");
 		Assert.Contains("NotEnoughtEnergyPopUp", HostGame.Execute("show"));
-		Play.Press("NotEnoughtEnergyPopUp.OnClickClose");
-		Saved.currentEnergy = 5;
+		Play.Press("NotEnoughtEnergyPopUp.OnClickVideo");
+		Assert.Equal(("rewardedVideo", 0), (AdStandIn.Showing, Saved.currentEnergy));
+		HostGame.Execute("ad finished");
+		Assert.Equal(2, Saved.currentEnergy);
 		Saved.storyModeHealth = 0;
 		Play.Press("StoryProgressScreen.ContinueButtonAction");
 		Assert.Contains("NotEnoughtHealPopUp", HostGame.Execute("show"));
-		Play.Press("NotEnoughtHealPopUp.OnClickClose");
-		Assert.Equal("MainMenu", Engine.ActiveScene);
+		Play.Press("NotEnoughtHealPopUp.OnClickVideo");
+		Assert.Equal("rewardedVideo", AdStandIn.Showing);
+		HostGame.Execute("ad finished");
+		Assert.Equal(("MainMenu", 33), (Engine.ActiveScene, Saved.storyModeHealth));
 
-		// No medikit: its popup. One heals a third of the maximum, never past it, and none is spent at full health.
+		// No medikit: its popup, whose video gives one. One heals a third of the maximum, never past it, and none is
+		// spent at full health.
 		Play.Press("StoryProgressScreen.OnClickHeal");
 		Assert.Contains("NotEnoughtMedikitsPopUp", HostGame.Execute("show"));
-		Play.Press("NotEnoughtMedikitsPopUp.OnClickClose");
+		Play.Press("NotEnoughtMedikitsPopUp.OnClickVideo");
+		Assert.Equal("rewardedVideo", AdStandIn.Showing);
+		HostGame.Execute("ad finished");
+		Assert.Equal(1, Saved.medikits);
 		Saved.medikits = 3;
 		Saved.storyModeHealth = 10;
 		Play.Press("StoryProgressScreen.OnClickHeal");
@@ -192,5 +201,14 @@ public class StoryTests
 		Assert.Equal(100, Saved.storyModeHealth);
 		Play.Press("StoryProgressScreen.OnClickHeal");
 		Assert.Equal(1, Saved.medikits);
+
+		// Back from a lost fight by "Fight menu", the heal popup's medikit heals and shows the progress screen.
+		Play.Press("StoryProgressScreen.ContinueButtonAction");
+		Play.Fight(false);
+		Play.Press("BattleStats.GoFightMenu", "StoryProgressScreen.ContinueButtonAction", "NotEnoughtHealPopUp.OnClickHealByMedikit");
+		Assert.Contains("screen: StoryProgressScreen", HostGame.Execute("show"));
+		Assert.Equal((0, Saved.MaxHP() / 3), (Saved.medikits, Saved.storyModeHealth));
+		Play.Press("StoryProgressScreen.BackButtonAction");
+		Assert.Contains("screen: StorySelectionScreen", HostGame.Execute("show"));
 	}
 }
