@@ -72,7 +72,8 @@ public class MenuTests
 		HostGame.Execute("wait 0.1");
 		HostGame.Execute("press CharacterNamePopup.OnClickStart");
 		HostGame.Setup(new HostSettings { DataPath = data });
-		Play.WaitFor("popups: RateMePopup");
+		Play.WaitFor("popups: RateMePopup, YesNoPopup");
+		HostGame.Execute("press YesNoPopup.CancelButtonAction");
 
 		HostGame.Execute("press RateMePopup.SetActiveStarCount 3");
 		Assert.DoesNotContain("OpenURL", HostGame.Execute("press RateMePopup.Accept"));

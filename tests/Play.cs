@@ -81,7 +81,8 @@ public static class Play
 	/// <summary>
 	/// Starts on a copy of a data folder made once by a first start with the tutorial skipped (and,
 	/// when named, the boxer named "Rocky" and the game rated at the next start, so that the rate-me
-	/// popup no longer opens); returns the folder once the main menu shows.
+	/// popup no longer opens); returns the folder once the main menu shows, the guest's offer to
+	/// connect to the cloud answered "Later".
 	/// </summary>
 	public static string StartReturning(bool name = true)
 	{
@@ -98,7 +99,8 @@ public static class Play
 				HostGame.Execute("wait 0.1");
 				HostGame.Execute("press CharacterNamePopup.OnClickStart");
 				HostGame.Setup(new HostSettings { DataPath = folder });
-				WaitFor("popups: RateMePopup");
+				WaitFor("popups: RateMePopup, YesNoPopup");
+				HostGame.Execute("press YesNoPopup.CancelButtonAction");
 				HostGame.Execute("press RateMePopup.Accept");
 				HostGame.Execute("wait 1");
 				named = folder;
@@ -115,6 +117,8 @@ public static class Play
 			File.Copy(file, copy);
 		}
 		HostGame.Setup(new HostSettings { DataPath = data });
+		WaitFor("YesNoPopup");
+		HostGame.Execute("press YesNoPopup.CancelButtonAction");
 		WaitFor("screen: MainScreen");
 		return data;
 	}
