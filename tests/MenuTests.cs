@@ -73,6 +73,7 @@ public class MenuTests
 		HostGame.Execute("press CharacterNamePopup.OnClickStart");
 		HostGame.Setup(new HostSettings { DataPath = data });
 		Play.WaitFor("popups: RateMePopup, YesNoPopup");
+		Assert.Contains("error: Star3 (RateMePopup.SetActiveStarCount) is covered by YesNoPopup", HostGame.Execute("press RateMePopup.SetActiveStarCount 3"));
 		HostGame.Execute("press YesNoPopup.CancelButtonAction");
 
 		HostGame.Execute("press RateMePopup.SetActiveStarCount 3");
