@@ -188,7 +188,7 @@ public static class HostGame
 				&& Named(component.GetType(), typeName) && call.method.Name == methodName && Arguments(call.arguments, call.method, args)))
 			.ToList();
 		List<Selectable> shown = wired.Where(control => control.gameObject.activeInHierarchy).ToList();
-		if(wired.Count == 0 || shown.Count == 0)
+		if(shown.Count == 0)
 			throw new ArgumentException((wired.Count == 0 ? "no button is wired to " : "no button shown is wired to ") + string.Join(" ", args.Prepend(target)));
 		Selectable pressed = indexed.Success ? shown.ElementAtOrDefault(int.Parse(indexed.Groups[2].Value))
 			?? throw new ArgumentException("only " + shown.Count + " buttons are wired to " + target)
