@@ -287,14 +287,15 @@ public static class HostGame
 		foreach(GameObject gameObject in active.Where(o => !Faded(o.transform)))
 		{
 			Selectable control = gameObject.GetComponent<Selectable>();
+			string text = Text(gameObject);
 			if(control != null)
 			{
 				string label = string.Join(" ", Enumerable.Range(0, gameObject.transform.childCount).Select(gameObject.transform.GetChild)
-					.Where(child => child.gameObject.activeSelf).Select(child => Text(child.gameObject)).Where(text => text.Length > 0));
+					.Where(child => child.gameObject.activeSelf).Select(child => Text(child.gameObject)).Where(value => value.Length > 0));
 				Print("  " + gameObject.name + (label.Length > 0 ? ": " + label : "") + (Interactable(control) ? "" : " (disabled)"));
 			}
-			else if(Text(gameObject).Length > 0 && gameObject.transform.parent?.GetComponent<Selectable>() == null)
-				Print("  " + gameObject.name + ": " + Text(gameObject));
+			else if(text.Length > 0 && gameObject.transform.parent?.GetComponent<Selectable>() == null)
+				Print("  " + gameObject.name + ": " + text);
 		}
 	}
 
