@@ -15,7 +15,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The settings of a run: where the save and cache live, where the content is served from, the
-/// random seed, the system language and whether the game services refuse the sign-in.
+/// random seed, the system language, the platform and whether the game services refuse the sign-in.
 /// </summary>
 public class HostSettings
 {
@@ -23,6 +23,7 @@ public class HostSettings
 	public string ContentUri;
 	public int Seed = 1;
 	public SystemLanguage Language = SystemLanguage.English;
+	public RuntimePlatform Platform = RuntimePlatform.Android;
 	public bool RefuseSignIn;
 }
 
@@ -52,6 +53,7 @@ public static class HostGame
 		Directory.CreateDirectory(pictures);
 		Environment.SetEnvironmentVariable("XDG_PICTURES_DIR", pictures);
 		Engine.SystemLanguage = settings.Language;
+		Engine.Platform = settings.Platform;
 		UnityEngine.Random.InitState(settings.Seed);
 		UM_GameServiceManager.RefuseSignIn = settings.RefuseSignIn;
 
@@ -128,7 +130,10 @@ public static class HostGame
 				Press(args[0], args.Skip(1).ToArray());
 				break;
 			case "type":
-				Build.Get<TextMeshProUGUI>(Live(typeof(CharacterNamePopup)), "inputFieldText").text = line.Substring(4).Trim();
+				Component namePopup = Live(typeof(CharacterNamePopup));
+				if(namePopup == null)
+					throw new InvalidOperationException("no name field is shown to type into");
+				Build.Get<TextMeshProUGUI>(namePopup, "inputFieldText").text = line.Substring(4).Trim();
 				break;
 			case "ad":
 				AdStandIn.End((ShowResult)Enum.Parse(typeof(ShowResult), args[0], true));

@@ -4,10 +4,10 @@ using UnityEngine.StandIn;
 
 /// <summary>
 /// `dotnet run --project host [--data DIR] [--content URI] [--seed N] [--language English|Spanish]
-/// [--refuse-signin]`: starts the game and runs the commands read from standard input, one a line,
+/// [--platform Android|IPhonePlayer|OSXPlayer] [--refuse-signin]`: starts the game and runs the commands read from standard input, one a line,
 /// until `quit`, the end of the input or Application.Quit. Each option may come from the
 /// environment instead: BOXING_DATA, BOXING_CONTENT_URI, BOXING_SEED, BOXING_LANGUAGE,
-/// BOXING_SIGNIN_REFUSE=1.
+/// BOXING_PLATFORM, BOXING_SIGNIN_REFUSE=1.
 /// </summary>
 public static class Program
 {
@@ -25,6 +25,9 @@ public static class Program
 		string language = Option(args, "--language", "BOXING_LANGUAGE");
 		if(language != null)
 			settings.Language = (SystemLanguage)Enum.Parse(typeof(SystemLanguage), language, true);
+		string platform = Option(args, "--platform", "BOXING_PLATFORM");
+		if(platform != null)
+			settings.Platform = (RuntimePlatform)Enum.Parse(typeof(RuntimePlatform), platform, true);
 
 		HostGame.Setup(settings);
 		Console.Write(HostGame.Execute(""));

@@ -81,10 +81,10 @@ public static class Play
 	/// <summary>
 	/// Starts on a copy of a data folder made once by a first start with the tutorial skipped (and,
 	/// when named, the boxer named "Rocky" and the game rated at the next start, so that the rate-me
-	/// popup no longer opens); returns the folder once the main menu shows, the guest's offer to
-	/// connect to the cloud answered "Later".
+	/// popup no longer opens), on that platform; returns the folder once the main menu shows, the
+	/// guest's offer to connect to the cloud answered "Later".
 	/// </summary>
-	public static string StartReturning(bool name = true)
+	public static string StartReturning(bool name = true, RuntimePlatform platform = RuntimePlatform.Android)
 	{
 		if((name ? named : unnamed) == null)
 		{
@@ -116,7 +116,7 @@ public static class Play
 			Directory.CreateDirectory(Path.GetDirectoryName(copy));
 			File.Copy(file, copy);
 		}
-		HostGame.Setup(new HostSettings { DataPath = data });
+		HostGame.Setup(new HostSettings { DataPath = data, Platform = platform });
 		WaitFor("YesNoPopup");
 		HostGame.Execute("press YesNoPopup.CancelButtonAction");
 		WaitFor("screen: MainScreen");

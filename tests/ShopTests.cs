@@ -11,23 +11,14 @@ using Xunit;
 /// The economy (jobs 21-23): the shop, gear and boxers, and the ads, from the main menu of a
 /// returning player.
 /// </summary>
-public class ShopTests : IDisposable
+public class ShopTests
 {
-	/// <summary>
-	/// Puts the platform back (one test plays on an iPhone).
-	/// </summary>
-	public void Dispose()
-	{
-		Engine.Platform = RuntimePlatform.Android;
-	}
-
-
 	/// <summary>
 	/// A returning player with that money and energy in the open shop.
 	/// </summary>
-	private static void OpenShop(int money, int energy)
+	private static void OpenShop(int money, int energy, RuntimePlatform platform = RuntimePlatform.Android)
 	{
-		Play.StartReturning();
+		Play.StartReturning(platform: platform);
 		Play.Saved.money = money;
 		Play.Saved.currentEnergy = energy;
 		HostGame.Execute("press MainScreen.ShopButtonAction");
@@ -300,8 +291,7 @@ public class ShopTests : IDisposable
 		HostGame.Execute("wait 1");
 		Assert.False(Play.Saved.noAds);
 
-		Engine.Platform = RuntimePlatform.IPhonePlayer;
-		OpenShop(0, 10);
+		OpenShop(0, 10, RuntimePlatform.IPhonePlayer);
 		BillingStandIn.ApprovePurchases = true;
 		Play.Press("ShopScreen.CategoryButtonClick 2");
 		Assert.Contains("Invalid receipt", HostGame.Execute("press ShopScreen.MoneyBigButtonAction"));
