@@ -4,10 +4,10 @@ using UnityEngine.StandIn;
 
 /// <summary>
 /// `dotnet run --project host [--data DIR] [--content URI] [--seed N] [--language English|Spanish]
-/// [--platform Android|IPhonePlayer|OSXPlayer] [--refuse-signin]`: starts the game and runs the commands read from standard input, one a line,
-/// until `quit`, the end of the input or Application.Quit. Each option may come from the
-/// environment instead: BOXING_DATA, BOXING_CONTENT_URI, BOXING_SEED, BOXING_LANGUAGE,
-/// BOXING_PLATFORM, BOXING_SIGNIN_REFUSE=1.
+/// [--platform Android|IPhonePlayer|OSXPlayer] [--refuse-signin]`: starts the game and runs the
+/// commands read from standard input, one a line, until `quit`, the end of the input or
+/// Application.Quit. Each option may come from the environment instead: BOXING_DATA,
+/// BOXING_CONTENT_URI, BOXING_SEED, BOXING_LANGUAGE, BOXING_PLATFORM, BOXING_SIGNIN_REFUSE=1.
 /// </summary>
 public static class Program
 {
