@@ -50,6 +50,12 @@ public class AdsManager : Singleton<AdsManager>
         GoogleMobileAd.OnRewarded -= OnRewarded;
     }
 
+    protected override void OnDestroy()
+    {
+        base.OnDestroy();
+        GoogleMobileAd.OnRewardedVideoLoaded -= OnRewardedVideoLoaded;
+    }
+
     /// <summary>
     /// Pauses the game while a Unity ad is showing and restores the previous time scale afterwards,
     /// so a scale other than 1 survives the ad.

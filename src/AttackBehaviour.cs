@@ -27,6 +27,7 @@ public class AttackBehaviour : MonoBehaviour
     private Character character;
     private bool attackInProgress;
     private bool comboAvailable;
+    private IEnumerator attackRoutine;
 
     public bool AttackInProgress
     {
@@ -128,7 +129,12 @@ public class AttackBehaviour : MonoBehaviour
     {
         if (character.Stamina.CurrentStamina >= skill.CurrentAttackType.staminaCost)
         {
-            StartCoroutine(Attack(skill));
+            // The attack before this one, still waiting in its combo window, stops here, so it
+            // can't restore the defaults in the middle of this one's combo.
+            if (attackRoutine != null)
+                StopCoroutine(attackRoutine);
+            attackRoutine = Attack(skill);
+            StartCoroutine(attackRoutine);
         }
     }
 
@@ -178,8 +184,7 @@ public class AttackBehaviour : MonoBehaviour
         // A move with no follow-up on one side keeps the current attack on that side.
         SetNewComboAttacks(skill);
 
-        // Attacks started during this wait pick the combo moves. Running overlapping coroutines
-        // means an earlier one can restore the defaults in the middle of a later combo.
+        // Attacks started during this wait pick the combo moves and end this wait.
         yield return new WaitForSeconds(comboLinkTime);
 
         RestoreDefaultAttacks();

@@ -143,7 +143,7 @@ public class BoxingBagSceneManager : MonoBehaviour
         elapsedTime += Time.deltaTime;
         // Counts down from 30 s of active play only, since Update calls this only while input is
         // enabled.
-        timerDown = 30 - elapsedTime;
+        timerDown = Mathf.Max(30 - elapsedTime, 0f);
         timerValue.text = timerDown.ToString("00.0") + " ''" ;
         // finishedTraining stops Update, so the end of the drill runs once.
         if (timerDown <= 0 && !finishedTraining)
@@ -172,7 +172,7 @@ public class BoxingBagSceneManager : MonoBehaviour
             }
             playerInputs.gameObject.SetActive(false);
             trainingSummary.gameObject.SetActive(true);
-            trainingSummary.GetComponent<EndTrainPanelBehaviour>().SetPanel(hitsOnTarget, hitsOnTarget, points);
+            trainingSummary.GetComponent<EndTrainPanelBehaviour>().SetPanel(totalHits, hitsOnTarget, points);
 
         }
     }

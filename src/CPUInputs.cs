@@ -82,6 +82,8 @@ public class CPUInputs : BaseInputs {
 	}
 
 	void OnDisable() {
+		// Disabling stops the decision loop, so StartCpu can start it again.
+		isCpuActive = false;
 		targetVerticalSpeed = 0.0f;
 		targetHorizontalSpeed = 0.0f;
 	}
@@ -117,9 +119,11 @@ public class CPUInputs : BaseInputs {
 
 	public void StopCpu() {
 		isCpuActive = false;
-		// Also stops any block or dodge coroutine mid-way, so a pending BlockEnd or DodgeEnd never
-		// runs.
+		// Also stops any block or dodge coroutine mid-way, so a block it was holding ends here.
 		StopAllCoroutines();
+		if(controlledCharacter != null && controlledCharacter.IsBlocking) {
+			BlockEnd();
+		}
 	}
 
 	private void CheckAndIssueCommand() {
@@ -362,16 +366,15 @@ public class CPUInputs : BaseInputs {
 	private IEnumerator CpuSequence() {
 		isCpuActive = true;
 
-		float time = 0.0f;
+		float time = Time.time;
 
 		while(isCpuActive) {
 			CheckAndIssueCommand();
 
-			// Only one frame's deltaTime is added per pass, not the waited seconds, so stance
-			// changes take many passes.
-			time += Time.deltaTime;
-			if(time > timeBetweenStateChange) {
-				time = 0.0f;
+			// The stance is checked once more than timeBetweenStateChange seconds of game time
+			// have passed since the last check, however long the waits between passes.
+			if(Time.time - time > timeBetweenStateChange) {
+				time = Time.time;
 				CheckAndChangeStance();
 			}
 

@@ -101,9 +101,8 @@ public class CameraController : MonoBehaviour
 
     private void LateUpdate()
     {
-        // When the fighters are more than 2.5 units apart, preset 1 aims lower at the enemy. This
-        // reads both transforms before the null check below.
-        if (Vector3.Distance(player.transform.position, enemy.transform.position) > 2.5f)
+        // When the fighters are more than 2.5 units apart, preset 1 aims lower at the enemy.
+        if (player != null && enemy != null && Vector3.Distance(player.transform.position, enemy.transform.position) > 2.5f)
         {
             targetOffset[1].y = 0.63f;
         }

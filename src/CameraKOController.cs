@@ -29,7 +29,7 @@ public class CameraKOController : MonoBehaviour {
     void LateUpdate () 
 	{
         transform.localPosition = Vector3.Lerp(transform.localPosition, position, Time.deltaTime * cameraController.Smoothness);
-        transform.localRotation = Quaternion.Euler(Vector3.Lerp(transform.localRotation.eulerAngles, rotationEuler, Time.deltaTime * cameraController.Smoothness));
+        transform.localRotation = Quaternion.Slerp(transform.localRotation, Quaternion.Euler(rotationEuler), Time.deltaTime * cameraController.Smoothness);
     }
 
     /// <summary>

@@ -15,12 +15,13 @@ public class CanvasGroupSwitcher : MonoBehaviour
     private List<CanvasGroup> childrenCanvasGroups; 
     private int activeIndex;
     private bool crossfading;
+    private int crossfadeTarget;
 
     public int ActiveIndex { get { return activeIndex; } }
 
     /// <summary>
-    /// Makes the child at activeIndex (0 unless set earlier) visible and interactive, and hides and
-    /// blocks every other child.
+    /// Makes the group at activeIndex (0 unless set earlier; indexes count only the children with a
+    /// CanvasGroup) visible and interactive, and hides and blocks every other one.
     /// </summary>
     private void Awake()
     {
@@ -31,7 +32,7 @@ public class CanvasGroupSwitcher : MonoBehaviour
             if (childCanvasGroup != null)
             {
                 childrenCanvasGroups.Add(childCanvasGroup);
-                if (i == activeIndex)
+                if (childrenCanvasGroups.Count - 1 == activeIndex)
                 {
                     childCanvasGroup.alpha = 1f;
                     childCanvasGroup.EnableAllInteraction();
@@ -53,10 +54,9 @@ public class CanvasGroupSwitcher : MonoBehaviour
         if (crossfading || targetIndex == activeIndex)
             return;
 
-        for (int i = 0; i < transform.childCount; i++)
+        // Indexes count the children that have a CanvasGroup.
+        for (int i = 0; i < childrenCanvasGroups.Count; i++)
         {
-            // Every child is expected to have a CanvasGroup, because the child index is also used
-            // as the list index.
             childrenCanvasGroups[i].alpha = (targetIndex == i) ? 1f : 0f;
             childrenCanvasGroups[i].interactable = (targetIndex == i) ? true : false;
             childrenCanvasGroups[i].blocksRaycasts = (targetIndex == i) ? true : false;
@@ -84,9 +84,23 @@ public class CanvasGroupSwitcher : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// A crossfade stopped by disabling the object ends at once on its target, so later switches
+    /// are not dropped.
+    /// </summary>
+    private void OnDisable()
+    {
+        if (crossfading)
+        {
+            crossfading = false;
+            SwitchToCanvasGroup(crossfadeTarget);
+        }
+    }
+
     private IEnumerator CrossfadeCanvasGroup(int targetIndex, float crossfadeTime)
     {
         crossfading = true;
+        crossfadeTarget = targetIndex;
 
         // Both groups block input during the fade so neither can be clicked while half visible.
         childrenCanvasGroups[activeIndex].DisableAllInteraction();

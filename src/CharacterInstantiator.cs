@@ -162,13 +162,12 @@ public class CharacterInstantiator : MonoBehaviour
         GameObject mesh = Instantiate(playerInfo.CharacterMesh.gameObject,player.transform.position,Quaternion.identity,player.transform);
 		player.characterInfo = playerInfo;
 
-        // Textures are set on the sharedMaterial, so every renderer using that material changes.
-        // When both boxers use identifier 0, the one set last wins. The IDs index the GameManager
-        // texture arrays without a bounds check.
+        // Textures are set on this renderer's own material, so each boxer shows its own gear. The
+        // IDs index the GameManager texture arrays without a bounds check.
         if(playerInfo.Identifier == 0)
         {
-            mesh.GetComponent<CharacterAnimator>().gloves.sharedMaterial.SetTexture("_MainTex", GameManager.Instance.glovesTextures[playerGlovesID]);
-            mesh.GetComponent<CharacterAnimator>().pants.sharedMaterial.SetTexture("_MainTex", GameManager.Instance.pantsTextures[playerPantsID]);
+            mesh.GetComponent<CharacterAnimator>().gloves.material.SetTexture("_MainTex", GameManager.Instance.glovesTextures[playerGlovesID]);
+            mesh.GetComponent<CharacterAnimator>().pants.material.SetTexture("_MainTex", GameManager.Instance.pantsTextures[playerPantsID]);
         }
         
     }
@@ -201,8 +200,8 @@ public class CharacterInstantiator : MonoBehaviour
 
         if (enemyInfo.Identifier == 0)
         {
-            mesh.GetComponent<CharacterAnimator>().gloves.sharedMaterial.SetTexture("_MainTex", GameManager.Instance.glovesTextures[enemyGlovesID]);
-            mesh.GetComponent<CharacterAnimator>().pants.sharedMaterial.SetTexture("_MainTex", GameManager.Instance.pantsTextures[enemyPantsID]);
+            mesh.GetComponent<CharacterAnimator>().gloves.material.SetTexture("_MainTex", GameManager.Instance.glovesTextures[enemyGlovesID]);
+            mesh.GetComponent<CharacterAnimator>().pants.material.SetTexture("_MainTex", GameManager.Instance.pantsTextures[enemyPantsID]);
         }
         
 
@@ -231,10 +230,9 @@ public class CharacterInstantiator : MonoBehaviour
     {
         foreach (Character character in characters)
         {
-            // Destroy is given the Character component, so only the script is removed and the
-            // extra GameObjects stay in the scene.
+            // The whole boxer is removed, not only its script.
             if (character != player && character != enemy)
-                Destroy(character);
+                Destroy(character.gameObject);
         }
     }
     #endregion

@@ -212,12 +212,11 @@ public class CustomBattleGUI : MonoBehaviour
         else
             SetUpFoeKO();
 
-        // countDownCor is replaced on every knockdown, but it only starts when no count is
-        // running, so a second knockdown does not restart the count.
-        countDownCor = CountDownKO(character);
-
+        // countDownCor is made and started only when no count is running, so a second knockdown
+        // does not restart the count and the running one can still be stopped.
         if(!counting)
         {
+            countDownCor = CountDownKO(character);
             if (FightManager.fightType != FightType.Tutorial)
                 StartCoroutine(countDownCor);
             else
@@ -229,12 +228,12 @@ public class CustomBattleGUI : MonoBehaviour
 
     private void OnKOEnd(Character character)
     {
-        counting = false;
         charactersInKO--;
         // The count is stopped only when both fighters are up. If one is still down, the running
         // count carries on.
         if (!player.IsKO && !enemy.IsKO)
         {
+            counting = false;
             StopCoroutine(countDownCor);
             timer = 10;
         }

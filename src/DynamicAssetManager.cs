@@ -140,8 +140,7 @@ public class DynamicAssetManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Already-cached bundles fall straight through to the final yield without raising either
-	/// caching event.
+	/// An already-cached bundle raises the success event without being downloaded again.
 	/// </summary>
 	private IEnumerator StartCachingBundle(string bundleUri, int id)
 	{
@@ -181,6 +180,10 @@ public class DynamicAssetManager : MonoBehaviour
 				// later report as cached.
 				yield break;
 			}
+		}
+		else
+		{
+			this.OnBundleCachingSuccess(id);
 		}
 
 		yield return null;

@@ -35,9 +35,8 @@ public class HealthBehaviour : MonoBehaviour
                 OnHealthRatioChange(maximumHealth > 0f ? (currentHealth / maximumHealth) : 0f, GetComponent<Character>());
 			}
 
-            // Raised on every assignment while health stays at zero, regeneration included, so
-            // handlers can run many times.
-            if (currentHealth <= float.Epsilon)
+            // Raised once when health reaches zero, not again while it stays there.
+            if (currentHealth <= float.Epsilon && lastCurHealth > float.Epsilon)
             {
                 OnDie();
             }

@@ -16,8 +16,7 @@ public class HitReactEnterExit : StateMachineBehaviour {
 				animator.SetLayerWeight(1, 1f);
 			}
 
-			// Timer lives on the behaviour, not the state, and resets only on this path; exiting
-			// early leaves leftover time for the next hit.
+			// Timer lives on the behaviour, not the state, so it is reset here and on exit.
 			animator.GetComponentInParent<Character>().IsReceivingHit = false;
 			timer = 0f;
 		}
@@ -30,5 +29,6 @@ public class HitReactEnterExit : StateMachineBehaviour {
 		}
 
 		animator.GetComponentInParent<Character>().IsReceivingHit = false;
+		timer = 0f;
 	}
 }

@@ -380,7 +380,6 @@ public static class PriledexInput
                     }
                 }
             }
-            timer +=Time.deltaTime;
             return joystick;
         }
         set

@@ -97,9 +97,8 @@ public class RunningSceneManager : MonoBehaviour
 	void Timer()
 	{
 		elapsedTime += Time.fixedDeltaTime;
-		// The remainder can go below zero before the clamp, so the label may show a small negative
-		// value for one frame.
-		timerDown = 10f - elapsedTime;
+		// The remainder is clamped at zero before it is shown.
+		timerDown = Mathf.Max(10f - elapsedTime, 0f);
 		timerValue.text = timerDown.ToString("00.0") + " ''";
 		if (timerDown <= 0f)
 			timerDown = 0f;
@@ -238,6 +237,9 @@ public class RunningSceneManager : MonoBehaviour
 
 	void CheckAverageTaps()
 	{
+		// No time has passed yet on the first step of round one, so there is no average.
+		if (elapsedTime == 0 && trainStep == 1)
+			return;
 		// The divisor counts time across all rounds. Example: 250 taps, 5 seconds into round 3,
 		// gives 250 / (5 + 20) = 10 tps, which is Medium.
 		totalAverageTaps = totaltaps / (elapsedTime + (10 * (trainStep - 1)));

@@ -111,8 +111,8 @@ public class ShopScreen : BaseScreen {
     }
 
     /// <summary>
-    /// Medkits cost money here despite the gemCost name; unlike energy, this purchase is not saved
-    /// and the upper bar is not refreshed.
+    /// Medkits cost money here despite the gemCost name; like energy, the purchase is saved and the
+    /// upper bar refreshed.
     /// </summary>
     static void ManageMedikitBuy(int gemCost,int medikitAmount){
         gemCost = gemCost.ClampToPositive();
@@ -124,6 +124,8 @@ public class ShopScreen : BaseScreen {
         else {
             Singleton<GameManager>.Instance.SavedData.money -= gemCost;
             Singleton<GameManager>.Instance.SavedData.medikits += medikitAmount;
+            IberianIdentity.Singleton<IberianSystem.IdentityManager>.Instance.Save(Singleton<GameManager>.Instance.SavedData);
+            Singleton<ScreenManager>.Instance.GetDecorationOfType<UpperBarDecoration>().UpdateData();
         }
     }
 

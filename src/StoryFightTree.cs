@@ -20,6 +20,11 @@ public  class StoryFightTree : MonoBehaviour
     public List<Fight> final = new List<Fight>();
     public Fight currentFight;
     public bool championshipLevelEnded;
+    /// <summary>
+    /// Boxers 1 to 11 in a random order, drawn when a bracket is created; its seven opponents are
+    /// the first seven, so none appears twice.
+    /// </summary>
+    List<int> opponents;
     void Awake()
     {
         me = this;
@@ -37,13 +42,14 @@ public  class StoryFightTree : MonoBehaviour
         fight.stageLeveL = level;
         if (i == 0)
         {
+            opponents = Enumerable.Range(1, 11).OrderBy(id => UnityEngine.Random.value).ToList();
             fight.characterIdentifier1 = 0;
-            fight.characterIdentifier2 = UnityEngine.Random.Range(1, 12);
+            fight.characterIdentifier2 = opponents[0];
         }
         else
         {
-            fight.characterIdentifier1 = UnityEngine.Random.Range(1, 12);
-            fight.characterIdentifier2 = UnityEngine.Random.Range(1, 12);
+            fight.characterIdentifier1 = opponents[i - 1];
+            fight.characterIdentifier2 = opponents[i];
         }
         fight.winner = 0;
         return fight;
@@ -194,7 +200,7 @@ public  class StoryFightTree : MonoBehaviour
                 if (Singleton<GameManager>.Instance.SavedData.currentCharacterIndexFinal.Length < 1)
                 {
                     Fight[] fights = new Fight[] { Singleton<GameManager>.Instance.SavedData.currentCharacterIndexSemis[i], Singleton<GameManager>.Instance.SavedData.currentCharacterIndexSemis[i + 1] };
-                    fight = NextFight(fights, 2);
+                    fight = NextFight(fights, 3);
                 }
                 else
                 {

@@ -103,9 +103,8 @@ public class StoryProgressScreen : BaseScreen {
             {
                 Singleton<PopupManager>.Instance.ShowPopup<WinStagePopUp>();
             }
-            // The prestige text and stars are not refreshed on this path even though prestige may
-            // just have changed.
-            SetUpPanel(false);
+            // The prestige text and stars are refreshed, as prestige may just have changed.
+            SetUpPanel(true);
         }
         else
         {
@@ -174,7 +173,8 @@ public class StoryProgressScreen : BaseScreen {
     {
         FightManager.player = GameManager.Get<BoxerManager>().boxerSet.Boxers[0].CharacterInfo;
         // The player is always boxer 0; the enemy comes from the current fight in the story tree.
-        FightManager.enemy = GameManager.Get<BoxerManager>().boxerSet.Boxers[StoryFightTree.me.currentFight.characterIdentifier2].CharacterInfo;
+        // A copy, so the bonus below stays with this fight and not with the boxer set.
+        FightManager.enemy = Instantiate(GameManager.Get<BoxerManager>().boxerSet.Boxers[StoryFightTree.me.currentFight.characterIdentifier2].CharacterInfo);
 
         // The chapter number indexes stages directly, so there must be a stage for each chapter 0
         // to 4.

@@ -124,9 +124,9 @@ public class SurvivalProgressScreen : BaseScreen
         {
             Fight s = new Fight();
             // Random.Range with ints excludes the max: round 0 gives levels 0 or 1, round 4 gives
-            // 3 to 5, and past round 9 gives 8 or less.
-            int championshipLevelMin = Singleton<GameManager>.Instance.SavedData.currentSurvivalRound == 0 ? 0 : Singleton<GameManager>.Instance.SavedData.currentSurvivalRound - 1;
-            int championshipLevelMax = Singleton<GameManager>.Instance.SavedData.currentSurvivalRound > 9 ? 9 : Singleton<GameManager>.Instance.SavedData.currentSurvivalRound + 2;
+            // 3 to 5, and from round 9 on gives 8.
+            int championshipLevelMin = Singleton<GameManager>.Instance.SavedData.currentSurvivalRound == 0 ? 0 : (Singleton<GameManager>.Instance.SavedData.currentSurvivalRound > 8 ? 8 : Singleton<GameManager>.Instance.SavedData.currentSurvivalRound - 1);
+            int championshipLevelMax = Singleton<GameManager>.Instance.SavedData.currentSurvivalRound > 8 ? 9 : Singleton<GameManager>.Instance.SavedData.currentSurvivalRound + 2;
             int b = Random.Range(championshipLevelMin, championshipLevelMax);
             s.championshipLeveL = b;
             s.stageLeveL = Singleton<GameManager>.Instance.SavedData.currentSurvivalRound;
@@ -193,7 +193,8 @@ public class SurvivalProgressScreen : BaseScreen
     void FightSetUp()
     {
         FightManager.player = GameManager.Get<BoxerManager>().boxerSet.Boxers[0].CharacterInfo;
-        FightManager.enemy = GameManager.Get<BoxerManager>().boxerSet.Boxers[currentFight.characterIdentifier2].CharacterInfo;
+        // A copy, so the bonus below stays with this fight and not with the boxer set.
+        FightManager.enemy = Instantiate(GameManager.Get<BoxerManager>().boxerSet.Boxers[currentFight.characterIdentifier2].CharacterInfo);
         FightManager.stage = GameManager.Get<StageManager>().stageSet.Stages[Random.Range(0,5)].StageInfo;
         FightManager.playerHealth = Singleton<GameManager>.Instance.SavedData.survivalModeHealth;
         FightManager.fightType = FightType.Survival;
@@ -201,7 +202,6 @@ public class SurvivalProgressScreen : BaseScreen
         FightManager.pantsFoeID = 0;
         FightManager.currentFight = currentFight;
         // Each stat rises by championship level plus twice the round: level 3 in round 4 adds 11.
-        // This writes to the CharacterInfo taken from the boxer set.
         FightManager.enemy.Agility += currentFight.championshipLeveL + (currentFight.stageLeveL*2);
         FightManager.enemy.Endurance += currentFight.championshipLeveL + (currentFight.stageLeveL * 2);
         FightManager.enemy.Strength += currentFight.championshipLeveL + (currentFight.stageLeveL * 2);

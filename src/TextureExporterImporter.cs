@@ -130,7 +130,7 @@ public class TextureExporterImporter : MonoBehaviour
             mat = new Material(Shader.Find("Mobile/DiffuseShadowMask"));
             mat.mainTexture = mainTexture[i];
             if(myLightMap==null)
-                myLightMap = (Texture)Resources.Load(path+ fileNameA + myLightMapID + fileNameB+extension, typeof(Texture));
+                myLightMap = (Texture)Resources.Load(path+ fileNameA + myLightMapID + fileNameB, typeof(Texture));
             if (mat.HasProperty("_EmissionTex"))
             {
                  mat.SetTexture("_EmissionTex", myEmisionMap[i]);

@@ -76,7 +76,6 @@ public class UpperBarDecoration : BaseDecoration
         base.Awake();
         // Fills the texts once before the first Update so no placeholder text shows.
         UpdateData();
-        StartCoroutine(StartRandomEffects());
     }
 
     private void Update()
@@ -87,8 +86,10 @@ public class UpperBarDecoration : BaseDecoration
     // Subscribe to OnEnergyRefill
     private void OnEnable()
     {
-        // Any handler subscribed here has to be removed in OnDisable.
+        // Any handler subscribed here has to be removed in OnDisable. The shine effects stop with
+        // the object, so they start again each time it is enabled.
         GameManager.Instance.OnEnergyRefill += OnEnergyRefill;
+        StartCoroutine(StartRandomEffects());
     }
 
     // Unsubscribe from OnEnergyRefill

@@ -37,7 +37,7 @@ public class ScreenManager : Singleton<ScreenManager>
     private BaseScreen currentScreen;
    
     /// <summary>
-    /// -1 means no screen shown yet; ShowPreviousScreen with -1 would index screens out of range.
+    /// -1 means no screen shown yet.
     /// </summary>
     private int currentScreenIndex = -1;
     private int previousScreenIndex = -1;
@@ -188,11 +188,11 @@ public class ScreenManager : Singleton<ScreenManager>
     }
 
     /// <summary>
-    /// Skips the index range check, so calling before any screen was shown passes -1.
+    /// Does nothing while no previous screen has been shown.
     /// </summary>
     public void ShowPreviousScreen()
     {
-        if (transitioning) return;
+        if (transitioning || previousScreenIndex < 0) return;
         
         StartCoroutine(StartSwitchingToScreen(previousScreenIndex));
     }

@@ -95,10 +95,12 @@ public class PartsLibraryTests : IDisposable
 		timer.Update(1f);
 		Assert.Equal(2, timer.TimeInSeconds);
 		timer.AddTime(1f);
+		Assert.Equal(3, timer.TimeInSeconds);
 		timer.Update(5f);
 		timer.Update(5f);
+		timer.AddTime(-1f);
 
-		Assert.Equal(new object[] { 0f, 0, true, 1, 2 }, new object[] { timer.Time, timer.TimeInSeconds, timer.IsDone, expired, secondsChanged });
+		Assert.Equal(new object[] { 0f, 0, true, 1, 3 }, new object[] { timer.Time, timer.TimeInSeconds, timer.IsDone, expired, secondsChanged });
 		timer.Reset(1f);
 		Assert.False(timer.IsDone);
 		Assert.Throws<ArgumentException>(() => timer.Reset(-1f));

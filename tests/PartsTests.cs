@@ -85,13 +85,13 @@ public class PartsTests : IDisposable
 		Assert.True(File.Exists(Path.Combine(dataPath, "cache", StringExtensions.MD5AsString(uri))));
 
 		// Once cached, the bundle is read from the device even when the server no longer has it,
-		// and caching it again raises nothing.
+		// and caching it again succeeds at once.
 		File.Delete(Path.Combine(contentPath, "ring.bundle"));
 		results.Clear();
 		int again = manager.LoadAssetFromBundleAsync<StageInfo>(uri, "Ring");
-		manager.CacheBundle(uri);
+		int cachedAgain = manager.CacheBundle(uri);
 		Engine.Run(1f);
-		Assert.Equal(new[] { "ok " + again + " Ring" }, results);
+		Assert.Equal(new[] { "cached " + cachedAgain, "ok " + again + " Ring" }.OrderBy(r => r), results.OrderBy(r => r));
 	}
 
 	[Fact]

@@ -43,10 +43,11 @@ public class StoryTests
 		Assert.Contains("Health: 100%", shown);
 		Assert.Contains("StageText: Stage 1", shown);
 
-		// Eight boxers in the quarter-finals, the player first.
+		// Eight different boxers in the quarter-finals, the player first.
 		Fight[] quarters = Saved.currentCharacterIndexQuarters;
 		Assert.Equal(4, quarters.Length);
 		Assert.Equal(0, quarters[0].characterIdentifier1);
+		Assert.Equal(8, quarters.SelectMany(f => new[] { f.characterIdentifier1, f.characterIdentifier2 }).Distinct().Count());
 		for(int i = 0; i < 8; i++)
 		{
 			int boxer = i % 2 == 0 ? quarters[i / 2].characterIdentifier1 : quarters[i / 2].characterIdentifier2;
@@ -56,7 +57,7 @@ public class StoryTests
 		// A won fight: the win is recorded, the health left is carried.
 		Play.Press("StoryProgressScreen.ContinueButtonAction");
 		Assert.Equal(FightType.Story, FightManager.fightType);
-		Assert.Same(GameManager.Get<BoxerManager>().boxerSet.Boxers[quarters[0].characterIdentifier2].CharacterInfo, FightManager.enemy);
+		Assert.Equal(quarters[0].characterIdentifier2, FightManager.enemy.Identifier);
 		Play.Fight(true, 20f);
 		Assert.Equal(2, Saved.currentCharacterIndexQuarters[0].winner);
 		Assert.Equal(1, Saved.currentCombatIndex);
@@ -113,7 +114,9 @@ public class StoryTests
 			Assert.NotEqual(0, done[1].winner);
 			Assert.Equal(0, next.characterIdentifier1);
 			Assert.Equal(done[1].winner == 1 ? done[1].characterIdentifier2 : done[1].characterIdentifier1, next.characterIdentifier2);
-			Assert.Same(GameManager.Get<BoxerManager>().boxerSet.Boxers[next.characterIdentifier2].CharacterInfo, FightManager.enemy);
+			// The foe's bonus (the bout's index) is its own, not the boxer set's.
+			Assert.Equal(next.characterIdentifier2, FightManager.enemy.Identifier);
+			Assert.Equal(GameManager.Get<BoxerManager>().boxerSet.Boxers[next.characterIdentifier2].CharacterInfo.Strength + Saved.currentCombatIndex, FightManager.enemy.Strength);
 		}
 
 		// The final won: the next chapter, at full health, with a cleared bracket.

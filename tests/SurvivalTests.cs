@@ -45,16 +45,19 @@ public class SurvivalTests
 		// A won bout is added to the ladder, with the next round and the best one.
 		Play.Press("SurvivalProgressScreen.ContinueButtonAction");
 		Assert.Equal(FightType.Survival, FightManager.fightType);
-		Assert.Same(GameManager.Get<BoxerManager>().boxerSet.Boxers[first.characterIdentifier2].CharacterInfo, FightManager.enemy);
+		Assert.Equal(first.characterIdentifier2, FightManager.enemy.Identifier);
 		Play.Fight(true, 30f);
 		Assert.Equal(new[] { first }, Saved.currentSurvivalFights);
 		Assert.Equal(1, Saved.currentSurvivalRound);
 		Assert.Equal(1, Saved.bestSurvivalRound);
 		Assert.Equal(70, Saved.survivalModeHealth);
 
-		// Next fight goes on with the health left; a lost bout leaves none.
+		// Next fight goes on with the health left; a lost bout leaves none. The foe's bonus (its
+		// level and twice the round) is its own, not the boxer set's.
 		Play.Press("BattleStats.NextFight");
 		Play.WaitFor("Round: 1");
+		Fight second = FightManager.currentFight;
+		Assert.Equal(GameManager.Get<BoxerManager>().boxerSet.Boxers[second.characterIdentifier2].CharacterInfo.Strength + second.championshipLeveL + 2, FightManager.enemy.Strength);
 		Assert.Equal(70f, CharacterInstantiator.me.Player.Health.CurrentHealth);
 		Play.Fight(false);
 		Assert.Equal(0, Saved.survivalModeHealth);

@@ -88,16 +88,20 @@ public class TrainingTests
 		while(!Build.Get<bool>(bag, "finishedTraining"))
 		{
 			HostGame.Execute("tap 900 360");
-			HostGame.Execute("wait 0.6");
+			HostGame.Execute("wait 0.3");
 		}
 		string shown = Play.WaitFor("You earned 100 endurance points.");
 		Assert.Contains("TrainLevel: High", shown);
 		int onTarget = Build.Get<int>(bag, "hitsOnTarget");
-		Assert.InRange(onTarget, 40, 50);
-		Assert.Equal(Build.Get<int>(bag, "totalHits"), onTarget + Build.Get<int>(bag, "missedHits"));
+		int total = Build.Get<int>(bag, "totalHits");
+		Assert.InRange(onTarget, 45, 60);
+		Assert.True(total > onTarget);
+		Assert.Equal(total, onTarget + Build.Get<int>(bag, "missedHits"));
 		Assert.InRange(Build.Get<int>(bag, "damageDone"), 4 * onTarget, 6 * onTarget);
+		Assert.Contains($"You did {onTarget}.0 hits to the bag.", shown);
+		// The lifetime total counts every punch thrown, the best score the ones on target.
 		Play.WaitFor("MainMenuButton: Main menu");
-		Assert.Equal(onTarget, Play.Saved.boxingBagTotalHits);
+		Assert.Equal((total, onTarget), (Play.Saved.boxingBagTotalHits, Play.Saved.boxingBagBestScore));
 	}
 
 	[Fact]

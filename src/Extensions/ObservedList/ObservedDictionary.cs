@@ -4,8 +4,8 @@ using System.Collections.Generic;
 namespace Extensions.ObservedList
 {
     /// <summary>
-    /// Wraps a Dictionary and raises OnDictionaryChanged after Add, Remove and Clear change the
-    /// contents, so handlers already see the new state.
+    /// Wraps a Dictionary and raises OnDictionaryChanged after Add, the indexer, Remove and Clear
+    /// change the contents, so handlers already see the new state.
     /// </summary>
     public class ObservedDictionary<TKey, TValue> : IDictionary<TKey, TValue>
     {
@@ -24,7 +24,21 @@ namespace Extensions.ObservedList
         public TValue this[TKey key]
         {
             get { return currentDictionary[key]; }
-            set { currentDictionary[key] = value; }
+            set
+            {
+                // A new key is an Insertion; a new value for a key is a Change, announced only
+                // when it differs, as in ObservedList.
+                TValue previous;
+                bool existed = currentDictionary.TryGetValue(key, out previous);
+                currentDictionary[key] = value;
+                if (!existed || !EqualityComparer<TValue>.Default.Equals(previous, value))
+                {
+                    OnDictionaryChanged(new DictionaryChanges<TKey, TValue>(
+                        existed ? DictionaryChangeType.Change : DictionaryChangeType.Insertion,
+                        new List<KeyValuePair<TKey, TValue>>() { new KeyValuePair<TKey, TValue>(key, value) },
+                        existed ? new List<KeyValuePair<TKey, TValue>>() { new KeyValuePair<TKey, TValue>(key, previous) } : new List<KeyValuePair<TKey, TValue>>()));
+                }
+            }
         }
 
         public int Count

@@ -60,14 +60,16 @@ namespace Extensions.ObservedList
 
         public void AddRange(IEnumerable<T> collection)
         {
-            // All items are added first, then a single Insertion event lists them together.
-            foreach (var item in collection)
+            // The items are read once, then all added, then a single Insertion event lists them
+            // together.
+            List<T> addedItems = new List<T>(collection);
+            foreach (var item in addedItems)
             {
                 currentList.Add(item);
             }
             OnListChanged(new ListChanges<T>(
                         ListChangeType.Insertion,
-                        new List<T>(collection),
+                        addedItems,
                         new List<T>()));
         }
 

@@ -43,10 +43,15 @@ namespace Extensions.Timer
             timeInSeconds.Value = (Mathf.CeilToInt(time));
         }
 
+        /// <summary>
+        /// Like Update, does nothing once done until Reset, so expiry fires once.
+        /// </summary>
         public void AddTime(float timeIncrement)
         {
+            if (IsDone) return;
             time += timeIncrement;
             CheckIfClockExpired();
+            timeInSeconds.Value = (Mathf.CeilToInt(time));
         }
 
         public void Reset(float startTime)
