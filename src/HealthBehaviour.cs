@@ -35,8 +35,9 @@ public class HealthBehaviour : MonoBehaviour
                 OnHealthRatioChange(maximumHealth > 0f ? (currentHealth / maximumHealth) : 0f, GetComponent<Character>());
 			}
 
-            // Raised once when health reaches zero, not again while it stays there.
-            if (currentHealth <= float.Epsilon && lastCurHealth > float.Epsilon)
+            // Raised on every assignment while health is at zero, so a hit on a fighter with none
+            // left raises it again.
+            if (currentHealth <= float.Epsilon)
             {
                 OnDie();
             }
@@ -83,8 +84,9 @@ public class HealthBehaviour : MonoBehaviour
     private void FixedUpdate()
     {
         // Regeneration runs each physics step. At 2 per second and a 0.02 s step, that adds 0.04
-        // per step.
-        CurrentHealth += regenerationPerSecond * Time.fixedDeltaTime;
+        // per step. Without regeneration health is left alone, so it raises no OnDie each step.
+        if (regenerationPerSecond != 0f)
+            CurrentHealth += regenerationPerSecond * Time.fixedDeltaTime;
 
         //fight data for summary
         if (FightManager.fightType != FightType.Tutorial)

@@ -25,18 +25,19 @@ public class FightTests
 
 	/// <summary>
 	/// For the rules: a versus fight of boxer 1 (or another, with that endurance experience saved)
-	/// against boxer 3 on stage 0, set up as the pick screens do it, from the content bundles, once
-	/// the Preloader has the save.
+	/// against boxer 3 (or another) on stage 0, the player in that gear, set up as the pick screens
+	/// do it, from the content bundles, once the Preloader has the save.
 	/// </summary>
-	private static void StartRulesFight(int boxer = 1, int enduranceExpirience = 0)
+	private static void StartRulesFight(int boxer = 1, int enduranceExpirience = 0, int foe = 3, int gear = 0)
 	{
 		HostGame.Setup(new HostSettings { DataPath = Play.NewDataFolder() });
 		HostGame.Execute("wait 2");
 		GameManager.Instance.SavedData.enduranceExpirience = enduranceExpirience;
 		FightManager.player = Content<CharacterInfo>("boxers/boxer" + boxer + ".bundle", "Boxer" + boxer);
-		FightManager.enemy = Content<CharacterInfo>("boxers/boxer3.bundle", "Boxer3");
+		FightManager.enemy = Content<CharacterInfo>("boxers/boxer" + foe + ".bundle", "Boxer" + foe);
 		FightManager.stage = Content<StageInfo>("stages/stage0.bundle", "Stage0");
 		FightManager.fightType = FightType.Versus;
+		(FightManager.glovesPlayerID, FightManager.pantsPlayerID, FightManager.glovesFoeID, FightManager.pantsFoeID) = (gear, gear, 0, 0);
 		Engine.LoadScene("FightScene");
 		HostGame.Execute("wait 0.1");
 		Cpu.StopCpu();
@@ -181,15 +182,70 @@ public class FightTests
 		HostGame.Execute("tap 900 300");
 		HostGame.Execute("wait 0.5");
 		Assert.Equal(hits + 1, FightManager.me.currentRound.playerSuccessHits);
+
+		// A punch inside the last one's combo window chains the combo, whose own window that
+		// punch's does not cut short.
+		HostGame.Execute("wait 1");
+		HostGame.Execute("tap 900 300");
+		HostGame.Execute("wait 0.5");
+		HostGame.Execute("tap 900 300");
+		HostGame.Execute("wait 0.5");
+		Assert.Equal(3, Math.Max(Player.Attack.CurrentLeftAttack.ComboStep, Player.Attack.CurrentRightAttack.ComboStep));
+
+		// A camera with no foe to look at waits without failing.
+		var lines = new System.Collections.Generic.List<string>();
+		Action<string> log = lines.Add;
+		Engine.Log += log;
+		Play.Live<CameraController>().Enemy = null;
+		HostGame.Execute("wait 0.1");
+		Engine.Log -= log;
+		Assert.DoesNotContain(lines, line => line.Contains("Exception"));
 	}
 
 	[Fact]
 	public void EnduranceRaisesThePlayersStaminaAndTheFightStartsWithItFull()
 	{
-		// The career boxer (the playable prefab), trained to endurance 10.
-		StartRulesFight(0, 1375);
+		// The career boxer (the playable prefab), trained to endurance 10, against himself in other
+		// gear: each wears his own.
+		StartRulesFight(0, 1375, 0, 1);
 		Assert.Equal(100f + 5 * 10, Player.Stamina.MaximumStamina);
 		Assert.Equal(Player.Stamina.MaximumStamina, Player.Stamina.CurrentStamina);
+		CharacterAnimator player = Player.GetComponentInChildren<CharacterAnimator>(), foe = Enemy.GetComponentInChildren<CharacterAnimator>();
+		Assert.Same(GameManager.Instance.glovesTextures[1], player.gloves.sharedMaterial.GetTexture("_MainTex"));
+		Assert.Same(GameManager.Instance.pantsTextures[1], player.pants.sharedMaterial.GetTexture("_MainTex"));
+		Assert.Same(GameManager.Instance.glovesTextures[0], foe.gloves.sharedMaterial.GetTexture("_MainTex"));
+	}
+
+	/// <summary>
+	/// How many times the CPU checks its stance in that many seconds (each check changes the stance
+	/// or counts one more repeat).
+	/// </summary>
+	private static int StanceChecks(float seconds)
+	{
+		int checks = 0;
+		var last = (Build.Get<CPUInputs.CpuStance>(Cpu, "currentStance"), Build.Get<float>(Cpu, "repeatingStancesOffset"));
+		for(float waited = 0f; waited < seconds; waited += 1f / 60f)
+		{
+			Engine.Frame();
+			var now = (Build.Get<CPUInputs.CpuStance>(Cpu, "currentStance"), Build.Get<float>(Cpu, "repeatingStancesOffset"));
+			checks += now.Equals(last) ? 0 : 1;
+			last = now;
+		}
+		return checks;
+	}
+
+	[Fact]
+	public void CpuChecksItsStanceOnItsClockAndStartsAgainAfterBeingDisabled()
+	{
+		// Passes every 0.3 s or so, and a check once 0.3 s have passed: about one a second at least.
+		StartRulesFight();
+		Cpu.StartCpu();
+		Assert.InRange(StanceChecks(6f), 5, 20);
+
+		Cpu.gameObject.SetActive(false);
+		Cpu.gameObject.SetActive(true);
+		Cpu.StartCpu();
+		Assert.InRange(StanceChecks(6f), 5, 20);
 	}
 
 	[Fact]
@@ -223,6 +279,37 @@ public class FightTests
 		Play.WaitFor("K.O.", 15f);
 		HostGame.Execute("wait 1");
 		Assert.True(Find("Win").activeSelf);
+
+		// Without regeneration (as in story and survival fights), health left at zero raises the
+		// fall once, not at every step.
+		Player.Health.RegenerationPerSecond = 0f;
+		int falls = 0;
+		Player.Health.OnDie += () => falls++;
+		Player.Health.SubtractHelath(Player.Health.CurrentHealth);
+		HostGame.Execute("wait 1");
+		Assert.Equal(1, falls);
+	}
+
+	[Fact]
+	public void BothDownKeepOneCountAndTheKOCameraTurnsToItsAngle()
+	{
+		// Both down, the player up again and down once more: the count that runs goes on alone. The
+		// KO camera turns to its angle, a negative one too.
+		StartRulesFight();
+		CustomBattleGUI gui = Play.Live<CustomBattleGUI>();
+		CameraKOController camera = Play.Live<CameraKOController>();
+		Build.Set(camera, "rotationEuler", new Vector3(-20f, 215f, 0f));
+		Enemy.ForceKO();
+		Player.ForceKO();
+		for(int i = 0; i < 15; i++)
+			HostGame.Execute("tap 900 300");
+		HostGame.Execute("wait 0.1");
+		Assert.False(Player.IsKO);
+		Player.ForceKO();
+		int timer = Build.Get<int>(gui, "timer");
+		HostGame.Execute("wait 2");
+		Assert.InRange(Build.Get<int>(gui, "timer"), timer - 2, timer - 1);
+		Assert.True(Math.Abs(Quaternion.Dot(camera.transform.localRotation, Quaternion.Euler(-20f, 215f, 0f))) > 0.999f);
 	}
 
 	[Fact]

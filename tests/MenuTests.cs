@@ -27,6 +27,8 @@ public class MenuTests
 	public void ScreensAreReachedFromTheMainScreenAndBackWithTheUpperBar()
 	{
 		Play.StartReturning();
+		// Back before a second screen was shown does nothing, and stops no later change.
+		Singleton<ScreenManager>.Instance.ShowPreviousScreen();
 		foreach(string screen in new[] { "StorySelection", "VersusMode", "Gym", "Shop", "MoreGames", "DailyReward" })
 		{
 			string button = screen.Replace("Selection", "").Replace("Mode", "");

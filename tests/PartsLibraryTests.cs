@@ -37,7 +37,9 @@ public class PartsLibraryTests : IDisposable
 		list.OnListChanged += c => changes.Add(c.ChangeType + " +" + string.Join(",", c.AddedItems) + " -" + string.Join(",", c.RemovedItems) + " " + list.Count);
 
 		list.Add("b");
-		list.AddRange(new[] { "c", "d" });
+		// A sequence is read once: this one gives its items only the first time.
+		int reads = 0;
+		list.AddRange(new[] { "c", "d" }.Where(s => reads++ < 2));
 		list.Insert(0, "z");
 		list[0] = "y";
 		list[0] = "y";
@@ -69,12 +71,15 @@ public class PartsLibraryTests : IDisposable
 		Assert.True(dictionary.Remove("a"));
 		Assert.True(dictionary.Remove(new KeyValuePair<string, int>("b", 2)));
 		dictionary.Add("c", 3);
+		dictionary["d"] = 4;
+		dictionary["d"] = 5;
+		dictionary["d"] = 5;
 		dictionary.Clear();
 
 		Assert.Equal(new[]
 		{
 			"Insertion +[a, 1] - 1", "Insertion +[b, 2] - 2", "Deletion + -[a, 1] 1", "Deletion + -[b, 2] 0",
-			"Insertion +[c, 3] - 1", "Deletion + -[c, 3] 0"
+			"Insertion +[c, 3] - 1", "Insertion +[d, 4] - 2", "Change +[d, 5] -[d, 4] 2", "Deletion + -[d, 5],[c, 3] 0"
 		}, changes);
 	}
 

@@ -291,6 +291,10 @@ public class PartsTests : IDisposable
 		wall.GetComponent<TextureExporterImporter>().ChangeRenderQueue();
 		Assert.Equal(2000, built[1].renderQueue);
 		Assert.Same(first, prefab.GetComponent<MeshRenderer>().sharedMaterials[0]);
+
+		// With no light map kept, the object loads it by its name when it wakes.
+		prefab.GetComponent<TextureExporterImporter>().myLightMap = null;
+		Assert.Same(lightMap, UnityEngine.Object.Instantiate(prefab).GetComponent<MeshRenderer>().sharedMaterials[0].GetTexture("_ShadowTex"));
 	}
 
 	[Fact]
@@ -314,6 +318,28 @@ public class PartsTests : IDisposable
 	}
 
 	#endregion
+
+	[Fact]
+	public void CanvasGroupSwitcherCountsTheGroupsAndEndsAFadeStoppedByDisabling()
+	{
+		GameObject panels = Build.Obj("Panels");
+		Build.Obj("Title", panels);
+		CanvasGroup energy = Build.Add<CanvasGroup>(Build.Obj("Energy", panels));
+		CanvasGroup money = Build.Add<CanvasGroup>(Build.Obj("Money", panels));
+		var switcher = panels.AddComponent<CanvasGroupSwitcher>();
+		Assert.Equal((1f, 0f), (energy.alpha, money.alpha));
+		switcher.SwitchToCanvasGroup(1);
+		Assert.Equal((0f, 1f, true), (energy.alpha, money.alpha, money.interactable));
+
+		// Disabled halfway through a fade, the switch ends at once, and the next one is taken.
+		switcher.SwitchToCanvasGroup(0, 1f);
+		Engine.Run(0.5f);
+		panels.SetActive(false);
+		panels.SetActive(true);
+		Assert.Equal((0, 1f, true), (switcher.ActiveIndex, energy.alpha, energy.interactable));
+		switcher.SwitchToCanvasGroup(1);
+		Assert.Equal((0f, 1f, true), (energy.alpha, money.alpha, money.interactable));
+	}
 
 	[Fact]
 	public void IdentityModeSelectorSetsTheModeThenLoadsTheNextScene()
