@@ -92,6 +92,7 @@ public class StoryTests
 		Assert.Equal(Saved.MaxHP(), Saved.storyModeHealth);
 		Assert.Empty(Saved.currentCharacterIndexSemis);
 		Assert.NotEqual(quarters, Saved.currentCharacterIndexQuarters);
+		Assert.Equal(8, Saved.currentCharacterIndexQuarters.SelectMany(f => new[] { f.characterIdentifier1, f.characterIdentifier2 }).Distinct().Count());
 		Assert.Equal(0, StoryFightTree.me.currentFight.winner);
 	}
 
