@@ -148,7 +148,6 @@ public class BoxingBagSceneManager : MonoBehaviour
         // finishedTraining stops Update, so the end of the drill runs once.
         if (timerDown <= 0 && !finishedTraining)
         {
-            timerDown = 0;
               finishedTraining = true;
             if (trainLevel == TrainLevel.Low)
             {

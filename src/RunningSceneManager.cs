@@ -98,10 +98,10 @@ public class RunningSceneManager : MonoBehaviour
 	{
 		elapsedTime += Time.fixedDeltaTime;
 		// The remainder is clamped at zero before it is shown.
-		timerDown = Mathf.Max(10f - elapsedTime, 0f);
-		timerValue.text = timerDown.ToString("00.0") + " ''";
+		timerDown = 10f - elapsedTime;
 		if (timerDown <= 0f)
 			timerDown = 0f;
+		timerValue.text = timerDown.ToString("00.0") + " ''";
 	}
 
 	public IEnumerator StartCountDown()

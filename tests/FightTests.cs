@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -193,7 +194,7 @@ public class FightTests
 		Assert.Equal(3, Math.Max(Player.Attack.CurrentLeftAttack.ComboStep, Player.Attack.CurrentRightAttack.ComboStep));
 
 		// A camera with no foe to look at waits without failing.
-		var lines = new System.Collections.Generic.List<string>();
+		var lines = new List<string>();
 		Action<string> log = lines.Add;
 		Engine.Log += log;
 		Play.Live<CameraController>().Enemy = null;
@@ -298,7 +299,8 @@ public class FightTests
 		StartRulesFight();
 		CustomBattleGUI gui = Play.Live<CustomBattleGUI>();
 		CameraKOController camera = Play.Live<CameraKOController>();
-		Build.Set(camera, "rotationEuler", new Vector3(-20f, 215f, 0f));
+		var angle = new Vector3(-20f, 215f, 0f);
+		Build.Set(camera, "rotationEuler", angle);
 		Enemy.ForceKO();
 		Player.ForceKO();
 		for(int i = 0; i < 15; i++)
@@ -309,7 +311,7 @@ public class FightTests
 		int timer = Build.Get<int>(gui, "timer");
 		HostGame.Execute("wait 2");
 		Assert.InRange(Build.Get<int>(gui, "timer"), timer - 2, timer - 1);
-		Assert.True(Math.Abs(Quaternion.Dot(camera.transform.localRotation, Quaternion.Euler(-20f, 215f, 0f))) > 0.999f);
+		Assert.True(Math.Abs(Quaternion.Dot(camera.transform.localRotation, Quaternion.Euler(angle))) > 0.999f);
 	}
 
 	[Fact]

@@ -26,6 +26,8 @@ public class StoryTests
 
 	private static bool Marked(string portrait) => Play.Find(portrait).transform.GetChild(0).gameObject.activeSelf;
 
+	private static int DifferentBoxers(Fight[] fights) => fights.SelectMany(f => new[] { f.characterIdentifier1, f.characterIdentifier2 }).Distinct().Count();
+
 	private static Sprite Portrait(int boxer) => GameManager.Get<BoxerManager>().boxerSet.Boxers[boxer].CharacterInfo.Portrait;
 
 	[Fact]
@@ -47,7 +49,7 @@ public class StoryTests
 		Fight[] quarters = Saved.currentCharacterIndexQuarters;
 		Assert.Equal(4, quarters.Length);
 		Assert.Equal(0, quarters[0].characterIdentifier1);
-		Assert.Equal(8, quarters.SelectMany(f => new[] { f.characterIdentifier1, f.characterIdentifier2 }).Distinct().Count());
+		Assert.Equal(8, DifferentBoxers(quarters));
 		for(int i = 0; i < 8; i++)
 		{
 			int boxer = i % 2 == 0 ? quarters[i / 2].characterIdentifier1 : quarters[i / 2].characterIdentifier2;
@@ -92,7 +94,7 @@ public class StoryTests
 		Assert.Equal(Saved.MaxHP(), Saved.storyModeHealth);
 		Assert.Empty(Saved.currentCharacterIndexSemis);
 		Assert.NotEqual(quarters, Saved.currentCharacterIndexQuarters);
-		Assert.Equal(8, Saved.currentCharacterIndexQuarters.SelectMany(f => new[] { f.characterIdentifier1, f.characterIdentifier2 }).Distinct().Count());
+		Assert.Equal(8, DifferentBoxers(Saved.currentCharacterIndexQuarters));
 		Assert.Equal(0, StoryFightTree.me.currentFight.winner);
 	}
 

@@ -34,23 +34,17 @@ namespace Extensions.Timer
         public void Update(float deltaTime)
         {
             if (IsPaused) return;
-            // Once done, Update does nothing until Reset, so expiry through Update fires once.
-            if (IsDone) return;
-            time -= deltaTime;
-            CheckIfClockExpired();
-            // Rounds up: 2.3 s left reads as 3, and 0.01 s reads as 1. It reaches 0 only once time
-            // has been clamped to 0.
-            timeInSeconds.Value = (Mathf.CeilToInt(time));
+            AddTime(-deltaTime);
         }
 
-        /// <summary>
-        /// Like Update, does nothing once done until Reset, so expiry fires once.
-        /// </summary>
         public void AddTime(float timeIncrement)
         {
+            // Once done, the timer does nothing until Reset, so expiry fires once.
             if (IsDone) return;
             time += timeIncrement;
             CheckIfClockExpired();
+            // Rounds up: 2.3 s left reads as 3, and 0.01 s reads as 1. It reaches 0 only once time
+            // has been clamped to 0.
             timeInSeconds.Value = (Mathf.CeilToInt(time));
         }
 
