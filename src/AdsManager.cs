@@ -78,8 +78,8 @@ public class AdsManager : Singleton<AdsManager>
     {
         // Stored on the instance because the result callbacks read option and videoType later,
         // after this method has returned.
-        Singleton<AdsManager>.Instance.option = option;
-        Singleton<AdsManager>.Instance.videoType = videoType;
+        AdsManager.Instance.option = option;
+        AdsManager.Instance.videoType = videoType;
 
         if (string.Equals(videoType, string.Empty))
         {
@@ -118,11 +118,11 @@ public class AdsManager : Singleton<AdsManager>
             }
             else
             {
-                if (Singleton<AdsManager>.Instance.loaded == true)
+                if (AdsManager.Instance.loaded == true)
                 {
                     // Cleared before showing so a second tap cannot show the same rewarded video
                     // twice; OnRewardedVideoLoaded sets it again.
-                    Singleton<AdsManager>.Instance.loaded = false;
+                    AdsManager.Instance.loaded = false;
                     GoogleMobileAd.ShowRewardedVideo();
                     GoogleMobileAd.LoadRewardedVideo();
                 }
@@ -153,13 +153,13 @@ public class AdsManager : Singleton<AdsManager>
                     switch (option)
                     {
                         case "money":
-                            Singleton<GameManager>.Instance.SavedData.money += 100;
+                            GameManager.Instance.SavedData.money += 100;
                             break;
                         case "energy":
-                            Singleton<GameManager>.Instance.SavedData.currentEnergy = (Singleton<GameManager>.Instance.SavedData.currentEnergy + 2).ClampTo(0, 10);
+                            GameManager.Instance.SavedData.currentEnergy = (GameManager.Instance.SavedData.currentEnergy + 2).ClampTo(0, 10);
                             break;
                         case "medikits":
-                            Singleton<GameManager>.Instance.SavedData.medikits += 1;
+                            GameManager.Instance.SavedData.medikits += 1;
                             break;
                         case "doubleReward":
                             if(BattleStats.rewardPanel != null)
@@ -167,32 +167,32 @@ public class AdsManager : Singleton<AdsManager>
                                 // Doubles the reward already shown on the end-of-fight panel. For
                                 // example, with ExpirienceAmount 10 each of the three stats gains
                                 // 20.
-                                Singleton<GameManager>.Instance.SavedData.enduranceExpirience += (BattleStats.rewardPanel.GetComponent<EndFightReward>().ExpirienceAmount) * 2;
-                                Singleton<GameManager>.Instance.SavedData.speedExpirience += (BattleStats.rewardPanel.GetComponent<EndFightReward>().ExpirienceAmount) * 2;
-                                Singleton<GameManager>.Instance.SavedData.strenghtExpirience += (BattleStats.rewardPanel.GetComponent<EndFightReward>().ExpirienceAmount) * 2;
-                                Singleton<GameManager>.Instance.SavedData.money += (BattleStats.rewardPanel.GetComponent<EndFightReward>().MoneyAmount) * 2;
+                                GameManager.Instance.SavedData.enduranceExpirience += (BattleStats.rewardPanel.GetComponent<EndFightReward>().ExpirienceAmount) * 2;
+                                GameManager.Instance.SavedData.speedExpirience += (BattleStats.rewardPanel.GetComponent<EndFightReward>().ExpirienceAmount) * 2;
+                                GameManager.Instance.SavedData.strenghtExpirience += (BattleStats.rewardPanel.GetComponent<EndFightReward>().ExpirienceAmount) * 2;
+                                GameManager.Instance.SavedData.money += (BattleStats.rewardPanel.GetComponent<EndFightReward>().MoneyAmount) * 2;
                             }
                             break;
                         case "trainingExp":
                             if(TrainingModeSelector.trainingType == TrainingType.Endurance)
                             {
-                                Singleton<GameManager>.Instance.SavedData.enduranceExpirience += EndTrainPanelBehaviour.extraPoints;
+                                GameManager.Instance.SavedData.enduranceExpirience += EndTrainPanelBehaviour.extraPoints;
                             }
                             else if(TrainingModeSelector.trainingType == TrainingType.Strenght)
                             {
-                                Singleton<GameManager>.Instance.SavedData.strenghtExpirience += EndTrainPanelBehaviour.extraPoints;
+                                GameManager.Instance.SavedData.strenghtExpirience += EndTrainPanelBehaviour.extraPoints;
                             }
                             else if(TrainingModeSelector.trainingType == TrainingType.Speed)
                             {
-                                Singleton<GameManager>.Instance.SavedData.speedExpirience += EndTrainPanelBehaviour.extraPoints;
+                                GameManager.Instance.SavedData.speedExpirience += EndTrainPanelBehaviour.extraPoints;
                             }
                             break;
                         case "healthRecovery":
                             // Maximum health grows by 25 for each endurance stat point. With 4
                             // points it is 100 + 4*25 = 200, and the heal is 200/3 = 66 after
                             // integer division.
-                            int maxHealth = 100 + (Singleton<GameManager>.Instance.ExpirienceToStats(Singleton<GameManager>.Instance.SavedData.enduranceExpirience) * 25);
-                            Singleton<GameManager>.Instance.SavedData.storyModeHealth += (maxHealth/3);
+                            int maxHealth = 100 + (GameManager.Instance.ExpirienceToStats(GameManager.Instance.SavedData.enduranceExpirience) * 25);
+                            GameManager.Instance.SavedData.storyModeHealth += (maxHealth/3);
                             break;
                         case "dailyReward":
                             if(DailyRewardScreen.myPanel != null)
@@ -270,40 +270,40 @@ public class AdsManager : Singleton<AdsManager>
             switch (option)
             {
                 case "money":
-                    Singleton<GameManager>.Instance.SavedData.money += 100;
+                    GameManager.Instance.SavedData.money += 100;
                     break;
                 case "energy":
-                    Singleton<GameManager>.Instance.SavedData.currentEnergy = (Singleton<GameManager>.Instance.SavedData.currentEnergy + 2).ClampTo(0, 10);
+                    GameManager.Instance.SavedData.currentEnergy = (GameManager.Instance.SavedData.currentEnergy + 2).ClampTo(0, 10);
                     break;
                 case "medikits":
-                    Singleton<GameManager>.Instance.SavedData.medikits += 1;
+                    GameManager.Instance.SavedData.medikits += 1;
                     break;
                     case "doubleReward":
                         if(BattleStats.rewardPanel != null)
                         {
-                            Singleton<GameManager>.Instance.SavedData.enduranceExpirience += (BattleStats.rewardPanel.GetComponent<EndFightReward>().ExpirienceAmount) * 2;
-                            Singleton<GameManager>.Instance.SavedData.speedExpirience += (BattleStats.rewardPanel.GetComponent<EndFightReward>().ExpirienceAmount) * 2;
-                            Singleton<GameManager>.Instance.SavedData.strenghtExpirience += (BattleStats.rewardPanel.GetComponent<EndFightReward>().ExpirienceAmount) * 2;
-                            Singleton<GameManager>.Instance.SavedData.money += (BattleStats.rewardPanel.GetComponent<EndFightReward>().MoneyAmount) * 2;
+                            GameManager.Instance.SavedData.enduranceExpirience += (BattleStats.rewardPanel.GetComponent<EndFightReward>().ExpirienceAmount) * 2;
+                            GameManager.Instance.SavedData.speedExpirience += (BattleStats.rewardPanel.GetComponent<EndFightReward>().ExpirienceAmount) * 2;
+                            GameManager.Instance.SavedData.strenghtExpirience += (BattleStats.rewardPanel.GetComponent<EndFightReward>().ExpirienceAmount) * 2;
+                            GameManager.Instance.SavedData.money += (BattleStats.rewardPanel.GetComponent<EndFightReward>().MoneyAmount) * 2;
                         }
                         break;
                     case "trainingExp":
                         if(TrainingModeSelector.trainingType == TrainingType.Endurance)
                         {
-                            Singleton<GameManager>.Instance.SavedData.enduranceExpirience += EndTrainPanelBehaviour.extraPoints;
+                            GameManager.Instance.SavedData.enduranceExpirience += EndTrainPanelBehaviour.extraPoints;
                         }
                         else if(TrainingModeSelector.trainingType == TrainingType.Strenght)
                         {
-                            Singleton<GameManager>.Instance.SavedData.strenghtExpirience += EndTrainPanelBehaviour.extraPoints;
+                            GameManager.Instance.SavedData.strenghtExpirience += EndTrainPanelBehaviour.extraPoints;
                         }
                         else if(TrainingModeSelector.trainingType == TrainingType.Speed)
                         {
-                            Singleton<GameManager>.Instance.SavedData.speedExpirience += EndTrainPanelBehaviour.extraPoints;
+                            GameManager.Instance.SavedData.speedExpirience += EndTrainPanelBehaviour.extraPoints;
                         }
                         break;
                     case "healthRecovery":
-                        int maxHealth = 100 + (Singleton<GameManager>.Instance.ExpirienceToStats(Singleton<GameManager>.Instance.SavedData.enduranceExpirience) * 25);
-                        Singleton<GameManager>.Instance.SavedData.storyModeHealth += (maxHealth/3);
+                        int maxHealth = 100 + (GameManager.Instance.ExpirienceToStats(GameManager.Instance.SavedData.enduranceExpirience) * 25);
+                        GameManager.Instance.SavedData.storyModeHealth += (maxHealth/3);
                         break;
                     case "dailyReward":
                         if(DailyRewardScreen.myPanel != null)
@@ -326,7 +326,7 @@ public class AdsManager : Singleton<AdsManager>
     public void ShowBanner()
     {
         // Players with noAds never get a banner created.
-        if(!Singleton<GameManager>.Instance.SavedData.noAds)
+        if(!GameManager.Instance.SavedData.noAds)
         {
             banner = GoogleMobileAd.CreateAdBanner(TextAnchor.LowerCenter, GADBannerSize.SMART_BANNER);
         }

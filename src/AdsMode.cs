@@ -10,20 +10,20 @@ public class AdsMode : MonoBehaviour
 
     public void NoAdsClick()
     {
-        Singleton<GameManager>.Instance.SavedData.noAds = true;
+        GameManager.Instance.SavedData.noAds = true;
         Preloader.me.storePanel.SetActive(true);
         this.gameObject.SetActive(false);
     }
 
     public void NoAdsButtonAction()
     {
-             if (!Singleton<GameManager>.Instance.SavedData.noAds)
+             if (!GameManager.Instance.SavedData.noAds)
             {
-                Singleton<PurchaseManager>.Instance.Purchase_DISABLE_ADS();
+                PurchaseManager.Instance.Purchase_DISABLE_ADS();
             }
             else
             {
-                var messageBoxPopup = Singleton<PopupManager>.Instance.ShowPopup<MessageBoxPopup>();
+                var messageBoxPopup = PopupManager.Instance.ShowPopup<MessageBoxPopup>();
                 messageBoxPopup.TitleText = Localization.GetString("Popup.NoAdsAlreadyActive.Title");
                 messageBoxPopup.CaptionText = Localization.GetString("Popup.NoAdsAlreadyActive.Caption");
                 messageBoxPopup.ButtonText = Localization.GetString("UI.Button.OK");
@@ -33,7 +33,7 @@ public class AdsMode : MonoBehaviour
     void FixedUpdate()
     {
 
-        if (Singleton<GameManager>.Instance.SavedData.noAds)
+        if (GameManager.Instance.SavedData.noAds)
         {
             Preloader.me.storePanel.SetActive(true);
             this.gameObject.SetActive(false);

@@ -67,7 +67,7 @@ public class ArcadeModeCharacterPickScreen : BaseScreen
 
         if (info == null)
         {
-            Singleton<PopupManager>.Instance.ShowPopup<BuyBoxerPopup>().SetUpPanel(identifier, boxerLocks[identifier]);
+            PopupManager.Instance.ShowPopup<BuyBoxerPopup>().SetUpPanel(identifier, boxerLocks[identifier]);
             return;
         }
 
@@ -104,7 +104,7 @@ public class ArcadeModeCharacterPickScreen : BaseScreen
 
     public void BackButtonAction()
     {
-        Singleton<ScreenManager>.Instance.ShowScreen<VersusModeScreen>();
+        ScreenManager.Instance.ShowScreen<VersusModeScreen>();
     }
 
     public void ContinueButtonAction()
@@ -113,12 +113,12 @@ public class ArcadeModeCharacterPickScreen : BaseScreen
         {
             // Without energy a follow-up fight stops here instead of starting from the stage picker.
             GameManager.Instance.nextFight = false;
-            Singleton<PopupManager>.Instance.ShowPopup<NotEnoughtEnergyPopUp>();
+            PopupManager.Instance.ShowPopup<NotEnoughtEnergyPopUp>();
             return;
         }
 
         FightSetUp();
-        Singleton<ScreenManager>.Instance.ShowScreen<StagePickScreen>();
+        ScreenManager.Instance.ShowScreen<StagePickScreen>();
     }
 
     void FightSetUp()

@@ -53,13 +53,13 @@ public class AttackHitDetector : MonoBehaviour
 
                 attackingCharacter.ReceiveHit(targetCharacter.Attack.LastUsedSkill);
 
-                GameObject hitEffect = Instantiate(Singleton<GameManager>.Instance.hitEffect);
+                GameObject hitEffect = Instantiate(GameManager.Instance.hitEffect);
                 hitEffect.transform.position = transform.position;
                 Destroy(hitEffect, 1f);
 
-                if (Singleton<GameManager>.Instance.SavedData.soundOn)
+                if (GameManager.Instance.SavedData.soundOn)
                 {
-                    GameObject hitSound = Instantiate(Singleton<GameManager>.Instance.hitSound);
+                    GameObject hitSound = Instantiate(GameManager.Instance.hitSound);
                     hitSound.transform.position = transform.position;
                     Destroy(hitSound, 0.3f);
                 }
@@ -98,7 +98,7 @@ public class AttackHitDetector : MonoBehaviour
             bagHitEffect.transform.position = transform.position;
             Destroy(bagHitEffect, 1f);
 
-            if (Singleton<GameManager>.Instance.SavedData.soundOn)
+            if (GameManager.Instance.SavedData.soundOn)
             {
                 GameObject bagHitSound = Instantiate(BoxingBagSceneManager.me.hitSound);
                 bagHitSound.transform.position = transform.position;

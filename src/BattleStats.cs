@@ -118,26 +118,26 @@ public class BattleStats : MonoBehaviour
         {
             // winner is 1 when the player won and 2 when the enemy won. Combat indexes 0, 1 and 2
             // write to the Quarters, Semis and Final entries.
-            if (Singleton<GameManager>.Instance.SavedData.currentCombatIndex == 0)
+            if (GameManager.Instance.SavedData.currentCombatIndex == 0)
             {
-                Singleton<GameManager>.Instance.SavedData.currentCharacterIndexQuarters[0].winner = !loser.IsPlayable ? 2 : 1;
+                GameManager.Instance.SavedData.currentCharacterIndexQuarters[0].winner = !loser.IsPlayable ? 2 : 1;
             }
 
-            if (Singleton<GameManager>.Instance.SavedData.currentCombatIndex == 1)
+            if (GameManager.Instance.SavedData.currentCombatIndex == 1)
             {
-                Singleton<GameManager>.Instance.SavedData.currentCharacterIndexSemis[0].winner = !loser.IsPlayable ? 2 : 1;
+                GameManager.Instance.SavedData.currentCharacterIndexSemis[0].winner = !loser.IsPlayable ? 2 : 1;
             }
 
-            if (Singleton<GameManager>.Instance.SavedData.currentCombatIndex == 2)
+            if (GameManager.Instance.SavedData.currentCombatIndex == 2)
             {
-                Singleton<GameManager>.Instance.SavedData.currentCharacterIndexFinal[0].winner = !loser.IsPlayable ? 2 : 1;
+                GameManager.Instance.SavedData.currentCharacterIndexFinal[0].winner = !loser.IsPlayable ? 2 : 1;
             }
 
             // Only a player win advances currentCombatIndex. StoryFightTree treats index 3 as all
             // three fights won.
             if (!loser.IsPlayable)
             {
-                Singleton<GameManager>.Instance.SavedData.currentCombatIndex++;
+                GameManager.Instance.SavedData.currentCombatIndex++;
                 winner = true;
             }
             else
@@ -154,41 +154,41 @@ public class BattleStats : MonoBehaviour
                 // converting back.
                 List<Fight> temporal = new List<Fight>();
 
-                for (int i = 0; i < Singleton<GameManager>.Instance.SavedData.currentSurvivalFights.Length; i++)
+                for (int i = 0; i < GameManager.Instance.SavedData.currentSurvivalFights.Length; i++)
                 {
-                    temporal.Add(Singleton<GameManager>.Instance.SavedData.currentSurvivalFights[i]);
+                    temporal.Add(GameManager.Instance.SavedData.currentSurvivalFights[i]);
                 }
 
                 temporal.Add(FightManager.currentFight);
 
-                Singleton<GameManager>.Instance.SavedData.currentSurvivalFights = temporal.ToArray();
+                GameManager.Instance.SavedData.currentSurvivalFights = temporal.ToArray();
 
-                Singleton<GameManager>.Instance.SavedData.currentSurvivalRound++;
+                GameManager.Instance.SavedData.currentSurvivalRound++;
             }
             else
             {
                 // A survival loss sets survivalModeHealth to 0.
-                Singleton<GameManager>.Instance.SavedData.survivalModeHealth = 0;
+                GameManager.Instance.SavedData.survivalModeHealth = 0;
             }
 
             // The best-round check runs after either outcome, so a record reached by this win is
             // kept.
-            if (Singleton<GameManager>.Instance.SavedData.currentSurvivalRound > Singleton<GameManager>.Instance.SavedData.bestSurvivalRound)
+            if (GameManager.Instance.SavedData.currentSurvivalRound > GameManager.Instance.SavedData.bestSurvivalRound)
             {
-                Singleton<GameManager>.Instance.SavedData.bestSurvivalRound = Singleton<GameManager>.Instance.SavedData.currentSurvivalRound;
+                GameManager.Instance.SavedData.bestSurvivalRound = GameManager.Instance.SavedData.currentSurvivalRound;
             }
         }
 
         // Shows an interstitial only when the timer is past 60 and ads are not removed. Resetting
         // the timer to 0 starts the next wait.
-        if (Singleton<AdsManager>.Instance.timeForNextFightIntersticial > 60 && !Singleton<GameManager>.Instance.SavedData.noAds)
+        if (AdsManager.Instance.timeForNextFightIntersticial > 60 && !GameManager.Instance.SavedData.noAds)
         {
-            Singleton<AdsManager>.Instance.ShowAd("intersticial", string.Empty);
-            Singleton<AdsManager>.Instance.timeForNextFightIntersticial = 0;
+            AdsManager.Instance.ShowAd("intersticial", string.Empty);
+            AdsManager.Instance.timeForNextFightIntersticial = 0;
         }
 
         // Saves once, after every progress change above.
-        Singleton<GameManager>.Instance.SaveGame();
+        GameManager.Instance.SaveGame();
     }
 
     /// <summary>
@@ -201,7 +201,7 @@ public class BattleStats : MonoBehaviour
 
         if (loser.IsPlayable)
         {
-            if (Singleton<GameManager>.Instance.SavedData.soundOn)
+            if (GameManager.Instance.SavedData.soundOn)
             {
                 GameObject sound = Instantiate(loseSound);
                 sound.transform.position = transform.position;
@@ -212,7 +212,7 @@ public class BattleStats : MonoBehaviour
         }
         else
         {
-            if (Singleton<GameManager>.Instance.SavedData.soundOn)
+            if (GameManager.Instance.SavedData.soundOn)
             {
                 GameObject sound = Instantiate(winSound);
                 sound.transform.position = transform.position;
@@ -229,12 +229,12 @@ public class BattleStats : MonoBehaviour
         // amount goes to all three stats.
         GameObject game = win.activeSelf ? win : lose;
 
-        Singleton<GameManager>.Instance.SavedData.enduranceExpirience += game.GetComponent<EndFightReward>().ExpirienceAmount;
-        Singleton<GameManager>.Instance.SavedData.speedExpirience += game.GetComponent<EndFightReward>().ExpirienceAmount;
-        Singleton<GameManager>.Instance.SavedData.strenghtExpirience += game.GetComponent<EndFightReward>().ExpirienceAmount;
-        Singleton<GameManager>.Instance.SavedData.money += game.GetComponent<EndFightReward>().MoneyAmount;
+        GameManager.Instance.SavedData.enduranceExpirience += game.GetComponent<EndFightReward>().ExpirienceAmount;
+        GameManager.Instance.SavedData.speedExpirience += game.GetComponent<EndFightReward>().ExpirienceAmount;
+        GameManager.Instance.SavedData.strenghtExpirience += game.GetComponent<EndFightReward>().ExpirienceAmount;
+        GameManager.Instance.SavedData.money += game.GetComponent<EndFightReward>().MoneyAmount;
 
-        Singleton<GameManager>.Instance.SaveGame();
+        GameManager.Instance.SaveGame();
 
         SceneManager.LoadScene("MainMenu");
     }
@@ -246,29 +246,29 @@ public class BattleStats : MonoBehaviour
     {
         GameObject game = win.activeSelf ? win : lose;
 
-        Singleton<GameManager>.Instance.SavedData.enduranceExpirience += game.GetComponent<EndFightReward>().ExpirienceAmount;
-        Singleton<GameManager>.Instance.SavedData.speedExpirience += game.GetComponent<EndFightReward>().ExpirienceAmount;
-        Singleton<GameManager>.Instance.SavedData.strenghtExpirience += game.GetComponent<EndFightReward>().ExpirienceAmount;
-        Singleton<GameManager>.Instance.SavedData.money += game.GetComponent<EndFightReward>().MoneyAmount;
+        GameManager.Instance.SavedData.enduranceExpirience += game.GetComponent<EndFightReward>().ExpirienceAmount;
+        GameManager.Instance.SavedData.speedExpirience += game.GetComponent<EndFightReward>().ExpirienceAmount;
+        GameManager.Instance.SavedData.strenghtExpirience += game.GetComponent<EndFightReward>().ExpirienceAmount;
+        GameManager.Instance.SavedData.money += game.GetComponent<EndFightReward>().MoneyAmount;
 
         if (FightManager.fightType == FightType.Versus)
         {
-            Singleton<GameManager>.Instance.initialMenu = typeof(ArcadeModeCharacterPickScreen);
+            GameManager.Instance.initialMenu = typeof(ArcadeModeCharacterPickScreen);
         }
 
         if (FightManager.fightType == FightType.Story)
         {
-            Singleton<GameManager>.Instance.initialMenu = typeof(StoryProgressScreen);
+            GameManager.Instance.initialMenu = typeof(StoryProgressScreen);
         }
 
         if (FightManager.fightType == FightType.Survival)
         {
-            Singleton<GameManager>.Instance.initialMenu = typeof(SurvivalProgressScreen);
+            GameManager.Instance.initialMenu = typeof(SurvivalProgressScreen);
         }
 
-        Singleton<GameManager>.Instance.nextFight = true;
+        GameManager.Instance.nextFight = true;
 
-        Singleton<GameManager>.Instance.SaveGame();
+        GameManager.Instance.SaveGame();
 
         SceneManager.LoadScene("MainMenu");
     }
@@ -280,27 +280,27 @@ public class BattleStats : MonoBehaviour
     {
         GameObject game = win.activeSelf ? win : lose;
 
-        Singleton<GameManager>.Instance.SavedData.enduranceExpirience += game.GetComponent<EndFightReward>().ExpirienceAmount;
-        Singleton<GameManager>.Instance.SavedData.speedExpirience += game.GetComponent<EndFightReward>().ExpirienceAmount;
-        Singleton<GameManager>.Instance.SavedData.strenghtExpirience += game.GetComponent<EndFightReward>().ExpirienceAmount;
-        Singleton<GameManager>.Instance.SavedData.money += game.GetComponent<EndFightReward>().MoneyAmount;
+        GameManager.Instance.SavedData.enduranceExpirience += game.GetComponent<EndFightReward>().ExpirienceAmount;
+        GameManager.Instance.SavedData.speedExpirience += game.GetComponent<EndFightReward>().ExpirienceAmount;
+        GameManager.Instance.SavedData.strenghtExpirience += game.GetComponent<EndFightReward>().ExpirienceAmount;
+        GameManager.Instance.SavedData.money += game.GetComponent<EndFightReward>().MoneyAmount;
 
         if (FightManager.fightType == FightType.Versus)
         {
-            Singleton<GameManager>.Instance.initialMenu = typeof(ArcadeModeCharacterPickScreen);
+            GameManager.Instance.initialMenu = typeof(ArcadeModeCharacterPickScreen);
         }
 
         if (FightManager.fightType == FightType.Story)
         {
-            Singleton<GameManager>.Instance.initialMenu = typeof(StoryProgressScreen);
+            GameManager.Instance.initialMenu = typeof(StoryProgressScreen);
         }
 
         if (FightManager.fightType == FightType.Survival)
         {
-            Singleton<GameManager>.Instance.initialMenu = typeof(SurvivalProgressScreen);
+            GameManager.Instance.initialMenu = typeof(SurvivalProgressScreen);
         }
 
-        Singleton<GameManager>.Instance.SaveGame();
+        GameManager.Instance.SaveGame();
 
         SceneManager.LoadScene("MainMenu");
     }
@@ -310,7 +310,7 @@ public class BattleStats : MonoBehaviour
         // Stores the showing panel before the rewarded ad starts. The button is then hidden so the
         // video is offered once per screen.
         rewardPanel = win.activeSelf ? win : lose;
-        Singleton<AdsManager>.Instance.ShowAd("rewarded_video", "doubleReward");
+        AdsManager.Instance.ShowAd("rewarded_video", "doubleReward");
         videoButton.SetActive(false);
     }
 }

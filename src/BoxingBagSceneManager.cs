@@ -63,7 +63,7 @@ public class BoxingBagSceneManager : MonoBehaviour
         // The countdown is what activates playerInputs; until then Update neither runs the timer
         // nor grades.
         StartCoroutine(StartCountDown());
-        Singleton<GameManager>.Instance.SaveGame();
+        GameManager.Instance.SaveGame();
     }
 
     private void Start()
@@ -105,7 +105,7 @@ public class BoxingBagSceneManager : MonoBehaviour
     public IEnumerator StartCountDown()
     {
         startCountDown.SetText("3");
-        if (Singleton<GameManager>.Instance.SavedData.soundOn)
+        if (GameManager.Instance.SavedData.soundOn)
         {
             var sound3ToDestroy = Instantiate(sound3);
             Destroy(sound3ToDestroy, 1f);
@@ -113,14 +113,14 @@ public class BoxingBagSceneManager : MonoBehaviour
 
         yield return new WaitForSeconds(1);
         startCountDown.SetText("2");
-        if (Singleton<GameManager>.Instance.SavedData.soundOn)
+        if (GameManager.Instance.SavedData.soundOn)
         {
             var sound2ToDestroy = Instantiate(sound2);
             Destroy(sound2ToDestroy, 1f);
         }
         yield return new WaitForSeconds(1);
         startCountDown.SetText("1");
-        if (Singleton<GameManager>.Instance.SavedData.soundOn)
+        if (GameManager.Instance.SavedData.soundOn)
         {
             var sound1ToDestroy = Instantiate(sound1);
             Destroy(sound1ToDestroy, 1f);
@@ -154,7 +154,7 @@ public class BoxingBagSceneManager : MonoBehaviour
                 // Relies on the instantiated player being named "Player" in Start and on its first
                 // child carrying the Animator.
                 GameObject.Find("Player").transform.GetChild(0).GetComponent<Animator>().SetTrigger("Lose");
-                if (Singleton<GameManager>.Instance.SavedData.soundOn)
+                if (GameManager.Instance.SavedData.soundOn)
                 {
                     var loseAudio = Instantiate(loseSound);
                     Destroy(loseAudio, 3f);
@@ -163,7 +163,7 @@ public class BoxingBagSceneManager : MonoBehaviour
             else
             {
                 GameObject.Find("Player").transform.GetChild(0).GetComponent<Animator>().SetTrigger("Win");
-                if (Singleton<GameManager>.Instance.SavedData.soundOn)
+                if (GameManager.Instance.SavedData.soundOn)
                 {
                     var winAudio = Instantiate(winSound);
                     Destroy(winAudio, 3f);

@@ -53,7 +53,7 @@ public class BundleManager : MonoBehaviour
 
   private void Instance_OnError(string obj)
   {
-    var messageBox = Singleton<PopupManager>.Instance.ShowPopup<MessageBoxPopup>();
+    var messageBox = PopupManager.Instance.ShowPopup<MessageBoxPopup>();
     messageBox.TitleText = "Error";
     messageBox.CaptionText = obj;
     messageBox.ButtonText = "OK";
@@ -67,7 +67,7 @@ public class BundleManager : MonoBehaviour
 
   private void OnDestroy()
   {
-    if (Singleton<GameManager>.Instance != null)
+    if (GameManager.Instance != null)
     {
       GameManager.Get<BoxerManager>().OnBoxerDownloadSuccess -= OnBoxerSuccess;
       GameManager.Get<StageManager>().OnStageLoadSuccess -= OnStageSuccess;

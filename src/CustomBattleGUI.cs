@@ -106,7 +106,7 @@ public class CustomBattleGUI : MonoBehaviour
 
     private void Start()
     {
-        Singleton<GameManager>.Instance.TurnMusic(Singleton<GameManager>.Instance.SavedData.musicOn);
+        GameManager.Instance.TurnMusic(GameManager.Instance.SavedData.musicOn);
 
         // The scene must contain objects named exactly "Player" and "Enemy" that carry a
         // Character, or these lookups fail.
@@ -253,7 +253,7 @@ public class CustomBattleGUI : MonoBehaviour
     {
         TextMeshProUGUI comboText = character.IsPlayable ? player1ComboAttack : player2ComboAttack;
 
-        if (Singleton<GameManager>.Instance.SavedData.language == "en")
+        if (GameManager.Instance.SavedData.language == "en")
             comboText.text = "COMBO HIT ! <size=75%>X</size>" + skill.ComboStep;
         else
             comboText.text = "GOLPE COMBINADO ! <size=75%>x</size>" + skill.ComboStep;
@@ -266,7 +266,7 @@ public class CustomBattleGUI : MonoBehaviour
     {
         TextMeshProUGUI blockText = character.IsPlayable ? player1Block : player2Block;
 
-        if (Singleton<GameManager>.Instance.SavedData.language == "en")
+        if (GameManager.Instance.SavedData.language == "en")
             blockText.text = "HIT BLOCKED !";
         else
             blockText.text = "GOLPE BLOQUEADO !";
@@ -409,11 +409,11 @@ public class CustomBattleGUI : MonoBehaviour
             if (charactersInKO == 0)
                 yield break;
 
-            if (Singleton<GameManager>.Instance.SavedData.soundOn)
+            if (GameManager.Instance.SavedData.soundOn)
             {
                 // Uses numbers[0] to numbers[9] as timer goes from 10 down to 1, so that array
                 // needs at least 10 entries.
-                GameObject n = Instantiate(Singleton<GameManager>.Instance.numbers[10 - timer]);
+                GameObject n = Instantiate(GameManager.Instance.numbers[10 - timer]);
                 n.transform.position = transform.position;
                 Destroy(n, 0.5f);
             }
@@ -434,7 +434,7 @@ public class CustomBattleGUI : MonoBehaviour
 
         countdownKO.text = "K.O.";
 
-        if (Singleton<GameManager>.Instance.SavedData.soundOn)
+        if (GameManager.Instance.SavedData.soundOn)
         {
             GameObject ko = Instantiate(koSound);
             ko.transform.position = transform.position;
@@ -445,12 +445,12 @@ public class CustomBattleGUI : MonoBehaviour
         {
             // The player's remaining health is carried into the next story or survival fight,
             // whichever fighter was knocked out.
-            Singleton<GameManager>.Instance.SavedData.storyModeHealth = (int)player.Health.CurrentHealth;
+            GameManager.Instance.SavedData.storyModeHealth = (int)player.Health.CurrentHealth;
         }
 
         if (FightManager.fightType == FightType.Survival)
         {
-            Singleton<GameManager>.Instance.SavedData.survivalModeHealth = (int)player.Health.CurrentHealth;
+            GameManager.Instance.SavedData.survivalModeHealth = (int)player.Health.CurrentHealth;
         }
         // Active Battle Stats
         battleStats.SetActive(true);
@@ -468,7 +468,7 @@ public class CustomBattleGUI : MonoBehaviour
     //////////////// Button Methods ///////////////////
     public void PauseGame()
     {
-        PausePopUp popUp = Singleton<PopupManager>.Instance.ShowPopup<PausePopUp>();
+        PausePopUp popUp = PopupManager.Instance.ShowPopup<PausePopUp>();
     }
 
     public void EnemyKo()

@@ -50,6 +50,6 @@ public class DailyRewardScreen : BaseScreen
 
     public void BackButtonAction()
     {
-        Singleton<ScreenManager>.Instance.ShowScreen<MainScreen>();
+        ScreenManager.Instance.ShowScreen<MainScreen>();
     }
 }

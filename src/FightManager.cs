@@ -61,7 +61,7 @@ public class FightManager : MonoBehaviour
     void Awake()
     {
         // The banner is removed as soon as the fight scene starts.
-        Singleton<AdsManager>.Instance.DestroyBanner();
+        AdsManager.Instance.DestroyBanner();
 
         // me is assigned before the stage is built and setup runs, so code started from there can
         // already reach this instance.
@@ -87,8 +87,8 @@ public class FightManager : MonoBehaviour
         {
             // One energy is spent per Story, Survival or Versus fight and saved at once; Tutorial
             // fights are free.
-            Singleton<GameManager>.Instance.SavedData.currentEnergy -= 1;
-            Singleton<GameManager>.Instance.SaveGame();
+            GameManager.Instance.SavedData.currentEnergy -= 1;
+            GameManager.Instance.SaveGame();
         }
 
         if ((fightType == FightType.Story) || (fightType == FightType.Survival))
@@ -146,14 +146,14 @@ public class FightManager : MonoBehaviour
         CheckSounds();
         // The interstitial timer only advances while a fight scene is running, at the physics step
         // rate.
-        Singleton<AdsManager>.Instance.timeForNextFightIntersticial += Time.fixedDeltaTime;
+        AdsManager.Instance.timeForNextFightIntersticial += Time.fixedDeltaTime;
     }
 
     private void CheckSounds()
     {
         // Runs every physics step so crowd and bell sources follow the saved sound setting even if
         // it changes mid-fight.
-        if (!Singleton<GameManager>.Instance.SavedData.soundOn)
+        if (!GameManager.Instance.SavedData.soundOn)
         {
             peopleSound.GetComponent<AudioSource>().enabled = false;
             applauseSound.GetComponent<AudioSource>().enabled = false;

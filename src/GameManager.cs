@@ -72,7 +72,7 @@ public sealed class GameManager : Singleton<GameManager>
 	/// <summary>
 	/// Datos persistentes guardados en la clase <see cref="IberianSystem.IdentityManager"/>.
 	/// </summary>
-	public SavedData SavedData { get { return Singleton<GameManager>.Instance.persistentData == null ? Singleton<GameManager>.Instance.persistentData = new SavedData() : Singleton<GameManager>.Instance.persistentData; } set { Singleton<GameManager>.Instance.persistentData = value; } }
+	public SavedData SavedData { get { return GameManager.Instance.persistentData == null ? GameManager.Instance.persistentData = new SavedData() : GameManager.Instance.persistentData; } set { GameManager.Instance.persistentData = value; } }
 
 	#endregion
 
@@ -84,8 +84,8 @@ public sealed class GameManager : Singleton<GameManager>
 
 		// Both loops run for the lifetime of the app, because the object is never destroyed on a
 		// scene load.
-		Singleton<GameManager>.Instance.StartCoroutine(Singleton<GameManager>.Instance.CheckForScreenChanges());
-		Singleton<GameManager>.Instance.StartCoroutine(Singleton<GameManager>.Instance.EnergyRefillCountDown());
+		GameManager.Instance.StartCoroutine(GameManager.Instance.CheckForScreenChanges());
+		GameManager.Instance.StartCoroutine(GameManager.Instance.EnergyRefillCountDown());
 	}
 
 	#endregion
@@ -128,14 +128,14 @@ public sealed class GameManager : Singleton<GameManager>
 	public static T Get<T>() where T : MonoBehaviour
 	{
 		// The first lookup caches the child component by type; later calls reuse it.
-		if(Singleton<GameManager>.Instance.managerMap.ContainsKey(typeof(T)))
-			return (T)Singleton<GameManager>.Instance.managerMap[typeof(T)];
+		if(GameManager.Instance.managerMap.ContainsKey(typeof(T)))
+			return (T)GameManager.Instance.managerMap[typeof(T)];
 
-		MonoBehaviour manager = Singleton<GameManager>.Instance.GetComponentInChildren<T>();
+		MonoBehaviour manager = GameManager.Instance.GetComponentInChildren<T>();
 
 		if(manager != null)
 		{
-			Singleton<GameManager>.Instance.managerMap.Add(typeof(T), manager);
+			GameManager.Instance.managerMap.Add(typeof(T), manager);
 			return (T)manager;
 		}
 
@@ -147,7 +147,7 @@ public sealed class GameManager : Singleton<GameManager>
 	/// </summary>
 	public void TakeScreenshot()
 	{
-		Singleton<GameManager>.Instance.StartCoroutine(Singleton<GameManager>.Instance.TakeScreenshotCoroutine());
+		GameManager.Instance.StartCoroutine(GameManager.Instance.TakeScreenshotCoroutine());
 	}
 
 	/// <summary>
@@ -175,7 +175,7 @@ public sealed class GameManager : Singleton<GameManager>
 					// Reaching level 15 or higher unlocks the achievement once, guarded by
 					// achievements[0].
 					if(i - 1 >= 15)
-						if(!Singleton<GameManager>.Instance.SavedData.achievements[0])
+						if(!GameManager.Instance.SavedData.achievements[0])
 						{
 							SA.Common.Pattern.Singleton<UM_GameServiceManager>.Instance.UnlockAchievement("achievement_iron_fist");
 							SaveGame();
@@ -221,8 +221,8 @@ public sealed class GameManager : Singleton<GameManager>
 	{
 		// Waits one frame before taking the first screen reading.
 		yield return null;
-		Singleton<GameManager>.Instance.currentAspectRatio = (float)Screen.width / (float)Screen.height;
-		Singleton<GameManager>.Instance.currentOrientation = Screen.orientation;
+		GameManager.Instance.currentAspectRatio = (float)Screen.width / (float)Screen.height;
+		GameManager.Instance.currentOrientation = Screen.orientation;
 
 		while(true)
 		{
@@ -231,14 +231,14 @@ public sealed class GameManager : Singleton<GameManager>
 			float ratio = (float)Screen.width / (float)Screen.height;
 			if(currentAspectRatio != ratio)
 			{
-				Singleton<GameManager>.Instance.currentAspectRatio = ratio;
-				Singleton<GameManager>.Instance.OnScreenAspectRatioChanged(Singleton<GameManager>.Instance.currentAspectRatio);
+				GameManager.Instance.currentAspectRatio = ratio;
+				GameManager.Instance.OnScreenAspectRatioChanged(GameManager.Instance.currentAspectRatio);
 			}
 
-			if(Singleton<GameManager>.Instance.currentOrientation != Screen.orientation)
+			if(GameManager.Instance.currentOrientation != Screen.orientation)
 			{
-				Singleton<GameManager>.Instance.currentOrientation = Screen.orientation;
-				Singleton<GameManager>.Instance.OnScreenOrientationChanged(Singleton<GameManager>.Instance.currentOrientation);
+				GameManager.Instance.currentOrientation = Screen.orientation;
+				GameManager.Instance.OnScreenOrientationChanged(GameManager.Instance.currentOrientation);
 			}
 		}
 	}
@@ -246,7 +246,7 @@ public sealed class GameManager : Singleton<GameManager>
 	public void StartTimeTracking()
 	{
 		long millisecondsCurrent = DateTime.UtcNow.ToUnixMillisecs();
-		long millisecondsLast = Singleton<GameManager>.Instance.SavedData.timestampLast;
+		long millisecondsLast = GameManager.Instance.SavedData.timestampLast;
 		long millisecondsElapsed = millisecondsCurrent - millisecondsLast;
 		// One 600000 ms (10 minute) period gives 2 energy. Example: 25 minutes gives 2 periods, 4
 		// energy, plus the 5-minute remainder.
@@ -254,10 +254,10 @@ public sealed class GameManager : Singleton<GameManager>
 
 		// Despite the name, remainingSecondsForEnergyRefill holds milliseconds, as in the
 		// countdown below.
-		Singleton<GameManager>.Instance.SavedData.remainingSecondsForEnergyRefill -= (int)(millisecondsElapsed % 600000);
-		if(Singleton<GameManager>.Instance.SavedData.remainingSecondsForEnergyRefill < 0)
+		GameManager.Instance.SavedData.remainingSecondsForEnergyRefill -= (int)(millisecondsElapsed % 600000);
+		if(GameManager.Instance.SavedData.remainingSecondsForEnergyRefill < 0)
 		{
-			Singleton<GameManager>.Instance.SavedData.remainingSecondsForEnergyRefill += 600000;
+			GameManager.Instance.SavedData.remainingSecondsForEnergyRefill += 600000;
 			totalEnergy += 2;
 		}
 
@@ -273,21 +273,21 @@ public sealed class GameManager : Singleton<GameManager>
 		{
 			// The countdown only runs below 10 energy; at the cap it resets to a full 10-minute
 			// interval.
-			if(Singleton<GameManager>.Instance.SavedData.currentEnergy < 10)
+			if(GameManager.Instance.SavedData.currentEnergy < 10)
 			{
-				Debug.Log(Singleton<GameManager>.Instance.SavedData.remainingSecondsForEnergyRefill);
+				Debug.Log(GameManager.Instance.SavedData.remainingSecondsForEnergyRefill);
 				// 1000 is taken away each loop, matching the 1 s wait at the end.
-				Singleton<GameManager>.Instance.SavedData.remainingSecondsForEnergyRefill = (Singleton<GameManager>.Instance.SavedData.remainingSecondsForEnergyRefill - 1000).ClampTo(0, 600000);
-				if(Singleton<GameManager>.Instance.SavedData.remainingSecondsForEnergyRefill == 0)
+				GameManager.Instance.SavedData.remainingSecondsForEnergyRefill = (GameManager.Instance.SavedData.remainingSecondsForEnergyRefill - 1000).ClampTo(0, 600000);
+				if(GameManager.Instance.SavedData.remainingSecondsForEnergyRefill == 0)
 				{
-					Singleton<GameManager>.Instance.SavedData.remainingSecondsForEnergyRefill = 600000;
-					Singleton<GameManager>.Instance.SavedData.currentEnergy = (SavedData.currentEnergy + 2).ClampTo(0, 10);
+					GameManager.Instance.SavedData.remainingSecondsForEnergyRefill = 600000;
+					GameManager.Instance.SavedData.currentEnergy = (SavedData.currentEnergy + 2).ClampTo(0, 10);
 					OnEnergyRefill();
 				}
 			}
 			else
 			{
-				Singleton<GameManager>.Instance.SavedData.remainingSecondsForEnergyRefill = 600000;
+				GameManager.Instance.SavedData.remainingSecondsForEnergyRefill = 600000;
 			}
 			secondsForSave++;
 			// Saves every 15 iterations, about every 15 seconds, so at most that much progress is
@@ -295,7 +295,7 @@ public sealed class GameManager : Singleton<GameManager>
 			if(secondsForSave == 15)
 			{
 				secondsForSave = 0;
-				Singleton<GameManager>.Instance.SaveGame();
+				GameManager.Instance.SaveGame();
 			}
 			yield return new WaitForSeconds(1f);
 		}
@@ -331,9 +331,9 @@ public sealed class GameManager : Singleton<GameManager>
 	public void CheckForCharacters()
 	{
 		//Chequeo del nombre del characters
-		if(Singleton<GameManager>.Instance.SavedData.characterName != null)
+		if(GameManager.Instance.SavedData.characterName != null)
 		{
-			Get<BoxerManager>().boxerSet.Boxers[0].CharacterInfo.Name = Singleton<GameManager>.Instance.SavedData.characterName;
+			Get<BoxerManager>().boxerSet.Boxers[0].CharacterInfo.Name = GameManager.Instance.SavedData.characterName;
 
 		}
 	}
@@ -344,27 +344,27 @@ public sealed class GameManager : Singleton<GameManager>
 	public void SaveGame()
 	{
 		// The save timestamp is what StartTimeTracking uses to work out offline energy gain.
-		Singleton<GameManager>.Instance.SavedData.timestampLast = DateTime.UtcNow.ToUnixMillisecs();
-		IberianSystem.IdentityManager.Instance.Save(Singleton<GameManager>.Instance.SavedData);
+		GameManager.Instance.SavedData.timestampLast = DateTime.UtcNow.ToUnixMillisecs();
+		IberianSystem.IdentityManager.Instance.Save(GameManager.Instance.SavedData);
 	}
 
 	public void ShowRewardedVideoAd(string option)
 	{
-		Singleton<AdsManager>.Instance.ShowAd("rewarded_video", option);
+		AdsManager.Instance.ShowAd("rewarded_video", option);
 	}
 
 	public void ShowIntersticialVideoAd()
 	{
-		Singleton<AdsManager>.Instance.ShowAd("intersticial", string.Empty);
+		AdsManager.Instance.ShowAd("intersticial", string.Empty);
 	}
 
 	public void ShowAdMobIntersticial(string option)
 	{
-		if(Singleton<AdsManager>.Instance.loaded)
+		if(AdsManager.Instance.loaded)
 		{
 			// The flag is cleared before showing, so a second call while a video is showing does
 			// nothing.
-			Singleton<AdsManager>.Instance.loaded = false;
+			AdsManager.Instance.loaded = false;
 			GoogleMobileAd.ShowRewardedVideo();
 		}
 		else

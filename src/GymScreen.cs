@@ -14,8 +14,8 @@ public class GymScreen : BaseScreen
     protected override void Awake()
     {
         base.Awake();
-        Singleton<GameManager>.Instance.SavedData.CheckTimeForExpiriencePenalty();
-        Singleton<GameManager>.Instance.SaveGame();
+        GameManager.Instance.SavedData.CheckTimeForExpiriencePenalty();
+        GameManager.Instance.SaveGame();
     }
 
     public void StrenghtButtonAction()
@@ -35,7 +35,7 @@ public class GymScreen : BaseScreen
 
     public void BackButtonAction()
     {
-        Singleton<ScreenManager>.Instance.ShowScreen<MainScreen>();
+        ScreenManager.Instance.ShowScreen<MainScreen>();
     }
 
     /// <summary>
@@ -44,7 +44,7 @@ public class GymScreen : BaseScreen
     private void AskToTrain(TrainingType type)
     {
         TrainingModeSelector.trainingType = type;
-        Singleton<PopupManager>.Instance.ShowPopup<GoTrainPopUp>().OnPopupAccept += StartTraining;
+        PopupManager.Instance.ShowPopup<GoTrainPopUp>().OnPopupAccept += StartTraining;
     }
 
     /// <summary>
@@ -52,7 +52,7 @@ public class GymScreen : BaseScreen
     /// </summary>
     private static void StartTraining()
     {
-        SavedData data = Singleton<GameManager>.Instance.SavedData;
+        SavedData data = GameManager.Instance.SavedData;
 
         if (TrainingModeSelector.trainingType == TrainingType.Strenght)
             data.availableStrengthTrainings--;
@@ -61,7 +61,7 @@ public class GymScreen : BaseScreen
         else
             data.availableSpeedTraining--;
 
-        Singleton<GameManager>.Instance.SaveGame();
+        GameManager.Instance.SaveGame();
         SceneManager.LoadScene("TrainingScene");
     }
 }

@@ -11,13 +11,13 @@ public class IdentityModeSelector : MonoBehaviour
 	/// </summary>
 	public void OnAuthenticatedClick()
 	{
-		IberianIdentity.Singleton<IberianSystem.IdentityManager>.Instance.InitializeAsAuthenticated();
+		IberianSystem.IdentityManager.Instance.InitializeAsAuthenticated();
 		LoadNextScene();
 	}
 
 	public void OnGuestClick()
 	{
-		IberianIdentity.Singleton<IberianSystem.IdentityManager>.Instance.InitializeAsGuest();
+		IberianSystem.IdentityManager.Instance.InitializeAsGuest();
 		LoadNextScene();
 	}
 

@@ -4,16 +4,16 @@ public class LanguageMode : MonoBehaviour
 {
     public void EngClick()
     {
-        Singleton<GameManager>.Instance.SavedData.language = "en";
-        Localization.CurrentLanguage = Singleton<GameManager>.Instance.SavedData.language;
+        GameManager.Instance.SavedData.language = "en";
+        Localization.CurrentLanguage = GameManager.Instance.SavedData.language;
         Preloader.me.adspanel.SetActive(true);        
         this.gameObject.SetActive(false);
     }
 
     public void EspClick()
     {
-        Singleton<GameManager>.Instance.SavedData.language = "es";
-        Localization.CurrentLanguage = Singleton<GameManager>.Instance.SavedData.language;
+        GameManager.Instance.SavedData.language = "es";
+        Localization.CurrentLanguage = GameManager.Instance.SavedData.language;
         Preloader.me.adspanel.SetActive(true);        
         this.gameObject.SetActive(false);
     }

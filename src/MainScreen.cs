@@ -7,31 +7,31 @@ public class MainScreen : BaseScreen
 {
     public void StoryButtonAction()
     {
-        Singleton<ScreenManager>.Instance.ShowScreen<StorySelectionScreen>();
+        ScreenManager.Instance.ShowScreen<StorySelectionScreen>();
     }
 
     public void VersusButtonAction()
     {
-        Singleton<ScreenManager>.Instance.ShowScreen<VersusModeScreen>();
+        ScreenManager.Instance.ShowScreen<VersusModeScreen>();
     }
 
     public void GymButtonAction()
     {
-        Singleton<ScreenManager>.Instance.ShowScreen<GymScreen>();
+        ScreenManager.Instance.ShowScreen<GymScreen>();
     }
 
     public void ShopButtonAction()
     {
-        Singleton<ScreenManager>.Instance.ShowScreen<ShopScreen>();
+        ScreenManager.Instance.ShowScreen<ShopScreen>();
     }
 
     public void MoreGamesButtonAction()
     {
-        Singleton<ScreenManager>.Instance.ShowScreen<MoreGamesScreen>();
+        ScreenManager.Instance.ShowScreen<MoreGamesScreen>();
     }
 
     public void DailyRewardButtonAction()
     {
-        Singleton<ScreenManager>.Instance.ShowScreen<DailyRewardScreen>();
+        ScreenManager.Instance.ShowScreen<DailyRewardScreen>();
     }
 }

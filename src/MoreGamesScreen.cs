@@ -19,6 +19,6 @@ public class MoreGamesScreen : BaseScreen{
     }
 
     public void BackButtonAction(){
-        Singleton<ScreenManager>.Instance.ShowScreen<MainScreen>();
+        ScreenManager.Instance.ShowScreen<MainScreen>();
     }
 }

@@ -42,7 +42,7 @@ public class SettingsPopUp : Popup
         }
 
         // The game-services toggle is on only when the player is not a guest.
-        gameServices.isOn = IberianIdentity.Singleton<IdentityManager>.Instance.IsGuest ? false : true;
+        gameServices.isOn = IdentityManager.Instance.IsGuest ? false : true;
         music.isOn = GameManager.Instance.SavedData.musicOn ? true : false;
         sound.isOn = GameManager.Instance.SavedData.soundOn ? true : false;
     }

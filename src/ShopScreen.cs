@@ -37,14 +37,14 @@ public class ShopScreen : BaseScreen {
     /// </summary>
     private void OnEnable()
     {
-        Singleton<PurchaseManager>.Instance.OnRestorePurchasesError += OnRestoredPurchasesError;
-        Singleton<PurchaseManager>.Instance.OnRestorePurchasesSuccess += OnRestoredPurchasesSucceded;
+        PurchaseManager.Instance.OnRestorePurchasesError += OnRestoredPurchasesError;
+        PurchaseManager.Instance.OnRestorePurchasesSuccess += OnRestoredPurchasesSucceded;
     }
 
     private void OnDisable()
     {
-        Singleton<PurchaseManager>.Instance.OnRestorePurchasesError -= OnRestoredPurchasesError;
-        Singleton<PurchaseManager>.Instance.OnRestorePurchasesSuccess -= OnRestoredPurchasesSucceded;
+        PurchaseManager.Instance.OnRestorePurchasesError -= OnRestoredPurchasesError;
+        PurchaseManager.Instance.OnRestorePurchasesSuccess -= OnRestoredPurchasesSucceded;
     }
 
     /// <summary>
@@ -93,20 +93,20 @@ public class ShopScreen : BaseScreen {
         energyRecoverAmount = energyRecoverAmount.ClampToPositive();
         // The purchase happens only when money covers the cost; otherwise nothing changes and a
         // popup is shown.
-        if (Singleton<GameManager>.Instance.SavedData.money < moneyCost)
+        if (GameManager.Instance.SavedData.money < moneyCost)
         {
-            Singleton<PopupManager>.Instance.ShowPopup<NotEnoughtMoneyPopUp>();
+            PopupManager.Instance.ShowPopup<NotEnoughtMoneyPopUp>();
         }
         else {
-            Singleton<GameManager>.Instance.SavedData.money -= moneyCost;
-            Singleton<GameManager>.Instance.SavedData.currentEnergy += energyRecoverAmount;
+            GameManager.Instance.SavedData.money -= moneyCost;
+            GameManager.Instance.SavedData.currentEnergy += energyRecoverAmount;
             // Energy is capped at 10, so buying 10 when holding 4 leaves 10, not 14, and the
             // surplus is still paid for.
-            Singleton<GameManager>.Instance.SavedData.currentEnergy = Singleton<GameManager>.Instance.SavedData.currentEnergy.ClampTo(0,10);
+            GameManager.Instance.SavedData.currentEnergy = GameManager.Instance.SavedData.currentEnergy.ClampTo(0,10);
             // The deducted money and new energy are saved at once, then the upper bar is refreshed
             // to show them.
-            IberianIdentity.Singleton<IberianSystem.IdentityManager>.Instance.Save(Singleton<GameManager>.Instance.SavedData);
-            Singleton<ScreenManager>.Instance.GetDecorationOfType<UpperBarDecoration>().UpdateData();
+            IberianSystem.IdentityManager.Instance.Save(GameManager.Instance.SavedData);
+            ScreenManager.Instance.GetDecorationOfType<UpperBarDecoration>().UpdateData();
         }
     }
 
@@ -117,42 +117,42 @@ public class ShopScreen : BaseScreen {
     static void ManageMedikitBuy(int gemCost,int medikitAmount){
         gemCost = gemCost.ClampToPositive();
         medikitAmount = medikitAmount.ClampToPositive();
-        if (Singleton<GameManager>.Instance.SavedData.money < gemCost)
+        if (GameManager.Instance.SavedData.money < gemCost)
         {
-            Singleton<PopupManager>.Instance.ShowPopup<NotEnoughtMoneyPopUp>();
+            PopupManager.Instance.ShowPopup<NotEnoughtMoneyPopUp>();
         }
         else {
-            Singleton<GameManager>.Instance.SavedData.money -= gemCost;
-            Singleton<GameManager>.Instance.SavedData.medikits += medikitAmount;
-            IberianIdentity.Singleton<IberianSystem.IdentityManager>.Instance.Save(Singleton<GameManager>.Instance.SavedData);
-            Singleton<ScreenManager>.Instance.GetDecorationOfType<UpperBarDecoration>().UpdateData();
+            GameManager.Instance.SavedData.money -= gemCost;
+            GameManager.Instance.SavedData.medikits += medikitAmount;
+            IberianSystem.IdentityManager.Instance.Save(GameManager.Instance.SavedData);
+            ScreenManager.Instance.GetDecorationOfType<UpperBarDecoration>().UpdateData();
         }
     }
 
     public void MoneyTinyButtonAction(){
         // The reward type string tells the ads manager what to grant once the rewarded video
         // completes.
-        Singleton<AdsManager>.Instance.ShowAd("rewarded_video","money");
+        AdsManager.Instance.ShowAd("rewarded_video","money");
     }
 
     public void MoneySmallButtonAction()
     {
-        Singleton<PurchaseManager>.Instance.Purchase_MONEY_FEW();
+        PurchaseManager.Instance.Purchase_MONEY_FEW();
     }
     public void MoneyMediumButtonAction()
     {
-        Singleton<PurchaseManager>.Instance.Purchase_MONEY_MEDIUM();
+        PurchaseManager.Instance.Purchase_MONEY_MEDIUM();
     }
     public void MoneyBigButtonAction()
     {
-        Singleton<PurchaseManager>.Instance.Purchase_MONEY_MANY();
+        PurchaseManager.Instance.Purchase_MONEY_MANY();
     }
 
 
 
 
     public void MedikitForVideoButtonAction(){
-        Singleton<AdsManager>.Instance.ShowAd("rewarded_video","medikits");
+        AdsManager.Instance.ShowAd("rewarded_video","medikits");
     }
     public void MedikitSmallButtonAction(){
         // 100 money for 1 medkit; the larger packs give 5 for 300 and 10 for 500.
@@ -167,12 +167,12 @@ public class ShopScreen : BaseScreen {
     public void EnergyPackSmallButtonAction(){
         // A video for energy is only offered below the cap of 10; at the cap a message explains
         // the limit instead.
-        if(Singleton<GameManager>.Instance.SavedData.currentEnergy < 10)
+        if(GameManager.Instance.SavedData.currentEnergy < 10)
         {
-            Singleton<AdsManager>.Instance.ShowAd("rewarded_video", "energy");
+            AdsManager.Instance.ShowAd("rewarded_video", "energy");
         }
         else{
-            MessageBoxPopup maximizedPopUp = Singleton<PopupManager>.Instance.ShowPopup<MessageBoxPopup>();
+            MessageBoxPopup maximizedPopUp = PopupManager.Instance.ShowPopup<MessageBoxPopup>();
             // Only Spanish gets its own text; every other language falls back to English.
             maximizedPopUp.TitleText = Localization.CurrentLanguage == "es" ? "Maximizado" : "Maximized";
             maximizedPopUp.CaptionText = Localization.CurrentLanguage == "es" ? "No se puede tener más de 10 unidades de energía." : "The maximum amount of energy is 10.";
@@ -182,43 +182,43 @@ public class ShopScreen : BaseScreen {
     }
     public void EnergyPackMediumButtonAction(){
         // At full energy the medium and big packs do nothing and show no message.
-        if(Singleton<GameManager>.Instance.SavedData.currentEnergy < 10)
+        if(GameManager.Instance.SavedData.currentEnergy < 10)
         {
             ManageEnergyBuy(150, 5);
         }
     }
     public void EnergyPackBigButtonAction(){
-        if(Singleton<GameManager>.Instance.SavedData.currentEnergy < 10)
+        if(GameManager.Instance.SavedData.currentEnergy < 10)
         {
             ManageEnergyBuy(250, 10);
         }
     }
     public void NoAdsButtonAction(){
         // Once no ads is owned, the button does not start another purchase.
-        if(!Singleton<GameManager>.Instance.SavedData.noAds)
+        if(!GameManager.Instance.SavedData.noAds)
         {
-            Singleton<PurchaseManager>.Instance.Purchase_DISABLE_ADS();
+            PurchaseManager.Instance.Purchase_DISABLE_ADS();
         }
     }
     public void RestoreButtonAction()
     {
-        Singleton<PurchaseManager>.Instance.RestorePurchases();
+        PurchaseManager.Instance.RestorePurchases();
     }
 
     public void BackButtonAction(){
-        Singleton<ScreenManager>.Instance.ShowScreen<MainScreen>();
+        ScreenManager.Instance.ShowScreen<MainScreen>();
     }
 
     private void OnRestoredPurchasesError(string obj)
     {
-        MessageBoxPopup error = Singleton<PopupManager>.Instance.ShowPopup<MessageBoxPopup>();
+        MessageBoxPopup error = PopupManager.Instance.ShowPopup<MessageBoxPopup>();
         error.TitleText = "Error";
         error.CaptionText = obj;
         error.ButtonText = Localization.GetString("PopUp.YouDefeated.Button");
     }
     private void OnRestoredPurchasesSucceded()
     {
-        MessageBoxPopup ok = Singleton<PopupManager>.Instance.ShowPopup<MessageBoxPopup>();
+        MessageBoxPopup ok = PopupManager.Instance.ShowPopup<MessageBoxPopup>();
         ok.TitleText = "RestorePurchases";
         ok.CaptionText = Localization.CurrentLanguage == "es" ? "Las compras han sido restauradas con éxito" : "Purchases were restored successfully.";
         ok.ButtonText = Localization.GetString("PopUp.YouDefeated.Button");

@@ -67,7 +67,7 @@ public class SitupsSceneManager : MonoBehaviour
 
         StartCoroutine(StartCountDown());
         
-        Singleton<GameManager>.Instance.SaveGame();
+        GameManager.Instance.SaveGame();
     }
 
     private void Start()
@@ -78,7 +78,7 @@ public class SitupsSceneManager : MonoBehaviour
     public IEnumerator StartCountDown()
     {
         startCountDown.SetText("3");
-        if (Singleton<GameManager>.Instance.SavedData.soundOn)
+        if (GameManager.Instance.SavedData.soundOn)
         {
             var go = Instantiate(sound3);
             // Each clip is destroyed after one second, matching the gap between counts.
@@ -86,14 +86,14 @@ public class SitupsSceneManager : MonoBehaviour
         }
         yield return new WaitForSeconds(1);
         startCountDown.SetText("2");
-        if (Singleton<GameManager>.Instance.SavedData.soundOn)
+        if (GameManager.Instance.SavedData.soundOn)
         {
             var go = Instantiate(sound2);
             Destroy(go, 1f);
         }
         yield return new WaitForSeconds(1);
         startCountDown.SetText("1");
-        if (Singleton<GameManager>.Instance.SavedData.soundOn)
+        if (GameManager.Instance.SavedData.soundOn)
         {
             var go = Instantiate(sound1);
             Destroy(go, 1f);
@@ -150,7 +150,7 @@ public class SitupsSceneManager : MonoBehaviour
             missedSitups++;
 
             GameObject result = Instantiate(badResult);
-            result.GetComponent<AudioSource>().mute = !Singleton<GameManager>.Instance.SavedData.soundOn;
+            result.GetComponent<AudioSource>().mute = !GameManager.Instance.SavedData.soundOn;
             // SetParent keeps the world position by default, so scale and position are reset in
             // local space afterwards.
             result.transform.SetParent(resultPosition.transform);
@@ -201,7 +201,7 @@ public class SitupsSceneManager : MonoBehaviour
             if (trainlevel != TrainLevel.Low)
             {
                 characterAnimator.SetBool("Win",true);
-                if (Singleton<GameManager>.Instance.SavedData.soundOn)
+                if (GameManager.Instance.SavedData.soundOn)
                 {
                     var go = Instantiate(winSound);
                     Destroy(go, 3f);
@@ -209,7 +209,7 @@ public class SitupsSceneManager : MonoBehaviour
             }
             else
             {
-                if (Singleton<GameManager>.Instance.SavedData.soundOn)
+                if (GameManager.Instance.SavedData.soundOn)
                 {
                     var go = Instantiate(loseSound);
                     Destroy(go, 3f);
@@ -250,7 +250,7 @@ public class SitupsSceneManager : MonoBehaviour
             succesfullSitups++;
 
             GameObject result = Instantiate(goodResult);
-            result.GetComponent<AudioSource>().mute = !Singleton<GameManager>.Instance.SavedData.soundOn;
+            result.GetComponent<AudioSource>().mute = !GameManager.Instance.SavedData.soundOn;
             result.transform.SetParent(resultPosition.transform);
             result.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
             result.GetComponent<RectTransform>().anchoredPosition = new Vector3(0,0,0);
@@ -263,7 +263,7 @@ public class SitupsSceneManager : MonoBehaviour
             missedSitups++;
 
             GameObject result = Instantiate(badResult);
-            result.GetComponent<AudioSource>().mute = !Singleton<GameManager>.Instance.SavedData.soundOn;
+            result.GetComponent<AudioSource>().mute = !GameManager.Instance.SavedData.soundOn;
             result.transform.SetParent(resultPosition.transform);
             result.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
             result.GetComponent<RectTransform>().anchoredPosition = new Vector3(0, 0, 0);

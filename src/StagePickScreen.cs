@@ -40,7 +40,7 @@ public class StagePickScreen : BaseScreen
 
     public void BackButtonAction()
     {
-        Singleton<ScreenManager>.Instance.ShowScreen<MainScreen>();
+        ScreenManager.Instance.ShowScreen<MainScreen>();
     }
 
     public void OnContinueButtonAction()

@@ -29,16 +29,16 @@ public  class StoryFightTree : MonoBehaviour
     {
         me = this;
         SetUpCuartos(true);
-        storyChapterPreview.sprite = GameManager.Get<StageManager>().stageSet.Stages[Singleton<GameManager>.Instance.SavedData.currentStoryModeChapter].Preview;
-        stageText.text = Singleton<GameManager>.Instance.SavedData.language == "en" ?
-            ("Stage " + (Singleton<GameManager>.Instance.SavedData.currentStoryModeChapter + 1)) :
-             ("Fase " + (Singleton<GameManager>.Instance.SavedData.currentStoryModeChapter + 1));
+        storyChapterPreview.sprite = GameManager.Get<StageManager>().stageSet.Stages[GameManager.Instance.SavedData.currentStoryModeChapter].Preview;
+        stageText.text = GameManager.Instance.SavedData.language == "en" ?
+            ("Stage " + (GameManager.Instance.SavedData.currentStoryModeChapter + 1)) :
+             ("Fase " + (GameManager.Instance.SavedData.currentStoryModeChapter + 1));
     }
 
     Fight CreateFight(int i, int level)
     {
         fight = new Fight();
-        fight.championshipLeveL = Singleton<GameManager>.Instance.SavedData.prestige;
+        fight.championshipLeveL = GameManager.Instance.SavedData.prestige;
         fight.stageLeveL = level;
         if (i == 0)
         {
@@ -58,7 +58,7 @@ public  class StoryFightTree : MonoBehaviour
     Fight NextFight(Fight[] fights, int level)
     {
         fight = new Fight();
-        fight.championshipLeveL = Singleton<GameManager>.Instance.SavedData.prestige;
+        fight.championshipLeveL = GameManager.Instance.SavedData.prestige;
         fight.stageLeveL = level;
         fight.characterIdentifier1 = fights[0].winner == 1 ? fights[0].characterIdentifier2 : fights[0].characterIdentifier1;
         fight.characterIdentifier2 = fights[1].winner == 1 ? fights[1].characterIdentifier2 : fights[1].characterIdentifier1;
@@ -76,14 +76,14 @@ public  class StoryFightTree : MonoBehaviour
             if (i == 0 || i % 2 == 0)
             {
                 Fight fight;
-                if (Singleton<GameManager>.Instance.SavedData.currentCharacterIndexQuarters.Length < 1)
+                if (GameManager.Instance.SavedData.currentCharacterIndexQuarters.Length < 1)
                 {
                     Debug.Log("CREATE");
                     fight = CreateFight(i, 1);
                 }
                 else
                 {
-                    fight = Singleton<GameManager>.Instance.SavedData.currentCharacterIndexQuarters[j];
+                    fight = GameManager.Instance.SavedData.currentCharacterIndexQuarters[j];
                 }
                 j++;
 
@@ -98,26 +98,26 @@ public  class StoryFightTree : MonoBehaviour
                 }
             }
         }
-        if (Singleton<GameManager>.Instance.SavedData.currentCombatIndex == 0)
+        if (GameManager.Instance.SavedData.currentCombatIndex == 0)
         {
-            Singleton<GameManager>.Instance.SavedData.currentCharacterIndexQuarters = cuartos.ToArray();
-            Singleton<GameManager>.Instance.SaveGame();
+            GameManager.Instance.SavedData.currentCharacterIndexQuarters = cuartos.ToArray();
+            GameManager.Instance.SaveGame();
             currentFight = cuartos[0];
             championshipLevelEnded = false;
         }
         else
         {
-            if (Singleton<GameManager>.Instance.SavedData.currentCharacterIndexQuarters.Length > 1)
+            if (GameManager.Instance.SavedData.currentCharacterIndexQuarters.Length > 1)
             {
                 for (int i = 1; i < j; i++)
                 {
-                    if (Singleton<GameManager>.Instance.SavedData.currentCharacterIndexQuarters[i].winner < 1)
+                    if (GameManager.Instance.SavedData.currentCharacterIndexQuarters[i].winner < 1)
                     {
-                        Singleton<GameManager>.Instance.SavedData.currentCharacterIndexQuarters[i].winner = UnityEngine.Random.Range(1, 3);
+                        GameManager.Instance.SavedData.currentCharacterIndexQuarters[i].winner = UnityEngine.Random.Range(1, 3);
                     }
-                    if (Singleton<GameManager>.Instance.SavedData.currentCharacterIndexQuarters[i].winner != 0)
+                    if (GameManager.Instance.SavedData.currentCharacterIndexQuarters[i].winner != 0)
                     {
-                        int g = Singleton<GameManager>.Instance.SavedData.currentCharacterIndexQuarters[i].winner == 1 ? (2 * i) : (2 * i) + 1;
+                        int g = GameManager.Instance.SavedData.currentCharacterIndexQuarters[i].winner == 1 ? (2 * i) : (2 * i) + 1;
                         if (g != 0)
                             portraitCuartos[g].transform.GetChild(0).gameObject.SetActive(true);
                     }
@@ -136,19 +136,19 @@ public  class StoryFightTree : MonoBehaviour
         {
             if (i == 0 || i % 2 == 0)
             {
-                if (Singleton<GameManager>.Instance.SavedData.currentCharacterIndexSemis.Length < 1)
+                if (GameManager.Instance.SavedData.currentCharacterIndexSemis.Length < 1)
                 {
                     Fight[] fights = new Fight[]
                     {
-                    Singleton<GameManager>.Instance.SavedData.currentCharacterIndexQuarters[i],
-                    Singleton<GameManager>.Instance.SavedData.currentCharacterIndexQuarters[i + 1]
+                    GameManager.Instance.SavedData.currentCharacterIndexQuarters[i],
+                    GameManager.Instance.SavedData.currentCharacterIndexQuarters[i + 1]
                     };
 
                     fight = NextFight(fights, 2);
                 }
                 else
                 {
-                    fight = Singleton<GameManager>.Instance.SavedData.currentCharacterIndexSemis[j];
+                    fight = GameManager.Instance.SavedData.currentCharacterIndexSemis[j];
                 }
                 j++;
                 portraitSemis[i].GetComponent<Image>().sprite = GameManager.Get<BoxerManager>().boxerSet.Boxers[fight.characterIdentifier1].CharacterInfo.Portrait;
@@ -161,27 +161,27 @@ public  class StoryFightTree : MonoBehaviour
                 }
             }
         }
-        if (Singleton<GameManager>.Instance.SavedData.currentCombatIndex == 1)
+        if (GameManager.Instance.SavedData.currentCombatIndex == 1)
         {
-            Singleton<GameManager>.Instance.SavedData.currentCharacterIndexSemis = semis.ToArray();
-            Singleton<GameManager>.Instance.SaveGame();
+            GameManager.Instance.SavedData.currentCharacterIndexSemis = semis.ToArray();
+            GameManager.Instance.SaveGame();
             currentFight = semis[0];
             championshipLevelEnded = false;
             if (currentFight.winner == 1)
             {
-                Singleton<PopupManager>.Instance.ShowPopup<YouDefeatedPopUp>();
+                PopupManager.Instance.ShowPopup<YouDefeatedPopUp>();
             }
         }
         else
         {
 
-            if (Singleton<GameManager>.Instance.SavedData.currentCharacterIndexSemis[1].winner < 1)
+            if (GameManager.Instance.SavedData.currentCharacterIndexSemis[1].winner < 1)
             {
-                Singleton<GameManager>.Instance.SavedData.currentCharacterIndexSemis[1].winner = UnityEngine.Random.Range(1, 3);
+                GameManager.Instance.SavedData.currentCharacterIndexSemis[1].winner = UnityEngine.Random.Range(1, 3);
             }
-            if (Singleton<GameManager>.Instance.SavedData.currentCharacterIndexSemis[1].winner != 0)
+            if (GameManager.Instance.SavedData.currentCharacterIndexSemis[1].winner != 0)
             {
-                int g = Singleton<GameManager>.Instance.SavedData.currentCharacterIndexSemis[1].winner == 1 ? (2) : (3);
+                int g = GameManager.Instance.SavedData.currentCharacterIndexSemis[1].winner == 1 ? (2) : (3);
                 if(g != 0)
                     portraitSemis[g].transform.GetChild(0).gameObject.SetActive(true);
             }
@@ -197,14 +197,14 @@ public  class StoryFightTree : MonoBehaviour
         {
             if (i == 0 || i % 2 == 0)
             {
-                if (Singleton<GameManager>.Instance.SavedData.currentCharacterIndexFinal.Length < 1)
+                if (GameManager.Instance.SavedData.currentCharacterIndexFinal.Length < 1)
                 {
-                    Fight[] fights = new Fight[] { Singleton<GameManager>.Instance.SavedData.currentCharacterIndexSemis[i], Singleton<GameManager>.Instance.SavedData.currentCharacterIndexSemis[i + 1] };
+                    Fight[] fights = new Fight[] { GameManager.Instance.SavedData.currentCharacterIndexSemis[i], GameManager.Instance.SavedData.currentCharacterIndexSemis[i + 1] };
                     fight = NextFight(fights, 3);
                 }
                 else
                 {
-                    fight = Singleton<GameManager>.Instance.SavedData.currentCharacterIndexFinal[j];
+                    fight = GameManager.Instance.SavedData.currentCharacterIndexFinal[j];
                 }
                 j++;
                 portraitFinal[i].GetComponent<Image>().sprite = GameManager.Get<BoxerManager>().boxerSet.Boxers[fight.characterIdentifier1].CharacterInfo.Portrait;
@@ -217,30 +217,30 @@ public  class StoryFightTree : MonoBehaviour
                 }
                 if(fight.winner == 1)
                 {
-                    Singleton<PopupManager>.Instance.ShowPopup<YouDefeatedPopUp>();
+                    PopupManager.Instance.ShowPopup<YouDefeatedPopUp>();
                 }
 
             }
         }
-        if (Singleton<GameManager>.Instance.SavedData.currentCombatIndex == 2)
+        if (GameManager.Instance.SavedData.currentCombatIndex == 2)
         {
-            Singleton<GameManager>.Instance.SavedData.currentCharacterIndexFinal = final.ToArray();
-            Singleton<GameManager>.Instance.SaveGame();
+            GameManager.Instance.SavedData.currentCharacterIndexFinal = final.ToArray();
+            GameManager.Instance.SaveGame();
             currentFight = final[0];
             championshipLevelEnded = false;
         }
         else
         {
-            int g = Singleton<GameManager>.Instance.SavedData.currentCharacterIndexFinal[0].winner == 1 ?
-                Singleton<GameManager>.Instance.SavedData.currentCharacterIndexFinal[0].characterIdentifier2 : Singleton<GameManager>.Instance.SavedData.currentCharacterIndexFinal[0].characterIdentifier1;
+            int g = GameManager.Instance.SavedData.currentCharacterIndexFinal[0].winner == 1 ?
+                GameManager.Instance.SavedData.currentCharacterIndexFinal[0].characterIdentifier2 : GameManager.Instance.SavedData.currentCharacterIndexFinal[0].characterIdentifier1;
 
             portraitWinner.GetComponent<Image>().sprite = GameManager.Get<BoxerManager>().boxerSet.Boxers[g].CharacterInfo.Portrait;
             championshipLevelEnded = true;
             Debug.Log("PEPE MIERDA MEMEMEMEMEM ");
-            Singleton<GameManager>.Instance.SavedData.currentCharacterIndexFinal = new Fight[0];
-            Singleton<GameManager>.Instance.SavedData.currentCharacterIndexSemis = new Fight[0];
-            Singleton<GameManager>.Instance.SavedData.currentCharacterIndexQuarters = new Fight[0];
-            Singleton<GameManager>.Instance.SavedData.currentCombatIndex = 0;
+            GameManager.Instance.SavedData.currentCharacterIndexFinal = new Fight[0];
+            GameManager.Instance.SavedData.currentCharacterIndexSemis = new Fight[0];
+            GameManager.Instance.SavedData.currentCharacterIndexQuarters = new Fight[0];
+            GameManager.Instance.SavedData.currentCombatIndex = 0;
      
         }
     }

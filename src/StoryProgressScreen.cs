@@ -81,7 +81,7 @@ public class StoryProgressScreen : BaseScreen {
             // by one.
             if (GameManager.Instance.SavedData.currentStoryModeChapter == 5)
             {
-                Singleton<PopupManager>.Instance.ShowPopup<WinChampionshipPopUp>();
+                PopupManager.Instance.ShowPopup<WinChampionshipPopUp>();
                 GameManager.Instance.SavedData.currentStoryModeChapter = 0;
                 GameManager.Instance.SavedData.prestige += 1;
 
@@ -101,7 +101,7 @@ public class StoryProgressScreen : BaseScreen {
             }
             else
             {
-                Singleton<PopupManager>.Instance.ShowPopup<WinStagePopUp>();
+                PopupManager.Instance.ShowPopup<WinStagePopUp>();
             }
             // The prestige text and stars are refreshed, as prestige may just have changed.
             SetUpPanel(true);
@@ -111,7 +111,7 @@ public class StoryProgressScreen : BaseScreen {
             SetUpPanel(true);
             continueButton.interactable = true;
             // The next fight waits while the defeat popup is open.
-            if (GameManager.Instance.nextFight && !Singleton<PopupManager>.Instance.HasPopup<YouDefeatedPopUp>())
+            if (GameManager.Instance.nextFight && !PopupManager.Instance.HasPopup<YouDefeatedPopUp>())
             {
                 ContinueButtonAction();
             }
@@ -125,7 +125,7 @@ public class StoryProgressScreen : BaseScreen {
 
     public void BackButtonAction()
     {
-        Singleton<ScreenManager>.Instance.ShowScreen<StorySelectionScreen>();
+        ScreenManager.Instance.ShowScreen<StorySelectionScreen>();
     }
 
     public void ContinueButtonAction()
@@ -133,10 +133,10 @@ public class StoryProgressScreen : BaseScreen {
         // Both checks may show a popup; the fight starts only when energy and health are both
         // nonzero.
         if(GameManager.Instance.SavedData.currentEnergy == 0)
-            Singleton<PopupManager>.Instance.ShowPopup<NotEnoughtEnergyPopUp>();
+            PopupManager.Instance.ShowPopup<NotEnoughtEnergyPopUp>();
         
         if(GameManager.Instance.SavedData.storyModeHealth == 0)
-            Singleton<PopupManager>.Instance.ShowPopup<NotEnoughtHealPopUp>();
+            PopupManager.Instance.ShowPopup<NotEnoughtHealPopUp>();
 
         if (GameManager.Instance.SavedData.storyModeHealth != 0 && GameManager.Instance.SavedData.currentEnergy != 0)
         {
@@ -206,7 +206,7 @@ public class StoryProgressScreen : BaseScreen {
             print("Ya estas lleno de vida Popup!");
         }
         if(GameManager.Instance.SavedData.medikits == 0)
-            Singleton<PopupManager>.Instance.ShowPopup<NotEnoughtMedikitsPopUp>();
+            PopupManager.Instance.ShowPopup<NotEnoughtMedikitsPopUp>();
 
         if (GameManager.Instance.SavedData.storyModeHealth != GameManager.Instance.SavedData.MaxHP() && GameManager.Instance.SavedData.medikits != 0)
         {

@@ -27,14 +27,14 @@ public class StorySelectionScreen : BaseScreen
         continueButton.interactable = false;
         // Prestige indexes both name arrays directly, so each array needs at least prestige+1
         // entries.
-        championshipLevel.text = Singleton<GameManager>.Instance.SavedData.language == "en" ?
-            Singleton<GameManager>.Instance.engChampionshipNames[Singleton<GameManager>.Instance.SavedData.prestige] :
-            Singleton<GameManager>.Instance.espChampionshipNames[Singleton<GameManager>.Instance.SavedData.prestige];
+        championshipLevel.text = GameManager.Instance.SavedData.language == "en" ?
+            GameManager.Instance.engChampionshipNames[GameManager.Instance.SavedData.prestige] :
+            GameManager.Instance.espChampionshipNames[GameManager.Instance.SavedData.prestige];
 
         for (int i = 0; i < stars.Length; i++)
         {
             // Stars are cumulative: prestige 2 lights stars 0, 1 and 2.
-            bool active = i <= Singleton<GameManager>.Instance.SavedData.prestige ? true : false;
+            bool active = i <= GameManager.Instance.SavedData.prestige ? true : false;
             stars[i].SetActive(active);
         }
 
@@ -42,19 +42,19 @@ public class StorySelectionScreen : BaseScreen
         {
             // The three branches below split every index into before, after or equal to the saved
             // chapter, so each button gets exactly one state.
-            if (i < Singleton<GameManager>.Instance.SavedData.currentStoryModeChapter)
+            if (i < GameManager.Instance.SavedData.currentStoryModeChapter)
             {
                 buttons[i].GetComponent<Button>().interactable = false;
                 buttons[i].won.SetActive(true);
                 buttons[i].locked.SetActive(false);
             }
-            if (i > Singleton<GameManager>.Instance.SavedData.currentStoryModeChapter)
+            if (i > GameManager.Instance.SavedData.currentStoryModeChapter)
             {
                 buttons[i].GetComponent<Button>().interactable = false;
                 buttons[i].locked.SetActive(true);
                 buttons[i].won.SetActive(false);
             }
-            if (i == Singleton<GameManager>.Instance.SavedData.currentStoryModeChapter)
+            if (i == GameManager.Instance.SavedData.currentStoryModeChapter)
             {
                 buttons[i].GetComponent<Button>().interactable = true;
                 buttons[i].locked.SetActive(false);
@@ -65,7 +65,7 @@ public class StorySelectionScreen : BaseScreen
 
     public void BackButtonAction()
     {
-        Singleton<ScreenManager>.Instance.ShowScreen<MainScreen>();
+        ScreenManager.Instance.ShowScreen<MainScreen>();
     }
 
     public void ContinueButtonAction()
@@ -75,9 +75,9 @@ public class StorySelectionScreen : BaseScreen
         GameManager.Get<StoryModeManager>().selectedChapter = selectedChapter;
         // Stores the chosen chapter's Identifier as the saved progress index, so Identifier has to
         // match the button index used in Awake.
-        Singleton<GameManager>.Instance.SavedData.currentStoryModeChapter = selectedChapter.Identifier;
-        Debug.Log("SET TO:"+ Singleton<GameManager>.Instance.SavedData.currentStoryModeChapter);
-        Singleton<ScreenManager>.Instance.ShowScreen<StoryProgressScreen>();
+        GameManager.Instance.SavedData.currentStoryModeChapter = selectedChapter.Identifier;
+        Debug.Log("SET TO:"+ GameManager.Instance.SavedData.currentStoryModeChapter);
+        ScreenManager.Instance.ShowScreen<StoryProgressScreen>();
     }
 
     public void ChapterButtonAction(int chapterIndex)

@@ -21,7 +21,7 @@ public class SurvivalOpponentPrefab: MonoBehaviour
     /// </summary>
     public void SetUp(int roundNumber, Sprite boxerPortrait, string boxerName, bool winIcon, int stars)
     {
-        this.roundNumber.text = Singleton<GameManager>.Instance.SavedData.language == "en" ? "Round"+ (roundNumber + 1).ToString() : "Ronda" + (roundNumber+1).ToString();
+        this.roundNumber.text = GameManager.Instance.SavedData.language == "en" ? "Round"+ (roundNumber + 1).ToString() : "Ronda" + (roundNumber+1).ToString();
         if(boxerPortrait != null)
         this.boxerPortrait.sprite = boxerPortrait;
         this.boxerName.text = boxerName;

@@ -46,13 +46,13 @@ public class SurvivalProgressScreen : BaseScreen
     public static SurvivalProgressScreen me;
     void SetUpPanel()
     {
-        characterName.text = Singleton<GameManager>.Instance.SavedData.characterName;
-        strenght.text = Singleton<GameManager>.Instance.ExpirienceToStats(Singleton<GameManager>.Instance.SavedData.strenghtExpirience).ToString();
-        endurance.text = Singleton<GameManager>.Instance.ExpirienceToStats(Singleton<GameManager>.Instance.SavedData.enduranceExpirience).ToString();
-        agility.text = Singleton<GameManager>.Instance.ExpirienceToStats(Singleton<GameManager>.Instance.SavedData.speedExpirience).ToString();
+        characterName.text = GameManager.Instance.SavedData.characterName;
+        strenght.text = GameManager.Instance.ExpirienceToStats(GameManager.Instance.SavedData.strenghtExpirience).ToString();
+        endurance.text = GameManager.Instance.ExpirienceToStats(GameManager.Instance.SavedData.enduranceExpirience).ToString();
+        agility.text = GameManager.Instance.ExpirienceToStats(GameManager.Instance.SavedData.speedExpirience).ToString();
 
-        int hp = Singleton<GameManager>.Instance.SavedData.survivalModeHealth;
-        int maxHP = Singleton<GameManager>.Instance.SavedData.MaxHP();
+        int hp = GameManager.Instance.SavedData.survivalModeHealth;
+        int maxHP = GameManager.Instance.SavedData.MaxHP();
         // Integer percent, rounded down: 55 of 200 HP shows 27%. MaxHP must not be zero.
         int healthPCT = (hp * 100) / maxHP;
         health.text = healthPCT + "%";
@@ -60,17 +60,17 @@ public class SurvivalProgressScreen : BaseScreen
         healthBarFill.fillAmount = healthPCT * 0.01f;
 
         // Rounds are stored zero-based and shown one-based.
-        nextRound.text = Singleton<GameManager>.Instance.SavedData.language == "en" ? "Next Round: " + (Singleton<GameManager>.Instance.SavedData.currentSurvivalRound + 1) :
-            "Siguiente Ronda: " + (Singleton<GameManager>.Instance.SavedData.currentSurvivalRound + 1);
-        bestScore.text = Singleton<GameManager>.Instance.SavedData.language == "en" ? "(Best Score: " + (Singleton<GameManager>.Instance.SavedData.bestSurvivalRound + 1) + ")" :
-            "(Mejor Puntuación: " + (Singleton<GameManager>.Instance.SavedData.bestSurvivalRound + 1) + ")";
+        nextRound.text = GameManager.Instance.SavedData.language == "en" ? "Next Round: " + (GameManager.Instance.SavedData.currentSurvivalRound + 1) :
+            "Siguiente Ronda: " + (GameManager.Instance.SavedData.currentSurvivalRound + 1);
+        bestScore.text = GameManager.Instance.SavedData.language == "en" ? "(Best Score: " + (GameManager.Instance.SavedData.bestSurvivalRound + 1) + ")" :
+            "(Mejor Puntuación: " + (GameManager.Instance.SavedData.bestSurvivalRound + 1) + ")";
 
         // A run at zero health cannot go on, so Continue is disabled and the defeat popup is
         // shown.
-        if (Singleton<GameManager>.Instance.SavedData.survivalModeHealth == 0)
+        if (GameManager.Instance.SavedData.survivalModeHealth == 0)
         {
             continueButton.interactable = false;
-            Singleton<PopupManager>.Instance.ShowPopup<SurvivalDefeatedPopUp>();
+            PopupManager.Instance.ShowPopup<SurvivalDefeatedPopUp>();
         }
 
     }
@@ -83,7 +83,7 @@ public class SurvivalProgressScreen : BaseScreen
         me = this;
 
         SetUpPanel();
-        foreach (Fight i in Singleton<GameManager>.Instance.SavedData.currentSurvivalFights)
+        foreach (Fight i in GameManager.Instance.SavedData.currentSurvivalFights)
         {
             GameObject g = Instantiate(opponentPrefab);
             g.GetComponent<SurvivalOpponentPrefab>().SetUp(i.stageLeveL, GameManager.Get<BoxerManager>().boxerSet.Boxers[i.characterIdentifier2].CharacterInfo.Portrait
@@ -104,17 +104,17 @@ public class SurvivalProgressScreen : BaseScreen
         opp.transform.localScale = new Vector3(1, 1, 1);
 
         GameObject opp2 = Instantiate(opponentPrefab);
-        string name = Singleton<GameManager>.Instance.SavedData.language == "en" ? "Unknown" : "Desconocido";
-        opp2.GetComponent<SurvivalOpponentPrefab>().SetUp(Singleton<GameManager>.Instance.SavedData.currentSurvivalRound + 1, null
+        string name = GameManager.Instance.SavedData.language == "en" ? "Unknown" : "Desconocido";
+        opp2.GetComponent<SurvivalOpponentPrefab>().SetUp(GameManager.Instance.SavedData.currentSurvivalRound + 1, null
                 , name, false, 9);
         opp2.transform.parent = opponentContainer;
         opp2.transform.localScale = new Vector3(1, 1, 1);
         // Auto-starts the next bout when the previous scene asked for it, unless SetUpPanel just
         // disabled Continue.
-        if(Singleton<GameManager>.Instance.nextFight && continueButton.interactable)
+        if(GameManager.Instance.nextFight && continueButton.interactable)
         {
             ContinueButtonAction();
-            Singleton<GameManager>.Instance.nextFight = false;
+            GameManager.Instance.nextFight = false;
         }
     }
 
@@ -125,11 +125,11 @@ public class SurvivalProgressScreen : BaseScreen
             Fight s = new Fight();
             // Random.Range with ints excludes the max: round 0 gives levels 0 or 1, round 4 gives
             // 3 to 5, and from round 9 on gives 8.
-            int championshipLevelMin = Singleton<GameManager>.Instance.SavedData.currentSurvivalRound == 0 ? 0 : (Singleton<GameManager>.Instance.SavedData.currentSurvivalRound > 8 ? 8 : Singleton<GameManager>.Instance.SavedData.currentSurvivalRound - 1);
-            int championshipLevelMax = Singleton<GameManager>.Instance.SavedData.currentSurvivalRound > 8 ? 9 : Singleton<GameManager>.Instance.SavedData.currentSurvivalRound + 2;
+            int championshipLevelMin = GameManager.Instance.SavedData.currentSurvivalRound == 0 ? 0 : (GameManager.Instance.SavedData.currentSurvivalRound > 8 ? 8 : GameManager.Instance.SavedData.currentSurvivalRound - 1);
+            int championshipLevelMax = GameManager.Instance.SavedData.currentSurvivalRound > 8 ? 9 : GameManager.Instance.SavedData.currentSurvivalRound + 2;
             int b = Random.Range(championshipLevelMin, championshipLevelMax);
             s.championshipLeveL = b;
-            s.stageLeveL = Singleton<GameManager>.Instance.SavedData.currentSurvivalRound;
+            s.stageLeveL = GameManager.Instance.SavedData.currentSurvivalRound;
             // Integer range 1..11; index 0 is the player's boxer, so the opponent is never the
             // player.
             s.characterIdentifier2 = Random.Range(1, 12);
@@ -139,24 +139,24 @@ public class SurvivalProgressScreen : BaseScreen
 
     public void BackButtonAction()
     {
-        Singleton<ScreenManager>.Instance.ShowScreen<VersusModeScreen>();
+        ScreenManager.Instance.ShowScreen<VersusModeScreen>();
     }
 
     public void ContinueButtonAction()
     {
-        if (Singleton<GameManager>.Instance.SavedData.currentEnergy == 0)
+        if (GameManager.Instance.SavedData.currentEnergy == 0)
         {
-            Singleton<PopupManager>.Instance.ShowPopup<NotEnoughtEnergyPopUp>();
+            PopupManager.Instance.ShowPopup<NotEnoughtEnergyPopUp>();
 
         }
-        if (Singleton<GameManager>.Instance.SavedData.survivalModeHealth == 0)
+        if (GameManager.Instance.SavedData.survivalModeHealth == 0)
         {
-            Singleton<PopupManager>.Instance.ShowPopup<NotEnoughtHealPopUp>();
+            PopupManager.Instance.ShowPopup<NotEnoughtHealPopUp>();
 
         }
         // Both popups above can show together; the fight starts only when energy and health are
         // both nonzero.
-        if (Singleton<GameManager>.Instance.SavedData.survivalModeHealth != 0 && Singleton<GameManager>.Instance.SavedData.currentEnergy != 0)
+        if (GameManager.Instance.SavedData.survivalModeHealth != 0 && GameManager.Instance.SavedData.currentEnergy != 0)
         {
             FightSetUp();
             SceneManager.LoadScene("FightScene");
@@ -177,7 +177,7 @@ public class SurvivalProgressScreen : BaseScreen
     public void PickGloves(int id)
     {
         FightManager.glovesPlayerID = id;
-        playerGloves.sprite = Singleton<GameManager>.Instance.glovesIcons[id];
+        playerGloves.sprite = GameManager.Instance.glovesIcons[id];
         playerGloves.gameObject.SetActive(true);
         glovesWearMenu.SetActive(false);
     }
@@ -185,7 +185,7 @@ public class SurvivalProgressScreen : BaseScreen
     public void PickPants(int id)
     {
         FightManager.pantsPlayerID = id;
-        playerPants.sprite = Singleton<GameManager>.Instance.pantsIcons[id];
+        playerPants.sprite = GameManager.Instance.pantsIcons[id];
         playerPants.gameObject.SetActive(true);
         pantsWearMenu.SetActive(false);
     }
@@ -196,7 +196,7 @@ public class SurvivalProgressScreen : BaseScreen
         // A copy, so the bonus below stays with this fight and not with the boxer set.
         FightManager.enemy = Instantiate(GameManager.Get<BoxerManager>().boxerSet.Boxers[currentFight.characterIdentifier2].CharacterInfo);
         FightManager.stage = GameManager.Get<StageManager>().stageSet.Stages[Random.Range(0,5)].StageInfo;
-        FightManager.playerHealth = Singleton<GameManager>.Instance.SavedData.survivalModeHealth;
+        FightManager.playerHealth = GameManager.Instance.SavedData.survivalModeHealth;
         FightManager.fightType = FightType.Survival;
         FightManager.glovesFoeID = 0;
         FightManager.pantsFoeID = 0;
@@ -212,28 +212,28 @@ public class SurvivalProgressScreen : BaseScreen
 
     public void OnClickHeal()
     {
-        if (Singleton<GameManager>.Instance.SavedData.survivalModeHealth == Singleton<GameManager>.Instance.SavedData.MaxHP())
+        if (GameManager.Instance.SavedData.survivalModeHealth == GameManager.Instance.SavedData.MaxHP())
         {
             Debug.Log("Ya estas lleno de vida Popup!");
         }
-        if (Singleton<GameManager>.Instance.SavedData.medikits == 0)
+        if (GameManager.Instance.SavedData.medikits == 0)
         {
-            Singleton<PopupManager>.Instance.ShowPopup<NotEnoughtMedikitsPopUp>();
+            PopupManager.Instance.ShowPopup<NotEnoughtMedikitsPopUp>();
         }
         // Healing also needs health above zero; a defeated run cannot be revived with a medikit.
-        if (Singleton<GameManager>.Instance.SavedData.survivalModeHealth != Singleton<GameManager>.Instance.SavedData.MaxHP() && Singleton<GameManager>.Instance.SavedData.medikits != 0 && Singleton<GameManager>.Instance.SavedData.survivalModeHealth != 0)
+        if (GameManager.Instance.SavedData.survivalModeHealth != GameManager.Instance.SavedData.MaxHP() && GameManager.Instance.SavedData.medikits != 0 && GameManager.Instance.SavedData.survivalModeHealth != 0)
         {
-            Singleton<GameManager>.Instance.SavedData.medikits--;
+            GameManager.Instance.SavedData.medikits--;
             // Each kit restores a third of max HP, rounded down, capped at max below: 250/300 plus
             // 100 becomes 300.
-            Singleton<GameManager>.Instance.SavedData.survivalModeHealth += Singleton<GameManager>.Instance.SavedData.MaxHP() / 3;
-            if (Singleton<GameManager>.Instance.SavedData.survivalModeHealth > Singleton<GameManager>.Instance.SavedData.MaxHP())
+            GameManager.Instance.SavedData.survivalModeHealth += GameManager.Instance.SavedData.MaxHP() / 3;
+            if (GameManager.Instance.SavedData.survivalModeHealth > GameManager.Instance.SavedData.MaxHP())
             {
-                Singleton<GameManager>.Instance.SavedData.survivalModeHealth = Singleton<GameManager>.Instance.SavedData.MaxHP();
+                GameManager.Instance.SavedData.survivalModeHealth = GameManager.Instance.SavedData.MaxHP();
             }
             SetUpPanel();
             // Saves right away so the used kit and new health persist together.
-            Singleton<GameManager>.Instance.SaveGame();
+            GameManager.Instance.SaveGame();
         }
     }
 }

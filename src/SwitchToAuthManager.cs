@@ -25,9 +25,9 @@ public class SwitchToAuthManager : Singleton<SwitchToAuthManager>
 	public void CheckIfConnectedToAuth()
 	{
 		// Only guests are asked; an authenticated player gets no popup.
-		if (IberianIdentity.Singleton<IberianSystem.IdentityManager>.Instance.IsGuest)
+		if (IberianSystem.IdentityManager.Instance.IsGuest)
 		{
-			YesNoPopup yesNoPopup = Singleton<PopupManager>.Instance.ShowPopup<YesNoPopup>();
+			YesNoPopup yesNoPopup = PopupManager.Instance.ShowPopup<YesNoPopup>();
 			yesNoPopup.TitleText = Localization.GetString("Popup.WantToConnectAuth.Title");
 			yesNoPopup.CaptionText = Localization.GetStringFormatted(Localization.CurrentLanguage, "Popup.WantToConnectAuth.Caption", "Google Play");
 			yesNoPopup.NegativeButtonText = Localization.GetString("Popup.WantToConnectAuth.Later");
@@ -42,19 +42,19 @@ public class SwitchToAuthManager : Singleton<SwitchToAuthManager>
 
 	public void Switch()
 	{
-		m_waitingPopUp = Singleton<PopupManager>.Instance.ShowPopup<WaitingPopup>();
+		m_waitingPopUp = PopupManager.Instance.ShowPopup<WaitingPopup>();
 		m_waitingPopUp.CaptionText = Localization.GetString("Popup.WaitingToConnect.1");
 		// Started by name because StopCoroutine with a string only stops coroutines started that
 		// way.
 		StartCoroutine("DinamicLoadingText");
 		// Removing before adding keeps one subscription each, so calling Switch twice does not run
 		// the handlers twice.
-		IberianIdentity.Singleton<IberianSystem.IdentityManager>.Instance.OnSwitchComplete -= OnSwitchCompleted;
-		IberianIdentity.Singleton<IberianSystem.IdentityManager>.Instance.OnSwitchFail -= OnSwitchFailed;
-		IberianIdentity.Singleton<IberianSystem.IdentityManager>.Instance.OnSwitchComplete += OnSwitchCompleted;
-		IberianIdentity.Singleton<IberianSystem.IdentityManager>.Instance.OnSwitchFail += OnSwitchFailed;
-		IberianIdentity.Singleton<IberianSystem.IdentityManager>.Instance.SwitchToAuthenticated(typeof(SavedData));
-		IberianIdentity.Singleton<IberianSystem.IdentityManager>.Instance.calculateGameValue = WorthCalculator;
+		IberianSystem.IdentityManager.Instance.OnSwitchComplete -= OnSwitchCompleted;
+		IberianSystem.IdentityManager.Instance.OnSwitchFail -= OnSwitchFailed;
+		IberianSystem.IdentityManager.Instance.OnSwitchComplete += OnSwitchCompleted;
+		IberianSystem.IdentityManager.Instance.OnSwitchFail += OnSwitchFailed;
+		IberianSystem.IdentityManager.Instance.SwitchToAuthenticated(typeof(SavedData));
+		IberianSystem.IdentityManager.Instance.calculateGameValue = WorthCalculator;
 	}
 
 	/// <summary>
@@ -77,16 +77,16 @@ public class SwitchToAuthManager : Singleton<SwitchToAuthManager>
 	{
 		StopCoroutine("DinamicLoadingText");
 		m_waitingPopUp.ForceClose();
-		IberianIdentity.Singleton<IberianSystem.IdentityManager>.Instance.OnSwitchComplete -= OnSwitchCompleted;
-		IberianIdentity.Singleton<IberianSystem.IdentityManager>.Instance.OnSwitchFail -= OnSwitchFailed;
+		IberianSystem.IdentityManager.Instance.OnSwitchComplete -= OnSwitchCompleted;
+		IberianSystem.IdentityManager.Instance.OnSwitchFail -= OnSwitchFailed;
 		// A null result keeps the current SavedData and language.
 		if (playerData != null)
 		{
-			Singleton<GameManager>.Instance.SavedData = (SavedData)playerData;
-			Localization.CurrentLanguage = Singleton<GameManager>.Instance.SavedData.language;
+			GameManager.Instance.SavedData = (SavedData)playerData;
+			Localization.CurrentLanguage = GameManager.Instance.SavedData.language;
 		}
 		PlayerPrefs.SetInt(Preloader.authModeKey, 1);
-		MessageBoxPopup messageBoxPopup = Singleton<PopupManager>.Instance.ShowPopup<MessageBoxPopup>();
+		MessageBoxPopup messageBoxPopup = PopupManager.Instance.ShowPopup<MessageBoxPopup>();
 		messageBoxPopup.TitleText = Localization.GetString("Popup.ConnectedWithSuccess.Title");
 		messageBoxPopup.CaptionText = Localization.GetString("Popup.ConnectedWithSuccess.Caption");
 		messageBoxPopup.ButtonText = Localization.GetString("Popup.ConnectedWithSuccess.Continue");
@@ -96,17 +96,17 @@ public class SwitchToAuthManager : Singleton<SwitchToAuthManager>
 		}
 		// Runs after the listeners, so it saves whatever SavedData the game manager holds then,
 		// including data loaded above.
-		IberianIdentity.Singleton<IberianSystem.IdentityManager>.Instance.Save(Singleton<GameManager>.Instance.SavedData);
+		IberianSystem.IdentityManager.Instance.Save(GameManager.Instance.SavedData);
 	}
 
 	private void OnSwitchFailed(string failMessage)
 	{
 		StopCoroutine("DinamicLoadingText");
 		m_waitingPopUp.ForceClose();
-		IberianIdentity.Singleton<IberianSystem.IdentityManager>.Instance.OnSwitchComplete -= OnSwitchCompleted;
-		IberianIdentity.Singleton<IberianSystem.IdentityManager>.Instance.OnSwitchFail -= OnSwitchFailed;
+		IberianSystem.IdentityManager.Instance.OnSwitchComplete -= OnSwitchCompleted;
+		IberianSystem.IdentityManager.Instance.OnSwitchFail -= OnSwitchFailed;
 		Debug.Log("Switch to authenticated fail: " + failMessage);
-		MessageBoxPopup messageBoxPopup = Singleton<PopupManager>.Instance.ShowPopup<MessageBoxPopup>();
+		MessageBoxPopup messageBoxPopup = PopupManager.Instance.ShowPopup<MessageBoxPopup>();
 		messageBoxPopup.TitleText = Localization.GetString("Popup.ConnectedWithFailure.Title");
 		messageBoxPopup.CaptionText = Localization.GetString("Popup.ConnectedWithFailure.Caption");
 		messageBoxPopup.ButtonText = Localization.GetString("Popup.ConnectedWithFailure.Continue");

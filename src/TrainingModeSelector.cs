@@ -21,7 +21,7 @@ public class TrainingModeSelector : MonoBehaviour
     {
         
 
-        Singleton<AdsManager>.Instance.DestroyBanner();
+        AdsManager.Instance.DestroyBanner();
 
         StageInfo stageInfo = null;
         // Stage index follows the type: 0 strength, 1 endurance, 2 speed.
@@ -57,19 +57,19 @@ public class TrainingModeSelector : MonoBehaviour
 
     private void Start()
     {
-        Singleton<GameManager>.Instance.TurnSound(Singleton<GameManager>.Instance.SavedData.soundOn);
-        Singleton<GameManager>.Instance.TurnMusic(Singleton<GameManager>.Instance.SavedData.musicOn);
+        GameManager.Instance.TurnSound(GameManager.Instance.SavedData.soundOn);
+        GameManager.Instance.TurnMusic(GameManager.Instance.SavedData.musicOn);
     }
 
     private void FixedUpdate()
     {
         // Time spent in training keeps counting toward the next interstitial.
-        Singleton<AdsManager>.Instance.timeForNextFightIntersticial += Time.fixedDeltaTime;
+        AdsManager.Instance.timeForNextFightIntersticial += Time.fixedDeltaTime;
     }
 
     public void PauseGame()
     {
         Debug.Log("pause");
-        var succes = Singleton<PopupManager>.Instance.ShowPopup<PausePopUp>();
+        var succes = PopupManager.Instance.ShowPopup<PausePopUp>();
     }
 }

@@ -101,8 +101,8 @@ public class TutorialManager : MonoBehaviour
     public IEnumerator Intro()
     {
         CharacterInstantiator.me.CpuInputs.GetComponent<CPUInputs>().StopCpu();
-        var title = Singleton<GameManager>.Instance.SavedData.language == "en" ? "Welcome to tutorial mode" : "Bienvenido al modo tutorial";
-        var content = Singleton<GameManager>.Instance.SavedData.language == "en" ? "Lets prove your skills." : "Vamos a comprobar tus habilidades.";
+        var title = GameManager.Instance.SavedData.language == "en" ? "Welcome to tutorial mode" : "Bienvenido al modo tutorial";
+        var content = GameManager.Instance.SavedData.language == "en" ? "Lets prove your skills." : "Vamos a comprobar tus habilidades.";
         ShowCenterPanel(title, content);
         yield return new WaitForSeconds(3);
         CloseCenterPanel();
@@ -111,8 +111,8 @@ public class TutorialManager : MonoBehaviour
     public IEnumerator Step1()
     {
         leftTap.SetActive(true);
-        title = Singleton<GameManager>.Instance.SavedData.language == "en" ? "Step 1: Movement." : "  Paso 1: Movimiento.";
-        content = Singleton<GameManager>.Instance.SavedData.language == "en" ?
+        title = GameManager.Instance.SavedData.language == "en" ? "Step 1: Movement." : "  Paso 1: Movimiento.";
+        content = GameManager.Instance.SavedData.language == "en" ?
             ("Use the" + redColor + " left area" + endColor + " of screen to move player.\n" + redColor + "(Hold Tap)" + endColor) : 
             ("Utiliza el" + redColor + " area de la izquierda" + endColor + " para mover al jugador.\n" + redColor + "(Manten pulsado)" + endColor);
 
@@ -131,8 +131,8 @@ public class TutorialManager : MonoBehaviour
         ShowCenterPanel(title, content);
         while (jabs < 2)
         {
-            title = Singleton<GameManager>.Instance.SavedData.language == "en" ? "Step 2: Launch 2 Jabs." : "Paso 2: Lanza 2 golpes directos.";
-            content = Singleton<GameManager>.Instance.SavedData.language == "en" ?
+            title = GameManager.Instance.SavedData.language == "en" ? "Step 2: Launch 2 Jabs." : "Paso 2: Lanza 2 golpes directos.";
+            content = GameManager.Instance.SavedData.language == "en" ?
             ("Use the" + redColor + " right area" + endColor + " of screen to hit the enemy.\n" + redColor + "(Tap Screen)" + endColor) + "\n" + " Current jabs: (" + jabs + "/2)" :
             ("Utiliza el" + redColor + " area de la derecha" + endColor + " para golpear al enemigo.\n" + redColor + " (Pulsa la pantalla)" + endColor) + " \n" + " Golpes directos actuales: (" + jabs + "/2)";
 
@@ -151,8 +151,8 @@ public class TutorialManager : MonoBehaviour
         ShowCenterPanel(title, content);
         while (leftCrochettes < 2)
         {
-            title = Singleton<GameManager>.Instance.SavedData.language == "en" ? "Step 3: Launch 2 Left Crochettes." : "Paso 3: Lanza 2 Crochettes izquierdos.";
-            content = Singleton<GameManager>.Instance.SavedData.language == "en" ?
+            title = GameManager.Instance.SavedData.language == "en" ? "Step 3: Launch 2 Left Crochettes." : "Paso 3: Lanza 2 Crochettes izquierdos.";
+            content = GameManager.Instance.SavedData.language == "en" ?
             ("Use the" + redColor + " right area" + endColor + " of screen to hit the enemy.\n" + redColor + " (Swipe right)" + endColor) + " \n" + " Current left crochettes: (" + leftCrochettes + "/2)" :
             ("Utiliza el" + redColor + " area de la derecha" + endColor + " para golpear al enemigo.\n" + redColor + "(Desliza hacia la derecha)" + endColor) + "\n" + " Crochettes izquierdos actuales : (" + leftCrochettes + "/2)";
             RefreshPanel(title, content);
@@ -171,8 +171,8 @@ public class TutorialManager : MonoBehaviour
         ShowCenterPanel(title, content);
         while (rightCrochettes < 2)
         {
-            title = Singleton<GameManager>.Instance.SavedData.language == "en" ? "Step 4: Launch 2 Right Crochettes." : "Paso 4: Lanza 2 Crochettes derechos.";
-            content = Singleton<GameManager>.Instance.SavedData.language == "en" ?
+            title = GameManager.Instance.SavedData.language == "en" ? "Step 4: Launch 2 Right Crochettes." : "Paso 4: Lanza 2 Crochettes derechos.";
+            content = GameManager.Instance.SavedData.language == "en" ?
             ("Use the" + redColor + " right area" + endColor + " of screen to hit the enemy.\n" + redColor + "(Swipe left)" + endColor) + " \n" + " Current right crochettes: (" + rightCrochettes + "/2)" :
             ("Utiliza el " + redColor + "area de la derecha" + endColor + " para golpear al enemigo.\n" + redColor + "(Desliza hacia la izquierda)" + endColor) + " \n" + " Crochettes derechos actuales : (" + rightCrochettes + "/2)";
 
@@ -191,8 +191,8 @@ public class TutorialManager : MonoBehaviour
         ShowCenterPanel(title, content);
         while (uppercuts < 2)
         {
-            title = Singleton<GameManager>.Instance.SavedData.language == "en" ? "Step 5: Launch 2 Uppercuts." : "Paso 5: Lanza 2 Ganchos.";
-            content = Singleton<GameManager>.Instance.SavedData.language == "en" ?
+            title = GameManager.Instance.SavedData.language == "en" ? "Step 5: Launch 2 Uppercuts." : "Paso 5: Lanza 2 Ganchos.";
+            content = GameManager.Instance.SavedData.language == "en" ?
             ("Use the " + redColor + "right area" + endColor + " of screen to hit the enemy..\n" + redColor + "(Swipe up)" + endColor) + " \n" + " Current uppercuts: (" + uppercuts + "/2)" :
             ("Utiliza el" + redColor + " area de la derecha" + endColor + " para golpear al enemigo.\n" + redColor + " (Desliza hacia arriba)" + endColor) + " \n" + " Ganchos actuales : (" + uppercuts + "/2)";
 
@@ -206,8 +206,8 @@ public class TutorialManager : MonoBehaviour
     public IEnumerator Step6()
     {
         doubleTap.SetActive(true);
-        var title = Singleton<GameManager>.Instance.SavedData.language == "en" ? "Step 6: How to block." : "Paso 6: Como bloquear.";
-        var content = Singleton<GameManager>.Instance.SavedData.language == "en" ?
+        var title = GameManager.Instance.SavedData.language == "en" ? "Step 6: How to block." : "Paso 6: Como bloquear.";
+        var content = GameManager.Instance.SavedData.language == "en" ?
             ("Use the" + redColor + " right area" + endColor + " of screen to carry out combat actions.\n" + redColor + "(Hold 2 fingers)" + endColor) :
             ("Utiliza el" + redColor + " area de la derecha" + endColor + " para realizar acciones de combate.\n" + redColor + " (Mantén 2 dedos)" + endColor);
 
@@ -222,8 +222,8 @@ public class TutorialManager : MonoBehaviour
         doubleTap.SetActive(true);
         CharacterInstantiator.me.CpuInputs.GetComponent<CPUInputs>().StartCpu();
         blockedHit = false;
-        var title = Singleton<GameManager>.Instance.SavedData.language == "en" ? "Step 7: Block an enemy hit." : "Paso 7: Bloquea un golpe del enemigo.";
-        var content = Singleton<GameManager>.Instance.SavedData.language == "en" ?
+        var title = GameManager.Instance.SavedData.language == "en" ? "Step 7: Block an enemy hit." : "Paso 7: Bloquea un golpe del enemigo.";
+        var content = GameManager.Instance.SavedData.language == "en" ?
             ("Use the" + redColor + " right area" + endColor + " of screen to carry out combat actions.\n" + redColor + "(Hold 2 fingers)" + endColor) :
             ("Utiliza el" + redColor + " area de la derecha" + endColor + " para realizar acciones de combate.\n" + redColor + " (Mantén 2 dedos)" + endColor);
 
@@ -238,8 +238,8 @@ public class TutorialManager : MonoBehaviour
     {
         swipeDown.SetActive(true);
         dodge = false;
-        var title = Singleton<GameManager>.Instance.SavedData.language == "en" ? "Step 8: How to dodge." : "Paso 8: Como esquivar.";
-        var content = Singleton<GameManager>.Instance.SavedData.language == "en" ?
+        var title = GameManager.Instance.SavedData.language == "en" ? "Step 8: How to dodge." : "Paso 8: Como esquivar.";
+        var content = GameManager.Instance.SavedData.language == "en" ?
             ("Use the" + redColor + " right area" + endColor + " of screen to carry out combat actions.\n" + redColor + " (Swipe down)" + endColor) :
             ("Utiliza el " + redColor + "area de la derecha" + endColor + " para realizar acciones de combate.\n" + redColor + " (Desliza hacia abajo)" + endColor);
 
@@ -252,8 +252,8 @@ public class TutorialManager : MonoBehaviour
     {
         ko = true;
         tapsInKO = 0;
-        var title = Singleton<GameManager>.Instance.SavedData.language == "en" ? "Step 9: How K.O. works." : "Paso 9: Como funciona el K.O.";
-        var content = Singleton<GameManager>.Instance.SavedData.language == "en" ? "Let the enemy hit you" : "Deja que el enemigo te golpee";
+        var title = GameManager.Instance.SavedData.language == "en" ? "Step 9: How K.O. works." : "Paso 9: Como funciona el K.O.";
+        var content = GameManager.Instance.SavedData.language == "en" ? "Let the enemy hit you" : "Deja que el enemigo te golpee";
 
         ShowCenterPanel(title, content);
 
@@ -262,13 +262,13 @@ public class TutorialManager : MonoBehaviour
     }
     public IEnumerator End()
     {
-        var title = Singleton<GameManager>.Instance.SavedData.language == "en" ? "Congratulations !" : "¡ Enhorabuena !";
-        var content = Singleton<GameManager>.Instance.SavedData.language == "en" ? "Now you can start fighting !.\n Enjoy it!" : "¡ Ahora puedes empezar a luchar !.\n Disfruta!";
+        var title = GameManager.Instance.SavedData.language == "en" ? "Congratulations !" : "¡ Enhorabuena !";
+        var content = GameManager.Instance.SavedData.language == "en" ? "Now you can start fighting !.\n Enjoy it!" : "¡ Ahora puedes empezar a luchar !.\n Disfruta!";
         ShowCenterPanel(title, content);
         yield return new WaitForSeconds(3);
         CloseCenterPanel();
-        Singleton<GameManager>.Instance.SavedData.isTutorialDone = true;
-        Singleton<GameManager>.Instance.SaveGame();
+        GameManager.Instance.SavedData.isTutorialDone = true;
+        GameManager.Instance.SaveGame();
         UnityEngine.SceneManagement.SceneManager.LoadScene("MainMenu");
     }
 

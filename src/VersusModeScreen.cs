@@ -7,16 +7,16 @@ public class VersusModeScreen : BaseScreen
 {
     public void ArcadeButtonAction()
     {
-        Singleton<ScreenManager>.Instance.ShowScreen<ArcadeModeCharacterPickScreen>();
+        ScreenManager.Instance.ShowScreen<ArcadeModeCharacterPickScreen>();
     }
 
     public void SurvivalButtonAction()
     {
-        Singleton<ScreenManager>.Instance.ShowScreen<SurvivalProgressScreen>();
+        ScreenManager.Instance.ShowScreen<SurvivalProgressScreen>();
     }
 
     public void BackButtonAction()
     {
-        Singleton<ScreenManager>.Instance.ShowScreen<MainScreen>();
+        ScreenManager.Instance.ShowScreen<MainScreen>();
     }
 }

@@ -29,11 +29,11 @@ public class WearButton : MonoBehaviour
         {
             // Lock icon state is refreshed each time the wear menu is enabled, so a purchase shows
             // after reopening it.
-            lockIcon.SetActive(!Singleton<GameManager>.Instance.SavedData.IsGloveUnlocked(id));
+            lockIcon.SetActive(!GameManager.Instance.SavedData.IsGloveUnlocked(id));
         }
         if (isPantItem)
         {
-            lockIcon.SetActive(!Singleton<GameManager>.Instance.SavedData.IsPantUnlocked(id));
+            lockIcon.SetActive(!GameManager.Instance.SavedData.IsPantUnlocked(id));
         }
     }
 
@@ -41,9 +41,9 @@ public class WearButton : MonoBehaviour
     {
         if (isGloveItem)
         {
-            if (!Singleton<GameManager>.Instance.SavedData.IsGloveUnlocked(id))
+            if (!GameManager.Instance.SavedData.IsGloveUnlocked(id))
             {
-                var popUp = Singleton<PopupManager>.Instance.ShowPopup<BuyItemPopup>();
+                var popUp = PopupManager.Instance.ShowPopup<BuyItemPopup>();
                 // The lock icon is passed along so the popup can act on it after a purchase.
                 popUp.SetUpPanel(id, "Gloves", price.ToString(), false,itemIcon, lockIcon);
             }
@@ -67,9 +67,9 @@ public class WearButton : MonoBehaviour
         }
         if (isPantItem)
         {
-            if (!Singleton<GameManager>.Instance.SavedData.IsPantUnlocked(id))
+            if (!GameManager.Instance.SavedData.IsPantUnlocked(id))
             {
-                var popUp = Singleton<PopupManager>.Instance.ShowPopup<BuyItemPopup>();
+                var popUp = PopupManager.Instance.ShowPopup<BuyItemPopup>();
                 popUp.SetUpPanel(id, "Pants", price.ToString(), false,itemIcon, lockIcon);
             }
             else
