@@ -25,33 +25,33 @@ public class AttackHitDetector : MonoBehaviour
     }
 
     /// <summary>
-    /// Runs on the hitbox that was struck. The character owning the attacking part is the target
-    /// variable, and this hitbox's owner takes the hit.
+    /// Runs on the hitbox that was struck. The character owning the attacking part is the other
+    /// collider's, and this hitbox's owner takes the hit.
     /// </summary>
     private void OnTriggerEnter(Collider other)
     {
         AttackHitDetector attackHitDetector = other.GetComponent<AttackHitDetector>();
-        Character targetCharacter = other.GetComponentInParent<Character>();
-        Character attackingCharacter = GetComponentInParent<Character>();
+        Character otherCharacter = other.GetComponentInParent<Character>();
+        Character ownCharacter = GetComponentInParent<Character>();
 
-        Character targetFight = null;
+        Character hitter = null;
 
         //ATTACK
-        if (attackHitDetector != null && targetCharacter.IsAttacking && attackHitDetector.IsAttackingPart)
+        if (attackHitDetector != null && otherCharacter.IsAttacking && attackHitDetector.IsAttackingPart)
         {
             // Cleared first so one swing registers only one hit.
-            targetCharacter.IsAttacking = false;
+            otherCharacter.IsAttacking = false;
 
-            if (attackingCharacter != null)
+            if (ownCharacter != null)
             {
                 // Hides the struck character's hitboxes so overlapping colliders do not trigger
                 // again.
-                for (int i = 0; i < attackingCharacter.HitboxesList.Count; i++)
+                for (int i = 0; i < ownCharacter.HitboxesList.Count; i++)
                 {
-                    attackingCharacter.HitboxesList[i].HideCollider();
+                    ownCharacter.HitboxesList[i].HideCollider();
                 }
 
-                attackingCharacter.ReceiveHit(targetCharacter.Attack.LastUsedSkill);
+                ownCharacter.ReceiveHit(otherCharacter.Attack.LastUsedSkill);
 
                 GameObject hitEffect = Instantiate(GameManager.Instance.hitEffect);
                 hitEffect.transform.position = transform.position;
@@ -64,12 +64,12 @@ public class AttackHitDetector : MonoBehaviour
                     Destroy(hitSound, 0.3f);
                 }
 
-                targetFight = targetCharacter;
+                hitter = otherCharacter;
 
                 //fight data for summary
                 if (FightManager.fightType != FightType.Tutorial)
                 {
-                    if (targetCharacter.IsPlayable)
+                    if (otherCharacter.IsPlayable)
                     {
                         FightManager.me.currentRound.playerSuccessHits++;
                     }
@@ -89,9 +89,9 @@ public class AttackHitDetector : MonoBehaviour
             // Pushes the bag along this part's negative right axis with an impulse of 500.
             other.gameObject.GetComponent<Rigidbody>().AddForce(-transform.right * 500, ForceMode.Impulse);
 
-            for (int i = 0; i < attackingCharacter.HitboxesList.Count; i++)
+            for (int i = 0; i < ownCharacter.HitboxesList.Count; i++)
             {
-                attackingCharacter.HitboxesList[i].HideCollider();
+                ownCharacter.HitboxesList[i].HideCollider();
             }
 
             GameObject bagHitEffect = Instantiate(BoxingBagSceneManager.me.hitEffect);
@@ -105,15 +105,15 @@ public class AttackHitDetector : MonoBehaviour
                 Destroy(bagHitSound, 0.3f);
             }
 
-            BoxingBagSceneManager.me.AddHitOnTarget(attackingCharacter.Attack.LastUsedSkill);
-            targetFight = attackingCharacter;
+            BoxingBagSceneManager.me.AddHitOnTarget(ownCharacter.Attack.LastUsedSkill);
+            hitter = ownCharacter;
         }
 
         // The combo display is told about the fighter whose skill landed, for both a fighter hit
         // and a bag hit.
-        if (targetFight != null)
+        if (hitter != null)
         {
-            AttackBehaviour.ShowCombo(targetFight, targetFight.Attack.LastUsedSkill);
+            AttackBehaviour.ShowCombo(hitter, hitter.Attack.LastUsedSkill);
         }
     }
 }

@@ -38,17 +38,17 @@ public class BattleStats : MonoBehaviour
     private bool winner = false;
 
     /// <summary>
-    /// These are running sums over the rounds, not means. They feed the points decision in
+    /// These are running sums over the rounds. They feed the points decision in
     /// FillData, so FillData must run only once per fight.
     /// </summary>
-    private float averagePlayerHeal = 0f;
-    private float averageEnemyHeal = 0f;
+    private float totalPlayerHeal = 0f;
+    private float totalEnemyHeal = 0f;
 
-    private float averageHitsPlayer = 0f;
-    private float averageHitsEnemy = 0f;
+    private float totalHitsPlayer = 0f;
+    private float totalHitsEnemy = 0f;
 
-    private float playerAverage;
-    private float enemyAverage;
+    private float playerPoints;
+    private float enemyPoints;
 
     /// <summary>
     /// Static so the rewarded-ad callback can find the result panel that was showing when
@@ -77,11 +77,11 @@ public class BattleStats : MonoBehaviour
                 hitsToTarget[i].text = greenColor + FightManager.me.roundsData[i].playerSuccessHits.ToString() + endColor + " / " + redColor + FightManager.me.roundsData[i].enemySuccessHits.ToString() + endColor;
                 KOTimes[i].text = greenColor + FightManager.me.roundsData[i].playerKOnumber.ToString() + endColor + " / " + redColor + FightManager.me.roundsData[i].enemyKOnumber.ToString() + endColor;
 
-                averagePlayerHeal += FightManager.me.roundsData[i].playerHeal;
-                averageHitsPlayer += FightManager.me.roundsData[i].playerSuccessHits;
+                totalPlayerHeal += FightManager.me.roundsData[i].playerHeal;
+                totalHitsPlayer += FightManager.me.roundsData[i].playerSuccessHits;
 
-                averageEnemyHeal += FightManager.me.roundsData[i].enemyHeal;
-                averageHitsEnemy += FightManager.me.roundsData[i].enemySuccessHits;
+                totalEnemyHeal += FightManager.me.roundsData[i].enemyHeal;
+                totalHitsEnemy += FightManager.me.roundsData[i].enemySuccessHits;
             }
         }
 
@@ -96,11 +96,11 @@ public class BattleStats : MonoBehaviour
 
             // Each landed hit is worth two heal points. For example, 60 heal and 10 hits gives 60
             // + 10 * 2 = 80.
-            playerAverage = averagePlayerHeal + averageHitsPlayer * 2;
-            enemyAverage = averageEnemyHeal + averageHitsEnemy * 2;
+            playerPoints = totalPlayerHeal + totalHitsPlayer * 2;
+            enemyPoints = totalEnemyHeal + totalHitsEnemy * 2;
 
             // On a tie the player loses.
-            if (playerAverage > enemyAverage)
+            if (playerPoints > enemyPoints)
             {
                 loser = GameObject.Find("Enemy").GetComponent<Character>();
             }
@@ -152,16 +152,16 @@ public class BattleStats : MonoBehaviour
             {
                 // Arrays cannot grow, so the won fight is appended by copying into a list and
                 // converting back.
-                List<Fight> temporal = new List<Fight>();
+                List<Fight> wonFights = new List<Fight>();
 
                 for (int i = 0; i < GameManager.Instance.SavedData.currentSurvivalFights.Length; i++)
                 {
-                    temporal.Add(GameManager.Instance.SavedData.currentSurvivalFights[i]);
+                    wonFights.Add(GameManager.Instance.SavedData.currentSurvivalFights[i]);
                 }
 
-                temporal.Add(FightManager.currentFight);
+                wonFights.Add(FightManager.currentFight);
 
-                GameManager.Instance.SavedData.currentSurvivalFights = temporal.ToArray();
+                GameManager.Instance.SavedData.currentSurvivalFights = wonFights.ToArray();
 
                 GameManager.Instance.SavedData.currentSurvivalRound++;
             }
@@ -227,12 +227,12 @@ public class BattleStats : MonoBehaviour
     {
         // The reward is read from whichever result panel is showing, and the same experience
         // amount goes to all three stats.
-        GameObject game = win.activeSelf ? win : lose;
+        GameObject resultPanel = win.activeSelf ? win : lose;
 
-        GameManager.Instance.SavedData.enduranceExpirience += game.GetComponent<EndFightReward>().ExpirienceAmount;
-        GameManager.Instance.SavedData.speedExpirience += game.GetComponent<EndFightReward>().ExpirienceAmount;
-        GameManager.Instance.SavedData.strenghtExpirience += game.GetComponent<EndFightReward>().ExpirienceAmount;
-        GameManager.Instance.SavedData.money += game.GetComponent<EndFightReward>().MoneyAmount;
+        GameManager.Instance.SavedData.enduranceExpirience += resultPanel.GetComponent<EndFightReward>().ExpirienceAmount;
+        GameManager.Instance.SavedData.speedExpirience += resultPanel.GetComponent<EndFightReward>().ExpirienceAmount;
+        GameManager.Instance.SavedData.strenghtExpirience += resultPanel.GetComponent<EndFightReward>().ExpirienceAmount;
+        GameManager.Instance.SavedData.money += resultPanel.GetComponent<EndFightReward>().MoneyAmount;
 
         GameManager.Instance.SaveGame();
 
@@ -244,12 +244,12 @@ public class BattleStats : MonoBehaviour
     /// </summary>
     public void NextFight()
     {
-        GameObject game = win.activeSelf ? win : lose;
+        GameObject resultPanel = win.activeSelf ? win : lose;
 
-        GameManager.Instance.SavedData.enduranceExpirience += game.GetComponent<EndFightReward>().ExpirienceAmount;
-        GameManager.Instance.SavedData.speedExpirience += game.GetComponent<EndFightReward>().ExpirienceAmount;
-        GameManager.Instance.SavedData.strenghtExpirience += game.GetComponent<EndFightReward>().ExpirienceAmount;
-        GameManager.Instance.SavedData.money += game.GetComponent<EndFightReward>().MoneyAmount;
+        GameManager.Instance.SavedData.enduranceExpirience += resultPanel.GetComponent<EndFightReward>().ExpirienceAmount;
+        GameManager.Instance.SavedData.speedExpirience += resultPanel.GetComponent<EndFightReward>().ExpirienceAmount;
+        GameManager.Instance.SavedData.strenghtExpirience += resultPanel.GetComponent<EndFightReward>().ExpirienceAmount;
+        GameManager.Instance.SavedData.money += resultPanel.GetComponent<EndFightReward>().MoneyAmount;
 
         if (FightManager.fightType == FightType.Versus)
         {
@@ -278,12 +278,12 @@ public class BattleStats : MonoBehaviour
     /// </summary>
     public void GoFightMenu()
     {
-        GameObject game = win.activeSelf ? win : lose;
+        GameObject resultPanel = win.activeSelf ? win : lose;
 
-        GameManager.Instance.SavedData.enduranceExpirience += game.GetComponent<EndFightReward>().ExpirienceAmount;
-        GameManager.Instance.SavedData.speedExpirience += game.GetComponent<EndFightReward>().ExpirienceAmount;
-        GameManager.Instance.SavedData.strenghtExpirience += game.GetComponent<EndFightReward>().ExpirienceAmount;
-        GameManager.Instance.SavedData.money += game.GetComponent<EndFightReward>().MoneyAmount;
+        GameManager.Instance.SavedData.enduranceExpirience += resultPanel.GetComponent<EndFightReward>().ExpirienceAmount;
+        GameManager.Instance.SavedData.speedExpirience += resultPanel.GetComponent<EndFightReward>().ExpirienceAmount;
+        GameManager.Instance.SavedData.strenghtExpirience += resultPanel.GetComponent<EndFightReward>().ExpirienceAmount;
+        GameManager.Instance.SavedData.money += resultPanel.GetComponent<EndFightReward>().MoneyAmount;
 
         if (FightManager.fightType == FightType.Versus)
         {

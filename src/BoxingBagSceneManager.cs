@@ -76,7 +76,7 @@ public class BoxingBagSceneManager : MonoBehaviour
         player.Enemy = GameObject.Find("BoxerBag").GetComponent<Character>();
         player.transform.localPosition = playerStartPosition;
         player.Inputs = playerInputs;
-        var c = Instantiate(playerInfo.CharacterMesh.gameObject, player.transform.position, Quaternion.identity, player.transform);
+        Instantiate(playerInfo.CharacterMesh.gameObject, player.transform.position, Quaternion.identity, player.transform);
         player.characterInfo = playerInfo;
 
         cameraController = GameObject.FindObjectOfType<CameraController>();
@@ -237,10 +237,10 @@ public class BoxingBagSceneManager : MonoBehaviour
     /// </summary>
     public IEnumerator ClassificateHit()
     {
-        int auxHits = hitsOnTarget;
+        int hitsOnTargetBefore = hitsOnTarget;
 
         yield return new WaitForSeconds(.5f);
-        if (hitsOnTarget == auxHits)
+        if (hitsOnTarget == hitsOnTargetBefore)
         {
             AddMissedHit();
         }

@@ -105,10 +105,10 @@ public class BundleManager : MonoBehaviour
     uriList.AddRange(GameManager.Get<TrainingStageManager>().GetAllURIs());
 
     var loadedAssets = 0;
-    var LoadingPercentage = 0f;
+    var loadedFraction = 0f;
 
     var downloadedAssets = 0;
-    var DownloadingPercentage = 0f;
+    var downloadedFraction = 0f;
 
     foreach (string uri in uriList)
     {
@@ -124,9 +124,9 @@ public class BundleManager : MonoBehaviour
       // Bundles that are already cached still count, so with 4 URIs of which 2 are cached the bar
       // reaches 50% after the second URI without any download.
       downloadedAssets++;
-      DownloadingPercentage = (float) downloadedAssets / (float) uriList.Count;
-      downloadingFill.fillAmount = DownloadingPercentage;
-      downloadingPercentage.text = (DownloadingPercentage * 100f).ToString("0") + "%";
+      downloadedFraction = (float) downloadedAssets / uriList.Count;
+      downloadingFill.fillAmount = downloadedFraction;
+      downloadingPercentage.text = (downloadedFraction * 100f).ToString("0") + "%";
 
       // The error check comes after the progress update, so the failed bundle is still counted in
       // the percentage shown behind the error popup.
@@ -162,9 +162,9 @@ public class BundleManager : MonoBehaviour
       loadedAssets++;
       // The denominator is the URI count rather than the identifier count, so the load bar reaches
       // 100% only when the identifiers match the URIs one for one.
-      LoadingPercentage = (float) loadedAssets / (float) uriList.Count;
-      loadingFill.fillAmount = LoadingPercentage;
-      loadingPercentage.text = (LoadingPercentage * 100f).ToString("0") + "%";
+      loadedFraction = (float) loadedAssets / uriList.Count;
+      loadingFill.fillAmount = loadedFraction;
+      loadingPercentage.text = (loadedFraction * 100f).ToString("0") + "%";
     }
 
     foreach (int identifier in GameManager.Get<StageManager>().StageIdentifiers)
@@ -178,9 +178,9 @@ public class BundleManager : MonoBehaviour
       if (isError) yield break;
       
       loadedAssets++;
-      LoadingPercentage = (float) loadedAssets / (float) uriList.Count;
-      loadingFill.fillAmount = LoadingPercentage;
-      loadingPercentage.text = (LoadingPercentage * 100f).ToString("0") + "%";
+      loadedFraction = (float) loadedAssets / uriList.Count;
+      loadingFill.fillAmount = loadedFraction;
+      loadingPercentage.text = (loadedFraction * 100f).ToString("0") + "%";
     }
 
     foreach (int identifier in GameManager.Get<TrainingStageManager>().StageIdentifiers)
@@ -194,9 +194,9 @@ public class BundleManager : MonoBehaviour
       if (isError) yield break;
       
       loadedAssets++;
-      LoadingPercentage = (float) loadedAssets / (float) uriList.Count;
-      loadingFill.fillAmount = LoadingPercentage;
-      loadingPercentage.text = (LoadingPercentage * 100f).ToString("0") + " %";
+      loadedFraction = (float) loadedAssets / uriList.Count;
+      loadingFill.fillAmount = loadedFraction;
+      loadingPercentage.text = (loadedFraction * 100f).ToString("0") + " %";
     }
 
     isRunning = false;

@@ -11,19 +11,19 @@ public class BuyBoxerPopup : Popup
     private TextMeshProUGUI boxerName;
     [SerializeField]
     private TextMeshProUGUI priceLabel;
-    GameObject button;
+    GameObject boxerLock;
 
     
     /// <summary>
-    /// id indexes boxerSet.Boxers. button is the shop entry that gets hidden after purchase.
+    /// id indexes boxerSet.Boxers. boxerLock is the boxer's lock, hidden after purchase.
     /// </summary>
-    public void SetUpPanel(int id, GameObject button) {
+    public void SetUpPanel(int id, GameObject boxerLock) {
 
         this.id = id;
         boxerPortrait.sprite = GameManager.Get<BoxerManager>().boxerSet.Boxers[id].CharacterInfo.Portrait;
         boxerName.text = GameManager.Get<BoxerManager>().boxerSet.Boxers[id].CharacterInfo.Name;
         priceLabel.text = GameManager.Get<BoxerManager>().boxerSet.Boxers[id].CharacterInfo.Price.ToString();
-        this.button = button;
+        this.boxerLock = boxerLock;
 
     }
 
@@ -35,7 +35,7 @@ public class BuyBoxerPopup : Popup
             GameManager.Instance.SavedData.money -=  GameManager.Get<BoxerManager>().boxerSet.Boxers[id].CharacterInfo.Price;
             GameManager.Instance.SavedData.UnlockCharacter(id);
             Close();
-            button.gameObject.SetActive(false);
+            boxerLock.SetActive(false);
         }
         else {
             // Closes this window before opening the not-enough-money popup in its place.

@@ -204,9 +204,9 @@ public class CPUInputs : BaseInputs {
 	private void CheckAndChangeStance() {
 		CpuStance previousStance = currentStance;
 		// Stance is chosen from the stamina level; low stamina always forces disengaging.
-		ValueLevel health = GetCurrentStamina();
+		ValueLevel stamina = GetCurrentStamina();
 
-		if(health == ValueLevel.Low) {
+		if(stamina == ValueLevel.Low) {
 			currentStance = CpuStance.Disengaging;
 		}
 		else {
@@ -319,12 +319,12 @@ public class CPUInputs : BaseInputs {
 	}
 
 	private ValueLevel GetCurrentStamina() {
-		StaminaBehaviour health = controlledCharacter.GetComponent<StaminaBehaviour>();
-		if(health != null) {
-			if(health.CurrentStaminaRatio < lowStaminaThreshold)
+		StaminaBehaviour stamina = controlledCharacter.GetComponent<StaminaBehaviour>();
+		if(stamina != null) {
+			if(stamina.CurrentStaminaRatio < lowStaminaThreshold)
 				return ValueLevel.Low;
 
-			if(health.CurrentStaminaRatio < highStaminaThreshold)
+			if(stamina.CurrentStaminaRatio < highStaminaThreshold)
 				return ValueLevel.Medium;
 
 			return ValueLevel.High;

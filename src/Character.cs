@@ -658,9 +658,9 @@ public class Character : MonoBehaviour
 
     void OrientCharacter()
     {
-        Vector3 test = enemy.transform.position - transform.position;
-        test.y = 0;
-        Quaternion orientation = Quaternion.LookRotation(test);
+        Vector3 toEnemy = enemy.transform.position - transform.position;
+        toEnemy.y = 0;
+        Quaternion orientation = Quaternion.LookRotation(toEnemy);
         // The interpolation factor is deltaTime, so the boxer turns a fraction of the remaining
         // angle each frame and eases toward the enemy.
         transform.rotation = Quaternion.Slerp(transform.rotation, orientation, Time.deltaTime);

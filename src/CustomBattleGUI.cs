@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
-using ULogger = UnityEngine.Debug;
 using VelviZa;
 
 public class CustomBattleGUI : MonoBehaviour
@@ -189,17 +188,17 @@ public class CustomBattleGUI : MonoBehaviour
 
     private void OnRoundEnd()
     {
-        ULogger.Log("set");
+        Debug.Log("set");
     }
 
     private void OnRoundStart()
     {
-        ULogger.Log("set");
+        Debug.Log("set");
     }
 
     private void OnFigthEnd()
     {
-        ULogger.Log("set");
+        Debug.Log("set");
     }
 
     private void OnKOStart(Character character)
@@ -246,7 +245,7 @@ public class CustomBattleGUI : MonoBehaviour
 
     private void OnBlock()
     {
-        ULogger.Log("set");
+        Debug.Log("set");
     }
 
     private void ShowCombo(Character character, AttackMove skill)
@@ -292,7 +291,7 @@ public class CustomBattleGUI : MonoBehaviour
 
     public IEnumerator RoundCountDown()
     {
-        ULogger.Log("mierda");
+        Debug.Log("mierda");
 
         elapsedRoundTime = 0;
         roundTimer = 40;
@@ -413,9 +412,9 @@ public class CustomBattleGUI : MonoBehaviour
             {
                 // Uses numbers[0] to numbers[9] as timer goes from 10 down to 1, so that array
                 // needs at least 10 entries.
-                GameObject n = Instantiate(GameManager.Instance.numbers[10 - timer]);
-                n.transform.position = transform.position;
-                Destroy(n, 0.5f);
+                GameObject countSound = Instantiate(GameManager.Instance.numbers[10 - timer]);
+                countSound.transform.position = transform.position;
+                Destroy(countSound, 0.5f);
             }
 
             timer--;
@@ -468,7 +467,7 @@ public class CustomBattleGUI : MonoBehaviour
     //////////////// Button Methods ///////////////////
     public void PauseGame()
     {
-        PausePopUp popUp = PopupManager.Instance.ShowPopup<PausePopUp>();
+        PopupManager.Instance.ShowPopup<PausePopUp>();
     }
 
     public void EnemyKo()

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
-using CryptoSystem = System.Security.Cryptography;
 
 /// <summary>
 /// Clase manejadora de carga dinámica de contenido <see cref="UnityEngine.AssetBundle"/>.
@@ -234,7 +233,7 @@ public class DynamicAssetManager : MonoBehaviour
 		yield return bundleLoadRequest;
 
 		// A null bundle here means the cached file exists but could not be read as a bundle.
-		AssetBundle assetBundle = (AssetBundle)bundleLoadRequest.assetBundle;
+		AssetBundle assetBundle = bundleLoadRequest.assetBundle;
 
 		if(assetBundle != null)
 		{

@@ -28,11 +28,11 @@ public class EndTrainPanelBehaviour : MonoBehaviour
     [SerializeField] private GameObject newRecord;
     [SerializeField] private GameObject menuButtons;
 
-    private TextMeshProUGUI textField1;
-    private TextMeshProUGUI textField2;
+    private TextMeshProUGUI totalField;
+    private TextMeshProUGUI scoreField;
 
-    private string units1;
-    private string units2;
+    private string totalUnits;
+    private string scoreUnits;
 
 
     private string colorGreen = "#00FF2CFF";
@@ -43,28 +43,27 @@ public class EndTrainPanelBehaviour : MonoBehaviour
     private int total;
 
     /// <summary>
-    /// score1 is the raw count added to the lifetime total; score2 is the session score compared
+    /// addedTotal is the raw count added to the lifetime total; score is the session score compared
     /// against the best record; points is the experience awarded. Experience is added here, before
     /// the coroutine runs, but only reaches disk when SaveGame is called at the end of SetStats.
     /// </summary>
-    public void SetPanel(int score1, float score2, int points)
+    public void SetPanel(int addedTotal, float score, int points)
     {
 
-        var thisScene = SceneManager.GetActiveScene();
  
-        String scoreColor1 = string.Empty;
-        String scoreColor2 = string.Empty;
+        String scoreColor = string.Empty;
+        String pointsColor = string.Empty;
 
         // A score or award of zero shows in red, anything above zero in green.
-        if (score2 > 0)
-            scoreColor1 = colorGreen;
+        if (score > 0)
+            scoreColor = colorGreen;
         else
-            scoreColor1 = colorRed;
+            scoreColor = colorRed;
 
         if (points > 0)
-            scoreColor2 = colorGreen;
+            pointsColor = colorGreen;
         else
-            scoreColor2 = colorRed;
+            pointsColor = colorRed;
 
 		// Kept static so the rewarded-ad flow can read the last award after this panel is gone.
 		extraPoints = points;
@@ -74,16 +73,16 @@ public class EndTrainPanelBehaviour : MonoBehaviour
           
             if (GameManager.Instance.SavedData.language == "en")
             {
-                youDidText.text = $"You did <color={scoreColor1}>" + score2.ToString("0.0") + "</color> hits to the bag.";
-            youEarnedText.text = $"You earned <color={scoreColor2}>" + points + "</color> endurance points.";
+                youDidText.text = $"You did <color={scoreColor}>" + score.ToString("0.0") + "</color> hits to the bag.";
+            youEarnedText.text = $"You earned <color={pointsColor}>" + points + "</color> endurance points.";
             }
              else
               {
-                 youDidText.text = $"Has dado <color={scoreColor1}>" + score2.ToString("0.0") + "</color> golpes al saco.";
-            youEarnedText.text = $"Has ganado <color={scoreColor2}>" + points + "</color> puntos de resistencia.";
+                 youDidText.text = $"Has dado <color={scoreColor}>" + score.ToString("0.0") + "</color> golpes al saco.";
+            youEarnedText.text = $"Has ganado <color={pointsColor}>" + points + "</color> puntos de resistencia.";
               }
-            units1 = " <SIZE=75%>HITS";
-            units2 = " <SIZE=75%>HITS";
+            totalUnits = " <SIZE=75%>HITS";
+            scoreUnits = " <SIZE=75%>HITS";
             total = GameManager.Instance.SavedData.boxingBagTotalHits;
 
             // Experience is changed here, while lifetime totals and best scores are changed later
@@ -96,16 +95,16 @@ public class EndTrainPanelBehaviour : MonoBehaviour
 
 			if (GameManager.Instance.SavedData.language == "en")
 			{
-				youDidText.text = $"You did <color={scoreColor1}>" + score2.ToString("0.0") + "</color> sit-ups.";
-            youEarnedText.text = $"You earned <color={scoreColor2}>" + points + "</color> strength points.";
+				youDidText.text = $"You did <color={scoreColor}>" + score.ToString("0.0") + "</color> sit-ups.";
+            youEarnedText.text = $"You earned <color={pointsColor}>" + points + "</color> strength points.";
 			}
 			else
 			{
-				 youDidText.text = $"Has hecho <color={scoreColor1}>" + score2.ToString("0.0") + "</color> abdominales.";
-            youEarnedText.text = $"Has ganado <color={scoreColor2}>" + points + "</color> puntos de fuerza.";
+				 youDidText.text = $"Has hecho <color={scoreColor}>" + score.ToString("0.0") + "</color> abdominales.";
+            youEarnedText.text = $"Has ganado <color={pointsColor}>" + points + "</color> puntos de fuerza.";
 			}
-            units1 = " <SIZE=75%>SIT-UPS";
-            units2 = " <SIZE=75%>SIT-UPS";
+            totalUnits = " <SIZE=75%>SIT-UPS";
+            scoreUnits = " <SIZE=75%>SIT-UPS";
             total = GameManager.Instance.SavedData.totalSitUps;
 
             GameManager.Instance.SavedData.strenghtExpirience += points;
@@ -115,18 +114,18 @@ public class EndTrainPanelBehaviour : MonoBehaviour
             
              if (GameManager.Instance.SavedData.language == "en")
 			{
-				 youDidText.text = $"You did <color={scoreColor1}>" + score2.ToString("0.0") + "</color> taps/second on screen.";
-            youEarnedText.text = $"You earned <color={scoreColor2}>" + points + "</color> agility points.";
+				 youDidText.text = $"You did <color={scoreColor}>" + score.ToString("0.0") + "</color> taps/second on screen.";
+            youEarnedText.text = $"You earned <color={pointsColor}>" + points + "</color> agility points.";
 			}
 			else
 			{
-				youDidText.text = $"Has dado <color={scoreColor1}>" + score2.ToString("0.0") + "</color> pulsaciones por segundo en pantalla.";
-            youEarnedText.text = $"Has ganado <color={scoreColor2}>" + points + "</color> puntos de agilidad.";
+				youDidText.text = $"Has dado <color={scoreColor}>" + score.ToString("0.0") + "</color> pulsaciones por segundo en pantalla.";
+            youEarnedText.text = $"Has ganado <color={pointsColor}>" + points + "</color> puntos de agilidad.";
 			}
-            units1 = " <SIZE=75%>TAPS";
-            // units2 is checked by text in SetStats to choose one-decimal formatting, so changing
+            totalUnits = " <SIZE=75%>TAPS";
+            // scoreUnits is checked by text in SetStats to choose one-decimal formatting, so changing
             // this string changes how a new speed record is shown.
-            units2 = " <SIZE=75%>TAPS/SECOND";
+            scoreUnits = " <SIZE=75%>TAPS/SECOND";
             total = GameManager.Instance.SavedData.runningTotalTaps;
 
             GameManager.Instance.SavedData.speedExpirience += points;
@@ -143,7 +142,7 @@ public class EndTrainPanelBehaviour : MonoBehaviour
         totalRunning.text = GameManager.Instance.SavedData.runningTotalTaps.ToString() + " <SIZE=75%>TAPS";
         scoreRunning.text = GameManager.Instance.SavedData.runningBestScore.ToString("0.0") + " <SIZE=75%>TAPS/SECOND";
 
-        StartCoroutine(SetStats(score1, score2));
+        StartCoroutine(SetStats(addedTotal, score));
     }
 
     /// <summary>
@@ -161,7 +160,6 @@ public class EndTrainPanelBehaviour : MonoBehaviour
 
   
 
-        var thisScene = SceneManager.GetActiveScene();
         int fromScore = 0;
         int toScore = 0;
         float scoreRecord = 0f;
@@ -172,8 +170,8 @@ public class EndTrainPanelBehaviour : MonoBehaviour
             scoreRecord = GameManager.Instance.SavedData.boxingBagBestScore;
             // Example: 1200 saved hits plus 85 this session animates from 1200 to 1285.
             toScore = fromScore + total;
-            textField1 = totalBag;
-            textField2 = scoreBag;
+            totalField = totalBag;
+            scoreField = scoreBag;
             Analytics.CustomEvent("Training", new Dictionary<string, object>{
                 { "Endurance", total }
                 });
@@ -183,8 +181,8 @@ public class EndTrainPanelBehaviour : MonoBehaviour
             fromScore = GameManager.Instance.SavedData.totalSitUps;
             scoreRecord = GameManager.Instance.SavedData.bestSitUpsScore;
             toScore = fromScore + total;
-            textField1 = totalSitUps;
-            textField2 = scoreSitUps;
+            totalField = totalSitUps;
+            scoreField = scoreSitUps;
             Analytics.CustomEvent("Training", new Dictionary<string, object>{
                 { "Strenght", total }
                 });
@@ -194,8 +192,8 @@ public class EndTrainPanelBehaviour : MonoBehaviour
             fromScore = GameManager.Instance.SavedData.runningTotalTaps;
             scoreRecord = GameManager.Instance.SavedData.runningBestScore;
             toScore = fromScore + total;
-            textField1 = totalRunning;
-            textField2 = scoreRunning;
+            totalField = totalRunning;
+            scoreField = scoreRunning;
             Analytics.CustomEvent("Training", new Dictionary<string, object>{
                 { "Speed", total }
                 });
@@ -212,7 +210,7 @@ public class EndTrainPanelBehaviour : MonoBehaviour
         while (fromScore != toScore)
         {
             fromScore = (int)Mathf.Lerp(initialScore, toScore, time);
-            textField1.text = $"{fromScore}" + units1;
+            totalField.text = $"{fromScore}" + totalUnits;
             time += Time.fixedUnscaledDeltaTime;
             yield return new WaitForFixedUpdate();
         }
@@ -242,13 +240,13 @@ public class EndTrainPanelBehaviour : MonoBehaviour
         {
             newRecord.gameObject.SetActive(true);
             // Moves the badge to the height of the row being updated and keeps its own x.
-            newRecord.GetComponent<RectTransform>().anchoredPosition = new Vector2(newRecord.GetComponent<RectTransform>().anchoredPosition.x, textField1.transform.parent.GetComponent<RectTransform>().anchoredPosition.y);
+            newRecord.GetComponent<RectTransform>().anchoredPosition = new Vector2(newRecord.GetComponent<RectTransform>().anchoredPosition.x, totalField.transform.parent.GetComponent<RectTransform>().anchoredPosition.y);
             newRecord.GetComponent<Animation>().Play();
 
-            if (units2 == " <SIZE=75%>TAPS/SECOND")
-                textField2.text = $"{score.ToString("0.0")}" + units2;
+            if (scoreUnits == " <SIZE=75%>TAPS/SECOND")
+                scoreField.text = $"{score.ToString("0.0")}" + scoreUnits;
             else
-                textField2.text = $"{score}" + units2;
+                scoreField.text = $"{score}" + scoreUnits;
 
             if (TrainingModeSelector.trainingType == TrainingType.Endurance)
             {

@@ -66,7 +66,7 @@ public class FightManager : MonoBehaviour
         // me is assigned before the stage is built and setup runs, so code started from there can
         // already reach this instance.
         me = this;
-        var temporalStage = Instantiate(stage.prefab);
+        Instantiate(stage.prefab);
         if (stage.skybox != null)
             RenderSettings.skybox = stage.skybox;
         fightSetup.gameObject.SetActive(true);

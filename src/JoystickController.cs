@@ -47,13 +47,13 @@ public class JoystickController : MonoBehaviour {
 		if(PriledexInput.Joystick) {
 			// Handle offset uses the same dead zone as movement, so the visual matches the input;
 			// values past 1 are not clamped.
-			Vector2 handlerPosition = new Vector2(maxHandlerDisplacement * ClampDirection(PriledexInput.joystickDirection.x / PriledexInput.joystickSensitivity),
-				maxHandlerDisplacement * ClampDirection(PriledexInput.joystickDirection.y / PriledexInput.joystickSensitivity));
+			Vector2 handlerPosition = new Vector2(maxHandlerDisplacement * ApplyDeadZone(PriledexInput.joystickDirection.x / PriledexInput.joystickSensitivity),
+				maxHandlerDisplacement * ApplyDeadZone(PriledexInput.joystickDirection.y / PriledexInput.joystickSensitivity));
 			handlerJoystic.GetComponent<RectTransform>().anchoredPosition = handlerPosition;
 		}
 	}
 
-	public static float ClampDirection(float value) {
+	public static float ApplyDeadZone(float value) {
 		// Dead zone: magnitudes under 0.15 give 0; larger values pass through unchanged, not
 		// rescaled.
 		if(Mathf.Abs(value) < 0.15f) {

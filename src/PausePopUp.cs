@@ -14,7 +14,7 @@ public class PausePopUp : Popup
     {
         base.Awake();
         // Syncs the muted icons with the saved flags as soon as the popup exists.
-        CheckLockIcon();
+        CheckMuteIcons();
     }
 
     public void SoundClick()
@@ -23,20 +23,20 @@ public class PausePopUp : Popup
         // new value.
         GameManager.Instance.SavedData.soundOn = !GameManager.Instance.SavedData.soundOn;
         GameManager.Instance.TurnSound(GameManager.Instance.SavedData.soundOn);
-        CheckLockIcon();
+        CheckMuteIcons();
     }
 
     public void MusicClick()
     {
         GameManager.Instance.SavedData.musicOn = !GameManager.Instance.SavedData.musicOn;
         GameManager.Instance.TurnMusic(GameManager.Instance.SavedData.musicOn);
-        CheckLockIcon();
+        CheckMuteIcons();
     }
 
     /// <summary>
     /// Each crossed-out icon is shown exactly when its setting is off.
     /// </summary>
-    private void CheckLockIcon()
+    private void CheckMuteIcons()
     {
         if (!GameManager.Instance.SavedData.soundOn)
         {

@@ -26,8 +26,8 @@ public class PlayerInputs : BaseInputs {
 		if(PriledexInput.joystick) {
 			// Joystick offset is scaled by sensitivity, then small values under 0.15 are zeroed as
 			// a dead zone.
-			HorizontalMove(JoystickController.ClampDirection(PriledexInput.joystickDirection.x / PriledexInput.joystickSensitivity));
-			VerticalMove(JoystickController.ClampDirection(PriledexInput.joystickDirection.y / PriledexInput.joystickSensitivity));
+			HorizontalMove(JoystickController.ApplyDeadZone(PriledexInput.joystickDirection.x / PriledexInput.joystickSensitivity));
+			VerticalMove(JoystickController.ApplyDeadZone(PriledexInput.joystickDirection.y / PriledexInput.joystickSensitivity));
 		}
 		else {
 			HorizontalMove(0.0f);

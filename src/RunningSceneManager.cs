@@ -51,7 +51,7 @@ public class RunningSceneManager : MonoBehaviour
 	public float totalAverageTaps;
 	public float bestAverageTaps;
 
-	float speedIndex;
+	float speedMultiplier;
 
 	private int points;
 
@@ -65,7 +65,7 @@ public class RunningSceneManager : MonoBehaviour
 		// Needs a scene object named exactly "Boxer2" that has an Animator.
 		characterAnimator = GameObject.Find("Boxer2").GetComponent<Animator>();
 
-		speedIndex = characterAnimator.GetFloat("speedMultiplier");
+		speedMultiplier = characterAnimator.GetFloat("speedMultiplier");
 		SetIconsPosition();
 
 		StartCoroutine(StartCountDown());
@@ -251,23 +251,23 @@ public class RunningSceneManager : MonoBehaviour
 		if (totalAverageTaps >= 12)
 		{
 			trainlevel = TrainLevel.High;
-			speedIndex = 1.5f;
+			speedMultiplier = 1.5f;
 		}
 
 		if (totalAverageTaps < 12 && totalAverageTaps >= 10)
 		{
 			trainlevel = TrainLevel.Medium;
-			speedIndex = 1.1f;
+			speedMultiplier = 1.1f;
 		}
 
 		if (totalAverageTaps < 10)
 		{
 			trainlevel = TrainLevel.Low;
-			speedIndex = .7f;
+			speedMultiplier = .7f;
 		}
 
 		trainLevelValue.text = trainlevel.ToString();
-		characterAnimator.SetFloat("speedMultiplier", speedIndex);
+		characterAnimator.SetFloat("speedMultiplier", speedMultiplier);
 	}
 
 	/// <summary>

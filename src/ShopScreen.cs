@@ -111,18 +111,17 @@ public class ShopScreen : BaseScreen {
     }
 
     /// <summary>
-    /// Medkits cost money here despite the gemCost name; like energy, the purchase is saved and the
-    /// upper bar refreshed.
+    /// Medkits cost money; like energy, the purchase is saved and the upper bar refreshed.
     /// </summary>
-    static void ManageMedikitBuy(int gemCost,int medikitAmount){
-        gemCost = gemCost.ClampToPositive();
+    static void ManageMedikitBuy(int moneyCost,int medikitAmount){
+        moneyCost = moneyCost.ClampToPositive();
         medikitAmount = medikitAmount.ClampToPositive();
-        if (GameManager.Instance.SavedData.money < gemCost)
+        if (GameManager.Instance.SavedData.money < moneyCost)
         {
             PopupManager.Instance.ShowPopup<NotEnoughtMoneyPopUp>();
         }
         else {
-            GameManager.Instance.SavedData.money -= gemCost;
+            GameManager.Instance.SavedData.money -= moneyCost;
             GameManager.Instance.SavedData.medikits += medikitAmount;
             IberianSystem.IdentityManager.Instance.Save(GameManager.Instance.SavedData);
             ScreenManager.Instance.GetDecorationOfType<UpperBarDecoration>().UpdateData();
@@ -209,11 +208,11 @@ public class ShopScreen : BaseScreen {
         ScreenManager.Instance.ShowScreen<MainScreen>();
     }
 
-    private void OnRestoredPurchasesError(string obj)
+    private void OnRestoredPurchasesError(string message)
     {
         MessageBoxPopup error = PopupManager.Instance.ShowPopup<MessageBoxPopup>();
         error.TitleText = "Error";
-        error.CaptionText = obj;
+        error.CaptionText = message;
         error.ButtonText = Localization.GetString("PopUp.YouDefeated.Button");
     }
     private void OnRestoredPurchasesSucceded()

@@ -92,9 +92,9 @@ public  class StoryFightTree : MonoBehaviour
                 cuartos.Add(fight);
                 if (fight.winner != 0)
                 {
-                    int g = fight.winner == 1 ? i : i + 1;
-                    if(g != 0)
-                        portraitCuartos[g].transform.GetChild(0).gameObject.SetActive(true);
+                    int winnerSlot = fight.winner == 1 ? i : i + 1;
+                    if (winnerSlot != 0)
+                        portraitCuartos[winnerSlot].transform.GetChild(0).gameObject.SetActive(true);
                 }
             }
         }
@@ -117,9 +117,9 @@ public  class StoryFightTree : MonoBehaviour
                     }
                     if (GameManager.Instance.SavedData.currentCharacterIndexQuarters[i].winner != 0)
                     {
-                        int g = GameManager.Instance.SavedData.currentCharacterIndexQuarters[i].winner == 1 ? (2 * i) : (2 * i) + 1;
-                        if (g != 0)
-                            portraitCuartos[g].transform.GetChild(0).gameObject.SetActive(true);
+                        int winnerSlot = GameManager.Instance.SavedData.currentCharacterIndexQuarters[i].winner == 1 ? (2 * i) : (2 * i) + 1;
+                        if (winnerSlot != 0)
+                            portraitCuartos[winnerSlot].transform.GetChild(0).gameObject.SetActive(true);
                     }
                 }
 
@@ -156,8 +156,8 @@ public  class StoryFightTree : MonoBehaviour
                 semis.Add(fight);
                 if (fight.winner != 0)
                 {
-                    int g = fight.winner == 1 ? i : i + 1;
-                    portraitSemis[g].transform.GetChild(0).gameObject.SetActive(true);
+                    int winnerSlot = fight.winner == 1 ? i : i + 1;
+                    portraitSemis[winnerSlot].transform.GetChild(0).gameObject.SetActive(true);
                 }
             }
         }
@@ -181,9 +181,9 @@ public  class StoryFightTree : MonoBehaviour
             }
             if (GameManager.Instance.SavedData.currentCharacterIndexSemis[1].winner != 0)
             {
-                int g = GameManager.Instance.SavedData.currentCharacterIndexSemis[1].winner == 1 ? (2) : (3);
-                if(g != 0)
-                    portraitSemis[g].transform.GetChild(0).gameObject.SetActive(true);
+                int winnerSlot = GameManager.Instance.SavedData.currentCharacterIndexSemis[1].winner == 1 ? 2 : 3;
+                if (winnerSlot != 0)
+                    portraitSemis[winnerSlot].transform.GetChild(0).gameObject.SetActive(true);
             }
             SetUpFinal(true);
         }
@@ -212,8 +212,8 @@ public  class StoryFightTree : MonoBehaviour
                 final.Add(fight);
                 if (fight.winner != 0)
                 {
-                    int g = fight.winner == 1 ? i : i + 1;
-                    portraitFinal[g].transform.GetChild(0).gameObject.SetActive(true);
+                    int winnerSlot = fight.winner == 1 ? i : i + 1;
+                    portraitFinal[winnerSlot].transform.GetChild(0).gameObject.SetActive(true);
                 }
                 if(fight.winner == 1)
                 {
@@ -231,10 +231,10 @@ public  class StoryFightTree : MonoBehaviour
         }
         else
         {
-            int g = GameManager.Instance.SavedData.currentCharacterIndexFinal[0].winner == 1 ?
+            int championId = GameManager.Instance.SavedData.currentCharacterIndexFinal[0].winner == 1 ?
                 GameManager.Instance.SavedData.currentCharacterIndexFinal[0].characterIdentifier2 : GameManager.Instance.SavedData.currentCharacterIndexFinal[0].characterIdentifier1;
 
-            portraitWinner.GetComponent<Image>().sprite = GameManager.Get<BoxerManager>().boxerSet.Boxers[g].CharacterInfo.Portrait;
+            portraitWinner.GetComponent<Image>().sprite = GameManager.Get<BoxerManager>().boxerSet.Boxers[championId].CharacterInfo.Portrait;
             championshipLevelEnded = true;
             Debug.Log("PEPE MIERDA MEMEMEMEMEM ");
             GameManager.Instance.SavedData.currentCharacterIndexFinal = new Fight[0];

@@ -52,10 +52,10 @@ public class StoryProgressScreen : BaseScreen {
 
         // Integer percentage: 37 of 120 HP gives 3700 / 120 = 30%, and the bar fills to 0.30.
         // MaxHP must not be 0.
-        int fin = (current * 100 / max);
-        health.text = (fin).ToString() + "%";
+        int healthPercent = current * 100 / max;
+        health.text = healthPercent.ToString() + "%";
 
-        healthBarFill.fillAmount = fin * 0.01f;
+        healthBarFill.fillAmount = healthPercent * 0.01f;
         if (updatePrestige) { 
             championshipName.text = GameManager.Instance.SavedData.language == "en" ? GameManager.Instance.engChampionshipNames[GameManager.Instance.SavedData.prestige] : GameManager.Instance.espChampionshipNames[GameManager.Instance.SavedData.prestige];
 

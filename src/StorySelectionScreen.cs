@@ -70,8 +70,8 @@ public class StorySelectionScreen : BaseScreen
 
     public void ContinueButtonAction()
     {
-        var gg = GameManager.Get<StoryModeManager>();
-        Debug.Log(gg);
+        var storyModeManager = GameManager.Get<StoryModeManager>();
+        Debug.Log(storyModeManager);
         GameManager.Get<StoryModeManager>().selectedChapter = selectedChapter;
         // Stores the chosen chapter's Identifier as the saved progress index, so Identifier has to
         // match the button index used in Awake.

@@ -83,32 +83,32 @@ public class SurvivalProgressScreen : BaseScreen
         me = this;
 
         SetUpPanel();
-        foreach (Fight i in GameManager.Instance.SavedData.currentSurvivalFights)
+        foreach (Fight wonFight in GameManager.Instance.SavedData.currentSurvivalFights)
         {
-            GameObject g = Instantiate(opponentPrefab);
-            g.GetComponent<SurvivalOpponentPrefab>().SetUp(i.stageLeveL, GameManager.Get<BoxerManager>().boxerSet.Boxers[i.characterIdentifier2].CharacterInfo.Portrait
-                , GameManager.Get<BoxerManager>().boxerSet.Boxers[i.characterIdentifier2].CharacterInfo.Name, true, i.championshipLeveL);
+            GameObject row = Instantiate(opponentPrefab);
+            row.GetComponent<SurvivalOpponentPrefab>().SetUp(wonFight.stageLeveL, GameManager.Get<BoxerManager>().boxerSet.Boxers[wonFight.characterIdentifier2].CharacterInfo.Portrait
+                , GameManager.Get<BoxerManager>().boxerSet.Boxers[wonFight.characterIdentifier2].CharacterInfo.Name, true, wonFight.championshipLeveL);
             // Setting parent keeps world position and scale, so the scale is reset to 1 right
             // after.
-            g.transform.parent = opponentContainer;
-            g.transform.localScale = new Vector3(1, 1, 1);
+            row.transform.parent = opponentContainer;
+            row.transform.localScale = Vector3.one;
         }
         // A new opponent is rolled every time this screen starts, so leaving and coming back
         // rerolls the next bout.
-        Fight fig = CreateFight();
-        GameObject opp = Instantiate(opponentPrefab);
-        opp.GetComponent<SurvivalOpponentPrefab>().SetUp(fig.stageLeveL, GameManager.Get<BoxerManager>().boxerSet.Boxers[fig.characterIdentifier2].CharacterInfo.Portrait
-                , GameManager.Get<BoxerManager>().boxerSet.Boxers[fig.characterIdentifier2].CharacterInfo.Name, false,fig.championshipLeveL);
-        currentFight = fig;
-        opp.transform.parent = opponentContainer;
-        opp.transform.localScale = new Vector3(1, 1, 1);
+        Fight nextFight = CreateFight();
+        GameObject nextOpponent = Instantiate(opponentPrefab);
+        nextOpponent.GetComponent<SurvivalOpponentPrefab>().SetUp(nextFight.stageLeveL, GameManager.Get<BoxerManager>().boxerSet.Boxers[nextFight.characterIdentifier2].CharacterInfo.Portrait
+                , GameManager.Get<BoxerManager>().boxerSet.Boxers[nextFight.characterIdentifier2].CharacterInfo.Name, false,nextFight.championshipLeveL);
+        currentFight = nextFight;
+        nextOpponent.transform.parent = opponentContainer;
+        nextOpponent.transform.localScale = Vector3.one;
 
-        GameObject opp2 = Instantiate(opponentPrefab);
-        string name = GameManager.Instance.SavedData.language == "en" ? "Unknown" : "Desconocido";
-        opp2.GetComponent<SurvivalOpponentPrefab>().SetUp(GameManager.Instance.SavedData.currentSurvivalRound + 1, null
-                , name, false, 9);
-        opp2.transform.parent = opponentContainer;
-        opp2.transform.localScale = new Vector3(1, 1, 1);
+        GameObject unknownOpponent = Instantiate(opponentPrefab);
+        string unknownName = GameManager.Instance.SavedData.language == "en" ? "Unknown" : "Desconocido";
+        unknownOpponent.GetComponent<SurvivalOpponentPrefab>().SetUp(GameManager.Instance.SavedData.currentSurvivalRound + 1, null
+                , unknownName, false, 9);
+        unknownOpponent.transform.parent = opponentContainer;
+        unknownOpponent.transform.localScale = Vector3.one;
         // Auto-starts the next bout when the previous scene asked for it, unless SetUpPanel just
         // disabled Continue.
         if(GameManager.Instance.nextFight && continueButton.interactable)
@@ -122,18 +122,17 @@ public class SurvivalProgressScreen : BaseScreen
     {
 
         {
-            Fight s = new Fight();
+            Fight fight = new Fight();
             // Random.Range with ints excludes the max: round 0 gives levels 0 or 1, round 4 gives
             // 3 to 5, and from round 9 on gives 8.
             int championshipLevelMin = GameManager.Instance.SavedData.currentSurvivalRound == 0 ? 0 : (GameManager.Instance.SavedData.currentSurvivalRound > 8 ? 8 : GameManager.Instance.SavedData.currentSurvivalRound - 1);
             int championshipLevelMax = GameManager.Instance.SavedData.currentSurvivalRound > 8 ? 9 : GameManager.Instance.SavedData.currentSurvivalRound + 2;
-            int b = Random.Range(championshipLevelMin, championshipLevelMax);
-            s.championshipLeveL = b;
-            s.stageLeveL = GameManager.Instance.SavedData.currentSurvivalRound;
+            fight.championshipLeveL = Random.Range(championshipLevelMin, championshipLevelMax);
+            fight.stageLeveL = GameManager.Instance.SavedData.currentSurvivalRound;
             // Integer range 1..11; index 0 is the player's boxer, so the opponent is never the
             // player.
-            s.characterIdentifier2 = Random.Range(1, 12);
-            return s;
+            fight.characterIdentifier2 = Random.Range(1, 12);
+            return fight;
         }
     }
 

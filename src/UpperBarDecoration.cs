@@ -169,16 +169,15 @@ public class UpperBarDecoration : BaseDecoration
             Material changingMaterial = RandomUtil.NextInRange(pulseMaterial, moneyMaterial, medikitMaterial);
 
             float time = 0.0f;
-            // The name says inverse, but this is a rate: 0.8 per second, so each sweep lasts 1.25
-            // seconds.
-            float inverseTotalTime = 0.8f;
+            // 0.8 per second, so each sweep lasts 1.25 seconds.
+            float sweepSpeed = 0.8f;
 
             while (time < 1f)
             {
                 // The offset moves from 0.5 down to about -0.5 and stays there until this
                 // material's next sweep.
                 changingMaterial.SetTextureOffsetX(shineTextureName, 0.5f - time);
-                time += Time.unscaledDeltaTime * inverseTotalTime;
+                time += Time.unscaledDeltaTime * sweepSpeed;
                 yield return null;
             }
         }

@@ -16,9 +16,9 @@ namespace VelviZa
         /// <summary>
         /// Parameter order matches the field order; CloneSetUp relies on it to copy values.
         /// </summary>
-        public AttackTypeInfo(AnimationClip clip, float dejaly, float duration, float comboTime, float staminaCost, float damage) {
+        public AttackTypeInfo(AnimationClip clip, float delay, float duration, float comboTime, float staminaCost, float damage) {
             this.clip = clip;
-            this.delay = dejaly;
+            this.delay = delay;
             this.duration = duration;
             this.comboTime = comboTime;
             this.staminaCost = staminaCost;
