@@ -191,7 +191,7 @@ public class AdsManager : Singleton<AdsManager>
                             // Maximum health grows by 25 for each endurance stat point. With 4
                             // points it is 100 + 4*25 = 200, and the heal is 200/3 = 66 after
                             // integer division.
-                            int maxHealth = 100 + (GameManager.Instance.ExpirienceToStats(GameManager.Instance.SavedData.enduranceExpirience) * 25);
+                            int maxHealth = GameManager.Instance.SavedData.MaxHP();
                             GameManager.Instance.SavedData.storyModeHealth += (maxHealth/3);
                             break;
                         case "dailyReward":
@@ -302,7 +302,7 @@ public class AdsManager : Singleton<AdsManager>
                         }
                         break;
                     case "healthRecovery":
-                        int maxHealth = 100 + (GameManager.Instance.ExpirienceToStats(GameManager.Instance.SavedData.enduranceExpirience) * 25);
+                        int maxHealth = GameManager.Instance.SavedData.MaxHP();
                         GameManager.Instance.SavedData.storyModeHealth += (maxHealth/3);
                         break;
                     case "dailyReward":

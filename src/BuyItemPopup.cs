@@ -48,7 +48,7 @@ public class BuyItemPopup : Popup
             contentLabel.text = (GameManager.Instance.SavedData.language=="en" ? "PANTS #" : "CALZONES #") + (id+1).ToString();
         }
     
-        priceLabel.text = itemPrice.ToString();
+        priceLabel.text = itemPrice;
         currencyIcon.sprite = isHardCurrency ? hardCurrencyIcon : softCurrencyIcon;
         this.lockIcon = lockIcon;
     }

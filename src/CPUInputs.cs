@@ -150,12 +150,12 @@ public class CPUInputs : BaseInputs {
 			targetVerticalSpeed = 1.0f;
 		}
 		else {
-			// Side is a coin flip between the enum values 0 and 1; type picks one of the first
+			// Side is a coin flip between Left and Right; type picks one of the first
 			// three attack types (Range max is exclusive).
-			AttackSide dir = (AttackSide)(Chance(0.5f) ? 1 : 0);
+			AttackSide dir = Chance(0.5f) ? AttackSide.Left : AttackSide.Right;
 			int type = UnityEngine.Random.Range(0, 3);
 
-			Attack(dir, (AttackType)(type));
+			Attack(dir, (AttackType)type);
 
 			targetHorizontalSpeed = NextGaussianRanged(-0.75f, 0.75f);
 			targetVerticalSpeed = 0.0f;

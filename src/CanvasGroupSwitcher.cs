@@ -58,8 +58,8 @@ public class CanvasGroupSwitcher : MonoBehaviour
         for (int i = 0; i < childrenCanvasGroups.Count; i++)
         {
             childrenCanvasGroups[i].alpha = (targetIndex == i) ? 1f : 0f;
-            childrenCanvasGroups[i].interactable = (targetIndex == i) ? true : false;
-            childrenCanvasGroups[i].blocksRaycasts = (targetIndex == i) ? true : false;
+            childrenCanvasGroups[i].interactable = targetIndex == i;
+            childrenCanvasGroups[i].blocksRaycasts = targetIndex == i;
         }
 
         activeIndex = targetIndex;

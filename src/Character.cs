@@ -405,11 +405,11 @@ public class Character : MonoBehaviour
                 {
                     // A computer defender takes the attacker's Strength on top of the move damage.
                     // A player defender takes the move damage alone.
-                    health.SubtractHelath(block.Block(attack.CurrentAttackType.damage + enemy.characterInfo.Strength));
+                    health.SubtractHealth(block.Block(attack.CurrentAttackType.damage + enemy.characterInfo.Strength));
                 }
                 else
                 {
-                    health.SubtractHelath(block.Block(attack.CurrentAttackType.damage));
+                    health.SubtractHealth(block.Block(attack.CurrentAttackType.damage));
                 }
             }
             else
@@ -435,7 +435,7 @@ public class Character : MonoBehaviour
             }
             if(FightManager.fightType != FightType.Tutorial)
             {
-                 health.SubtractHelath(finalAttack);
+                 health.SubtractHealth(finalAttack);
             }
             damageForKO += finalAttack;          
         }

@@ -101,8 +101,8 @@ public class CharacterAnimator : MonoBehaviour
     {
         animator.SetTrigger("Hitted");
         animator.SetLayerWeight(1, 0f);
-        // The flag is set here but not cleared in the shown code. Movement input stays zeroed
-        // until something resets IsReceivingHit.
+        // HitReactEnterExit clears the flag when the hit state ends; until then movement input
+        // stays zeroed.
         GetComponentInParent<Character>().IsReceivingHit = true;
     }
 

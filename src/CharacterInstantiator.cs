@@ -243,7 +243,7 @@ public class CharacterInstantiator : MonoBehaviour
         enemy.transform.localPosition = enemyStartPosition;
         enemy.transform.rotation = Quaternion.Euler(0, 180, 0);
         player.transform.localPosition = playerStartPosition;
-        player.transform.localRotation = Quaternion.Euler(0, 0, 0);
+        player.transform.localRotation = Quaternion.identity;
 
     }
     #endregion

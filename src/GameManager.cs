@@ -45,12 +45,12 @@ public sealed class GameManager : Singleton<GameManager>
 
     #region Public Fields
 
+    public GameObject[] numbers = new GameObject[10];
+    public bool nextFight = false;
     /// <summary>
     /// Experience needed for each level: level i costs 25*i points, so the cumulative totals are 0,
     /// 25, 75, 150 and so on.
     /// </summary>
-    public GameObject[] numbers = new GameObject[10];
-    public bool nextFight = false;
 	public int[] trainingExpirienceTable = new int[] { 0, 25, 50, 75, 100, 125, 150, 175, 200, 225, 250, 275, 300, 325, 350, 375, 400, 425, 450, 475, 500, 525, 550, 575, 600, 625, 650, 675, 700, 725, 750 };
 
 	public Sprite[] glovesIcons = new Sprite[12];
@@ -221,14 +221,14 @@ public sealed class GameManager : Singleton<GameManager>
 	{
 		// Waits one frame before taking the first screen reading.
 		yield return null;
-		GameManager.Instance.currentAspectRatio = (float)Screen.width / (float)Screen.height;
+		GameManager.Instance.currentAspectRatio = (float)Screen.width / Screen.height;
 		GameManager.Instance.currentOrientation = Screen.orientation;
 
 		while(true)
 		{
 			yield return new WaitForSeconds(1f);
 
-			float ratio = (float)Screen.width / (float)Screen.height;
+			float ratio = (float)Screen.width / Screen.height;
 			if(currentAspectRatio != ratio)
 			{
 				GameManager.Instance.currentAspectRatio = ratio;

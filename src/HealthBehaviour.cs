@@ -111,10 +111,10 @@ public class HealthBehaviour : MonoBehaviour
     public void SetHealth(float healthAmount)
 	{
 		// Any value is accepted and then clamped by the setter.
-		CurrentHealth = (healthAmount);
+		CurrentHealth = healthAmount;
 	}
 
-    public void SubtractHelath(float healthAmount)
+    public void SubtractHealth(float healthAmount)
 	{
 		CurrentHealth = (CurrentHealth - (healthAmount > 0f ? healthAmount : 0f));
 	}

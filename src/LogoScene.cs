@@ -13,6 +13,6 @@ public class LogoScene : MonoBehaviour
     public IEnumerator ChangeScene()
     {
         yield return new WaitForSeconds(1);
-        UnityEngine.SceneManagement.SceneManager.LoadScene("Preloader");
+        SceneManager.LoadScene("Preloader");
     }
 }

@@ -29,7 +29,7 @@ public class PlayerKO : MonoBehaviour
         else
         {
             // The tutorial counts taps in TutorialManager's static fields instead of totalTaps.
-            customBattleGUI.PlaceKOHandler((float)TutorialManager.tapsInKO / (float)TutorialManager.totalTapsForKO);
+            customBattleGUI.PlaceKOHandler((float)TutorialManager.tapsInKO / TutorialManager.totalTapsForKO);
             if (TutorialManager.tapsInKO >= TutorialManager.totalTapsForKO)
             {
                 Character.LauchKOend(customBattleGUI.Player);

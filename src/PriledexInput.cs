@@ -27,14 +27,14 @@ public static class PriledexInput
     static Vector2 startTouchPos;
     static Vector2 endTouchPos;
     /// <summary>
-    /// Seconds the current tap has been held. Only the Tap and Joystick getters advance it, and
-    /// TapOn and TapOff reset it.
+    /// Seconds the current tap has been held. Only the Tap getter advances it, and TapOn
+    /// and TapOff reset it.
     /// </summary>
     static float timer=0;
     static Vector2 joystickPosition;
     #endregion
 
-    #region Public Gettters&Setters
+    #region Public Getters&Setters
 
     public static Vector2 joystickDirection;
     public static float joystickSensitivity;
@@ -231,7 +231,7 @@ public static class PriledexInput
             // TapOn fire again if one right-side finger stays down.
             if(doubleTap)
                 tap=false;
-            return (doubleTap);
+            return doubleTap;
         }
         set { doubleTap = value; }
     }

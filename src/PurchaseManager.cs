@@ -138,7 +138,7 @@ public class PurchaseManager : Singleton<PurchaseManager>, IStoreListener
         {
             if (product.availableToPurchase)
             {
-                string code = product.definition.storeSpecificId.ToString();
+                string code = product.definition.storeSpecificId;
                 string price = product.metadata.localizedPriceString;
 
                 PurchaseItem item = new PurchaseItem(code, price);

@@ -236,9 +236,9 @@ public class SavedData
     {
         timestampLast = DateTime.UtcNow.ToUnixMillisecs();
 
-        // 0x5265c00 equals 86400000, the same window DailyRewardCountDown uses. The elapsed time
+        // 86400000 ms is one day, the same window DailyRewardCountDown uses. The elapsed time
         // must be strictly greater than it.
-        if ((DateTime.UtcNow.ToUnixMillisecs() - timestampOfLastExpiriencePenalty) > 0x5265c00)
+        if ((DateTime.UtcNow.ToUnixMillisecs() - timestampOfLastExpiriencePenalty) > 86400000)
         {
             DailyTrainingUpdate();
             // The stamp is reset to the time of this check, so several missed windows still give a
@@ -253,7 +253,7 @@ public class SavedData
 
         bool dailyRewardAvailable = false;
 
-        if ((DateTime.UtcNow.ToUnixMillisecs() - timestampOfLastDailyReward) > 0x5265c00)
+        if ((DateTime.UtcNow.ToUnixMillisecs() - timestampOfLastDailyReward) > 86400000)
         {
             dailyRewardAvailable = true;
 

@@ -42,9 +42,9 @@ public class SettingsPopUp : Popup
         }
 
         // The game-services toggle is on only when the player is not a guest.
-        gameServices.isOn = IdentityManager.Instance.IsGuest ? false : true;
-        music.isOn = GameManager.Instance.SavedData.musicOn ? true : false;
-        sound.isOn = GameManager.Instance.SavedData.soundOn ? true : false;
+        gameServices.isOn = !IdentityManager.Instance.IsGuest;
+        music.isOn = GameManager.Instance.SavedData.musicOn;
+        sound.isOn = GameManager.Instance.SavedData.soundOn;
     }
 
     public void EngLanguageValueChange(bool value)
@@ -78,7 +78,7 @@ public class SettingsPopUp : Popup
         {
             GameManager.Instance.SaveGame();
             // Stores the chosen mode in PlayerPrefs: 1 for authenticated and 0 for guest.
-            PlayerPrefs.SetInt("authmode", 1);
+            PlayerPrefs.SetInt(Preloader.authModeKey, 1);
             IdentityManager.Instance.InitializeAsAuthenticated();
             IdentityManager.Instance.Load(typeof(SavedData));
             
@@ -88,7 +88,7 @@ public class SettingsPopUp : Popup
         {
             GameManager.Instance.SaveGame();
             IdentityManager.Instance.InitializeAsGuest();
-            PlayerPrefs.SetInt("authmode", 0);
+            PlayerPrefs.SetInt(Preloader.authModeKey, 0);
             IdentityManager.Instance.Load(typeof(SavedData));
            
         }

@@ -220,21 +220,21 @@ public class SitupsSceneManager : MonoBehaviour
     }
     private void CheckTrainLevel()
     {
-        float succesfullity = (float)succesfullSitups / (float)totalSitups;
+        float successRatio = (float)succesfullSitups / totalSitups;
 
-        // The literals are 1/3 and 2/3 in float; e.g. 5 of 15 gives exactly 0.33333334f and stays
-        // Low, and 10 of 15 gives 0.6666667f and rates High.
-        if (succesfullity <= 0.33333334f)
+        // The bounds are 1/3 and 2/3 in float; e.g. 5 of 15 gives exactly 1f / 3f and stays Low,
+        // and 10 of 15 gives 2f / 3f and rates High.
+        if (successRatio <= 1f / 3f)
         {
             trainlevel = TrainLevel.Low;
             points = 0;
         }
-        if (succesfullity > 0.33333334f && succesfullity < 0.6666667f) 
+        if (successRatio > 1f / 3f && successRatio < 2f / 3f) 
         {
             trainlevel = TrainLevel.Medium;
             points = 50;
         }
-        if (succesfullity >= 0.6666667f)
+        if (successRatio >= 2f / 3f)
         {
             trainlevel = TrainLevel.High;
             points = 100;

@@ -8,8 +8,8 @@ public class StorageMode : MonoBehaviour
 {
     public void YesClick() 
     {
-        // Same key as Preloader.authModeKey, so later launches initialize as authenticated.
-        PlayerPrefs.SetInt("authmode", 1);
+        // Later launches read this key and initialize as authenticated.
+        PlayerPrefs.SetInt(Preloader.authModeKey, 1);
 
         IdentityManager.Instance.InitializeAsAuthenticated();
         Preloader.me.bundleManager.SetActive(true);

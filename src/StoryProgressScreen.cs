@@ -62,7 +62,7 @@ public class StoryProgressScreen : BaseScreen {
             for (int i = 0; i < stars.Length; i++)
             {
                 // Stars 0 through prestige are lit, so prestige 0 shows one star.
-                stars[i].SetActive((i <= GameManager.Instance.SavedData.prestige) ? true : false);
+                stars[i].SetActive(i <= GameManager.Instance.SavedData.prestige);
             }
         }
     }

@@ -34,7 +34,7 @@ public class StorySelectionScreen : BaseScreen
         for (int i = 0; i < stars.Length; i++)
         {
             // Stars are cumulative: prestige 2 lights stars 0, 1 and 2.
-            bool active = i <= GameManager.Instance.SavedData.prestige ? true : false;
+            bool active = i <= GameManager.Instance.SavedData.prestige;
             stars[i].SetActive(active);
         }
 

@@ -13,7 +13,7 @@ public class SwitchToAuthManager : Singleton<SwitchToAuthManager>
 	/// <summary>
 	/// Starts with an empty handler so the event is never null even with no subscribers.
 	/// </summary>
-	public event OnSwitchToAuthAction OnSwitchToAuthFinished = (OnSwitchToAuthAction)delegate
+	public event OnSwitchToAuthAction OnSwitchToAuthFinished = delegate
 	{
 	};
 
@@ -120,11 +120,9 @@ public class SwitchToAuthManager : Singleton<SwitchToAuthManager>
 	/// Worth is 1,000,000 per unlocked character plus money; 3 characters and 2,500 money give
 	/// 3,002,500.
 	/// </summary>
-	public float WorthCalculator(object Data)
+	public float WorthCalculator(object data)
 	{
-		float num = 0f;
-		SavedData savedData = (SavedData)Data;
-		num += (float)savedData.unlockedCharacters.Length * 1000000f;
-		return num + (float)savedData.money;
+		SavedData savedData = (SavedData)data;
+		return savedData.unlockedCharacters.Length * 1000000f + savedData.money;
 	}
 }

@@ -41,8 +41,8 @@ public class TextureExporterImporter : MonoBehaviour
     private MeshRenderer myMeshRenderer;
     public bool renderQueue;
 
-    private string fileNameA = "Lightmap-";
-    private string fileNameB = "_comp_light";
+    private string lightmapPrefix = "Lightmap-";
+    private string lightmapSuffix = "_comp_light";
     private string extension = ".exr";
     private void Awake()
     {
@@ -84,7 +84,7 @@ public class TextureExporterImporter : MonoBehaviour
         shadowOffsetY = myMeshRenderer.lightmapScaleOffset.w;
         // The name is path + "Lightmap-" + ID + "_comp_light". For example, path "Maps/" and ID 2
         // give "Maps/Lightmap-2_comp_light".
-        myLightMap = (Texture)Resources.Load(path+fileNameA+myLightMapID+ fileNameB, typeof(Texture));
+        myLightMap = (Texture)Resources.Load(path+lightmapPrefix+myLightMapID+ lightmapSuffix, typeof(Texture));
         // All per-material arrays are sized to the material count, so index i refers to the same
         // material in each of them.
         mainTexture = new Texture[myMeshRenderer.sharedMaterials.Length];
@@ -130,7 +130,7 @@ public class TextureExporterImporter : MonoBehaviour
             mat = new Material(Shader.Find("Mobile/DiffuseShadowMask"));
             mat.mainTexture = mainTexture[i];
             if(myLightMap==null)
-                myLightMap = (Texture)Resources.Load(path+ fileNameA + myLightMapID + fileNameB, typeof(Texture));
+                myLightMap = (Texture)Resources.Load(path+ lightmapPrefix + myLightMapID + lightmapSuffix, typeof(Texture));
             if (mat.HasProperty("_EmissionTex"))
             {
                  mat.SetTexture("_EmissionTex", myEmisionMap[i]);

@@ -70,6 +70,6 @@ public class TrainingModeSelector : MonoBehaviour
     public void PauseGame()
     {
         Debug.Log("pause");
-        var succes = PopupManager.Instance.ShowPopup<PausePopUp>();
+        PopupManager.Instance.ShowPopup<PausePopUp>();
     }
 }

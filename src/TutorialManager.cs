@@ -269,7 +269,7 @@ public class TutorialManager : MonoBehaviour
         CloseCenterPanel();
         GameManager.Instance.SavedData.isTutorialDone = true;
         GameManager.Instance.SaveGame();
-        UnityEngine.SceneManagement.SceneManager.LoadScene("MainMenu");
+        SceneManager.LoadScene("MainMenu");
     }
 
 

@@ -75,7 +75,7 @@ public class ScreenManager : Singleton<ScreenManager>
     }
     #endregion
 
-    #region Unity funcionts
+    #region Unity functions
     private void Awake()
     {
         interfaceCanvas = GetComponentInChildren<Canvas>();
@@ -198,7 +198,7 @@ public class ScreenManager : Singleton<ScreenManager>
     }
     #endregion
 
-    #region functinos
+    #region Background fades
     private IEnumerator StartBackgroundFadeIn(Sprite background, float totalTime)
     {
         secondaryBackgroundImage.sprite = background;

@@ -286,7 +286,7 @@ public class FightTests
 		Player.Health.RegenerationPerSecond = 0f;
 		int falls = 0;
 		Player.Health.OnDie += () => falls++;
-		Player.Health.SubtractHelath(Player.Health.CurrentHealth);
+		Player.Health.SubtractHealth(Player.Health.CurrentHealth);
 		HostGame.Execute("wait 1");
 		Assert.Equal(1, falls);
 	}

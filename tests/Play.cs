@@ -148,8 +148,8 @@ public static class Play
 		WaitFor("Round: 1");
 		CharacterInstantiator.me.CpuInputs.GetComponent<CPUInputs>().StopCpu();
 		HealthBehaviour loser = (win ? CharacterInstantiator.me.Enemy : CharacterInstantiator.me.Player).Health;
-		CharacterInstantiator.me.Player.Health.SubtractHelath(damage);
-		loser.SubtractHelath(loser.CurrentHealth);
+		CharacterInstantiator.me.Player.Health.SubtractHealth(damage);
+		loser.SubtractHealth(loser.CurrentHealth);
 		WaitFor("EXP. POINTS", 40f);
 	}
 

@@ -45,7 +45,7 @@ namespace Extensions.Timer
             CheckIfClockExpired();
             // Rounds up: 2.3 s left reads as 3, and 0.01 s reads as 1. It reaches 0 only once time
             // has been clamped to 0.
-            timeInSeconds.Value = (Mathf.CeilToInt(time));
+            timeInSeconds.Value = Mathf.CeilToInt(time);
         }
 
         public void Reset(float startTime)

@@ -57,13 +57,13 @@ namespace Extensions.UnityEngine
 			// x.
 			Vector2 currOffset = material.GetTextureOffset(nameIdentifier);
 			// C# % keeps the sign of the dividend, so this can be negative.
-			float xOffsetModulused = (currOffset.x + xOffset) % modulus;
+			float wrappedX = (currOffset.x + xOffset) % modulus;
 			// Negatives move up by one modulus, which keeps x in [0, modulus) for a positive
 			// modulus. With current 0.2, xOffset -0.5 and modulus 1, -0.3 % 1 is -0.3, which
 			// becomes 0.7.
-			xOffsetModulused = xOffsetModulused < 0f ? xOffsetModulused + modulus : xOffsetModulused;
+			wrappedX = wrappedX < 0f ? wrappedX + modulus : wrappedX;
 
-			material.SetTextureOffset (nameIdentifier, new Vector2(xOffsetModulused, currOffset.y));
+			material.SetTextureOffset (nameIdentifier, new Vector2(wrappedX, currOffset.y));
 		}
 
 		public static void OffsetTextureX (this Material material, string name, float xOffset, float modulus)
@@ -71,10 +71,10 @@ namespace Extensions.UnityEngine
 			Vector2 currOffset = material.GetTextureOffset (name);
 			// The wrap matches the int overload: current 0.9, xOffset 0.3 and modulus 1 give 1.2 %
 			// 1 = 0.2.
-			float xOffsetModulused = (currOffset.x + xOffset) % modulus;
-			xOffsetModulused = xOffsetModulused < 0f ? xOffsetModulused + modulus : xOffsetModulused;
+			float wrappedX = (currOffset.x + xOffset) % modulus;
+			wrappedX = wrappedX < 0f ? wrappedX + modulus : wrappedX;
 
-			material.SetTextureOffset (name, new Vector2 (xOffsetModulused, currOffset.y));
+			material.SetTextureOffset (name, new Vector2 (wrappedX, currOffset.y));
 		}
 
 		/// <summary>
