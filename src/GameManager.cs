@@ -94,22 +94,22 @@ public sealed class GameManager : Singleton<GameManager>
 
 	public void TurnSound(bool value)
 	{
-		GameObject[] objs = GameObject.FindGameObjectsWithTag("sound");
-		foreach(GameObject gameObject in objs)
+		GameObject[] soundObjects = GameObject.FindGameObjectsWithTag("sound");
+		foreach(GameObject soundObject in soundObjects)
 		{
-			gameObject.GetComponent<AudioSource>().mute = !value;
+			soundObject.GetComponent<AudioSource>().mute = !value;
 		}
 		SaveGame();
 	}
 
 	public void TurnMusic(bool value)
 	{
-		GameObject[] objs = GameObject.FindGameObjectsWithTag("music");
-		foreach(GameObject gameObject in objs)
+		GameObject[] musicObjects = GameObject.FindGameObjectsWithTag("music");
+		foreach(GameObject musicObject in musicObjects)
 		{
-			gameObject.GetComponent<AudioSource>().mute = !value;
+			musicObject.GetComponent<AudioSource>().mute = !value;
 			if(value)
-				gameObject.GetComponent<AudioSource>().Play();
+				musicObject.GetComponent<AudioSource>().Play();
 		}
 		SaveGame();
 	}
@@ -131,12 +131,12 @@ public sealed class GameManager : Singleton<GameManager>
 		if(GameManager.Instance.managerMap.ContainsKey(typeof(T)))
 			return (T)GameManager.Instance.managerMap[typeof(T)];
 
-		MonoBehaviour manager = GameManager.Instance.GetComponentInChildren<T>();
+		T manager = GameManager.Instance.GetComponentInChildren<T>();
 
 		if(manager != null)
 		{
 			GameManager.Instance.managerMap.Add(typeof(T), manager);
-			return (T)manager;
+			return manager;
 		}
 
 		return null;

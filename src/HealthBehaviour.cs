@@ -105,7 +105,7 @@ public class HealthBehaviour : MonoBehaviour
     public void AddHealth(float healthAmount)
 	{
         // Negative amounts are treated as 0, so Add and Subtract never move health the wrong way.
-        CurrentHealth = (CurrentHealth + (healthAmount > 0f ? healthAmount : 0f));
+        CurrentHealth = CurrentHealth + (healthAmount > 0f ? healthAmount : 0f);
 	}
 
     public void SetHealth(float healthAmount)
@@ -116,6 +116,6 @@ public class HealthBehaviour : MonoBehaviour
 
     public void SubtractHealth(float healthAmount)
 	{
-		CurrentHealth = (CurrentHealth - (healthAmount > 0f ? healthAmount : 0f));
+		CurrentHealth = CurrentHealth - (healthAmount > 0f ? healthAmount : 0f);
 	}
 }

@@ -82,7 +82,7 @@ public class StaminaBehaviour : MonoBehaviour
 
     public void AddStamina(float staminaAmount)
 	{
-        CurrentStamina = (CurrentStamina + (staminaAmount > 0f ? staminaAmount : 0f));
+        CurrentStamina = CurrentStamina + (staminaAmount > 0f ? staminaAmount : 0f);
 	}
 
 	public void SetStamina(float staminaAmount)
@@ -94,6 +94,6 @@ public class StaminaBehaviour : MonoBehaviour
 	{
 		// A negative cost is treated as 0. Stamina stops at 0, but AttackStart checks the cost
 		// beforehand.
-		CurrentStamina = (CurrentStamina - (staminaAmount > 0f ? staminaAmount : 0f));
+		CurrentStamina = CurrentStamina - (staminaAmount > 0f ? staminaAmount : 0f);
 	}
 }
