@@ -25,8 +25,8 @@ public class AttackHitDetector : MonoBehaviour
     }
 
     /// <summary>
-    /// Runs on the hitbox that was struck. The character owning the attacking part is the other
-    /// collider's, and this hitbox's owner takes the hit.
+    /// Runs on the hitbox that was struck. The attacking part belongs to the other collider's
+    /// character, and this hitbox's owner takes the hit.
     /// </summary>
     private void OnTriggerEnter(Collider other)
     {
